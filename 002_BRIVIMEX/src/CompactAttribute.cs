@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; it only marks a field.
+/// </summary>
+public class CompactAttribute : PropertyAttribute
+{
+	public CompactAttribute()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class DataOptions
+{
+	public string FlurryEvent;
+	
+	public string Achievement = string.Empty;
+}

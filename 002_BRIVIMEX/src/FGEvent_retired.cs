@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty type deriving from UnityEngine.Object.
+/// </summary>
+public class FGEvent_retired : Object
+{
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class SwitchExtention
+{
+	public tk2dBaseSprite Sprite;
+
+	public string FromExtension = string.Empty;
+
+	public string ToExtension = string.Empty;
+}

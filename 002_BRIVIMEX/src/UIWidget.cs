@@ -1,0 +1,6 @@
+/// <summary>
+/// This class adds no members of its own.
+/// </summary>
+public class UIWidget : FGInherit
+{
+}
