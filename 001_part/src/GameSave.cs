@@ -426,12 +426,12 @@ public class GameSave
         SetInt(PrefKey + objId + "MV", Convert.ToInt32(bMoved));
     }
 
-    public static int[] GetGlobalIntArray(string key, int[] Default)
+    public static int[] GetGlobalIntArray(string key, int[] Default = null)
     {
         string val = GetGlobalString(key, string.Empty);
         if (val == string.Empty)
         {
-            return Default;
+            return Default ?? new int[0];
         }
         string[] arraystr = val.Split(',');
         int[] Array = new int[arraystr.Length];
@@ -457,7 +457,7 @@ public class GameSave
         SetGlobalString(key, val);
     }
 
-    public static int GetChapterInt(string key, int val)
+    public static int GetChapterInt(string key, int val = 0)
     {
         return GetInt(PrefKey + key, val);
     }
@@ -465,7 +465,7 @@ public class GameSave
     {
         SetInt(PrefKey + key, val);
     }
-    public static bool GetChapterBool(string key, bool val)
+    public static bool GetChapterBool(string key, bool val = false)
     {
         // Stored as 1 or -1 and read as true only when above zero. An absent key falls back to the
         // default's encoding, and a stored 0 reads as false.
@@ -483,7 +483,7 @@ public class GameSave
     {
         SetString(PrefKey + key, val);
     }
-    public static int GetGlobalInt(string key, int val)
+    public static int GetGlobalInt(string key, int val = 0)
     {
         return GetInt(PlayerGUID + key, val);
     }

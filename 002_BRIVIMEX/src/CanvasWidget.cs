@@ -62,7 +62,7 @@ public class CanvasWidget : HotSpot {
 	void Update() {
 		// Zero means nothing pending, so a touch landing exactly on pixel (0,0) is ignored.
 		if(pixelCoords != Vector2.zero) {
-			if(brushType == CanvasBrushType.paintQuad) {
+			if(brushType == CanvasBrushType.Square) {
 				for(int i = (int)(pixelCoords.x - brushRadius); i < pixelCoords.x + brushRadius; i++) {
 					for(int j = (int)(pixelCoords.y - brushRadius); j < pixelCoords.y + brushRadius; j++) {
 						// The lower bound is exclusive, so row 0 and column 0 are never painted.

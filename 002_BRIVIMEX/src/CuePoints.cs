@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Same XML layout as Subtitles, loaded through Persist instead.
+/// Same XML layout as Subtitles, loaded the same way.
 /// </summary>
 [XmlRoot("CuePointsCollection")]
 public class CuePoints
@@ -13,6 +13,6 @@ public class CuePoints
 
     public static CuePoints Load(string path)
     {
-        return Persist.deserializeObjectFromFile(path, typeof(CuePoints)) as CuePoints;
+        return XMLSerialization.deserializeObjectFromFile(path, typeof(CuePoints)) as CuePoints;
     }
 }

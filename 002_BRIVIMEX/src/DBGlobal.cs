@@ -493,10 +493,9 @@ public class DBGlobal : MonoBehaviour
     {
         Dictionary<string, string[]> csv = Utils.ReadCSV(PlatformCSV);
 
-        // The CSV has two columns per device platform, chosen by purchase platform. For example,
-        // platform 2 with purchase value 1 gives index 4. This assumes the purchase values start
-        // at 1.
-        int index = ((int)DevicePlatform * 2) + (int)PurchasePlatform - 1;
+        // The CSV has two columns per device platform, Free then Full. For example, platform 2 with
+        // purchase value 1 (Full) gives index 5; the purchase values start at 0.
+        int index = ((int)DevicePlatform * 2) + (int)PurchasePlatform;
 
         ProductInfo.ProductID = csv.ContainsKey("ProductID") ? csv["ProductID"][index] : string.Empty;
         ProductInfo.SupportPage = csv.ContainsKey("SupportPage") ? csv["SupportPage"][index] : string.Empty;

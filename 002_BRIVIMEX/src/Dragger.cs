@@ -26,7 +26,7 @@ public class Dragger : FGInherit
 	public States_t StateChangeOnDrop;
 	public ActionOnHelper ActionOnDrop;
 
-	public Inventory_Items_t Inventory = Inventory_Items_t.Inventory_Items_None;
+	public Inventory_Items_t Inventory = Inventory_Items_t.NONE;
 	public bool FindScreenInvObjects = false;
 
 	public AudioClip PickupSound;
@@ -300,7 +300,7 @@ public class Dragger : FGInherit
 		if(siHotSpots != null) {
 			for(int a = 0; a<siHotSpots.Length; a++) {
 				if(Utils.BoxCollide(siHotSpots[a].gameObject, ref pos)) {
-					if(Inventory == Inventory_Items_t.Inventory_Items_None || siHotSpots[a].HitTestWantsInventory(Inventory)) {
+					if(Inventory == Inventory_Items_t.NONE || siHotSpots[a].HitTestWantsInventory(Inventory)) {
 						return siHotSpots[a].gameObject;
 					}
 				}

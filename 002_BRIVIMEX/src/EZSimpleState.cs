@@ -27,15 +27,15 @@ public class EZSimpleState
     public bool WantsInventory(Inventory_Items_t Inv)
     {
         // None never matches, so a state without an item can only finish by tap.
-        return (Inventory != Inventory_Items_t.None && Inv == Inventory);
+        return (Inventory != Inventory_Items_t.NONE && Inv == Inventory);
     }
 
     public bool SuccessState
     {
         get
         {
-            // States_t.None never succeeds.
-            if ((State != States_t.None) && CurrentGameData.instance.HasState(State))
+            // States_t.NONE never succeeds.
+            if ((State != States_t.NONE) && CurrentGameData.instance.HasState(State))
                 return true;
             return false;
         }

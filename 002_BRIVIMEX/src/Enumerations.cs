@@ -198,7 +198,8 @@ public enum States_t
 	Hint_Button_Gwen			= 346,
 	Hint_Button_Blueprint		= 348,
 	main_game_complete			= 352,
-	prologue_game_complete		= 354
+	prologue_game_complete		= 354,
+	RESTORE_BOOKPAGE_0			= 1000
 }
 
 public enum MiniGames_t
@@ -329,7 +330,7 @@ internal interface ShowHidePropertyThread
 	bool valid { get; }
 	GameObject target { get; }
 }
-public enum ShowHideRevealType {Instant, Fade, Slide, FadeSlide, Shrink, FadeShrink}
+public enum ShowHideRevealType {Instant, Fade, Slide, FadeSlide, Shrink, FadeShrink, SlowFade}
 public enum DevicePlatform {
 	NONE,
 	Google,

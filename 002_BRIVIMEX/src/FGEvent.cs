@@ -31,7 +31,8 @@ public struct FGEvent
 		OnLongPress,
 		OnTwist,
 		OnPress,
-		OnRelease
+		OnRelease,
+		OnClick = OnTap
 	}
 
 	public Type type;

@@ -99,7 +99,7 @@ public class GlobalAudioListener : MonoBehaviour
     /// <param name='channels'>
     /// The channels. Leave null for default
     /// </param>
-    public static void FadeOut(float toValue = 0f, AudioChannels[] channels = null)
+    public static void FadeOut(float toValue = 0f, params AudioChannels[] channels)
     {
         DBGlobal.audioListener.FadeOutInternal(toValue, channels);
     }
@@ -112,7 +112,7 @@ public class GlobalAudioListener : MonoBehaviour
     private IEnumerator FadeOutRoutine(float toValue = 0f, AudioChannels[] channels = null)
     {
 		// A null list becomes one default channel, the enum's zero value.
-		if(channels == null)
+		if(channels == null || channels.Length == 0)
             channels = new AudioChannels[1];
         
         for(int i = 0; i < channels.Length; i++)
@@ -150,7 +150,7 @@ public class GlobalAudioListener : MonoBehaviour
     /// <param name='channels'>
     /// The channels. Leave null for default
     /// </param>
-    public static void FadeIn(float toValue = 1f, AudioChannels[] channels = null)
+    public static void FadeIn(float toValue = 1f, params AudioChannels[] channels)
     {
         DBGlobal.audioListener.FadeInInternal(toValue, channels);
     }
@@ -162,7 +162,7 @@ public class GlobalAudioListener : MonoBehaviour
     }
     private IEnumerator FadeInRoutine(float toValue = 0f, AudioChannels[] channels = null)
     {
-        if(channels == null)
+        if(channels == null || channels.Length == 0)
             channels = new AudioChannels[1];
         
         for(int i = 0; i < channels.Length; i++)
@@ -205,9 +205,9 @@ public class GlobalAudioListener : MonoBehaviour
         yield return null;
     }
 
-    public static void ChangeVolume(float volume, AudioChannels[] channels = null)
+    public static void ChangeVolume(float volume, params AudioChannels[] channels)
     {
-        if(channels == null)
+        if(channels == null || channels.Length == 0)
             channels = new AudioChannels[1];
         
         
@@ -224,18 +224,18 @@ public class GlobalAudioListener : MonoBehaviour
         
         foreach(AudioChannels channel in channels)
         {
-            // AllAudio does not change the music or transition sources here, although Clear does
+            // All does not change the music or transition sources here, although Clear does
             // stop them.
             if (channel == AudioChannels.Music)
                 musicObject.volume = volume * (musicVolume);
             // Movie is scaled by the environment maximum, not the SFX one.
-            if (channel == AudioChannels.AllAudio || channel == AudioChannels.Movie)
+            if (channel == AudioChannels.All || channel == AudioChannels.Movie)
                 movieObject.volume = volume * (enviroVolume);
-            if (channel == AudioChannels.AllAudio || channel == AudioChannels.Enviromental)
+            if (channel == AudioChannels.All || channel == AudioChannels.Enviromental)
                 enviromentObject.volume = volume * (enviroVolume);
-            if (channel == AudioChannels.AllAudio || channel == AudioChannels.EnviromentalSecond)
+            if (channel == AudioChannels.All || channel == AudioChannels.EnviromentalSecond)
                 secondaryEnviromentObject.volume = volume * (enviroVolume);
-            if (channel == AudioChannels.AllAudio || channel == AudioChannels.SFX)
+            if (channel == AudioChannels.All || channel == AudioChannels.SFX)
                 sfxObject.volume = volume * (sfxVolume);
             if (channel == AudioChannels.Transition)
                 transObject.volume = volume * (sfxVolume);
@@ -244,41 +244,41 @@ public class GlobalAudioListener : MonoBehaviour
 		
     }
 
-    public static void Clear(AudioChannels[] channels = null)
+    public static void Clear(params AudioChannels[] channels)
     {
-        if(channels == null)
+        if(channels == null || channels.Length == 0)
             channels = new AudioChannels[1];
         foreach(AudioChannels channel in channels)
         {
-            if (channel == AudioChannels.Music || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.Music || channel == AudioChannels.All)
             {
                 musicObject.Stop();
                 musicObject.clip = null;
     
             }
-            if (channel == AudioChannels.Movie || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.Movie || channel == AudioChannels.All)
             {
                 movieObject.Stop();
                 movieObject.clip = null;
                 movieObject.loop = false;
             }
 
-            if (channel == AudioChannels.Enviromental || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.Enviromental || channel == AudioChannels.All)
             {
                 enviromentObject.Stop();
                 enviromentObject.clip = null;
             }
-            if (channel == AudioChannels.EnviromentalSecond || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.EnviromentalSecond || channel == AudioChannels.All)
             {
                 secondaryEnviromentObject.Stop();
                 secondaryEnviromentObject.clip = null;
             }
-            if (channel == AudioChannels.SFX || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.SFX || channel == AudioChannels.All)
             {
                 sfxObject.Stop();
                 sfxObject.clip = null;
             }
-            if (channel == AudioChannels.Transition || channel == AudioChannels.AllAudio)
+            if (channel == AudioChannels.Transition || channel == AudioChannels.All)
             {
                 transObject.Stop();
                 transObject.clip = null;
@@ -290,7 +290,7 @@ public class GlobalAudioListener : MonoBehaviour
     public static void Play(AudioClip clip, AudioChannels channel = AudioChannels.Music, bool loop = true)
     {
         // Resets the channel to its full volume before playing. Channels with no source, such as
-        // AllAudio, throw on the next line.
+        // All, throw on the next line.
         ChangeVolume(1, new AudioChannels[]{channel});
         
         AudioSource Source = GetAudioSourceFromChannel(channel);

@@ -14,7 +14,7 @@ public class GlobalSceneController : MonoBehaviour
 	
 	private bool m_loadingNewPrimary = false;
     private bool m_isLoadingScene = false;
-    private LoadingStage m_loadingStage = LoadingStage.NONE;
+    private LoadingStage m_loadingStage = LoadingStage.Finished;
 
 	private string m_loadingParentScene = string.Empty;
 	private string m_loadingChildScene = string.Empty;

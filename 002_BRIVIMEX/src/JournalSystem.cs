@@ -326,7 +326,7 @@ public class JournalEntry
 		get
 		{
 			// An entry with RequiredState None is always unlocked.
-			return (RequiredState == States_t.None || CurrentGameData.instance.HasState(RequiredState));
+			return (RequiredState == States_t.NONE || CurrentGameData.instance.HasState(RequiredState));
 		}
 	}
 	

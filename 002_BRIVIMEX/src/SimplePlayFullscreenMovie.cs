@@ -23,9 +23,9 @@ public class SimplePlayFullscreenMovie : MonoBehaviour
 	
 	public void Play()
 	{
-		// With PlayedOnce, the movie plays only while no play flag is saved for this chapter,
+		// With PlayOnce, the movie plays only while no play flag is saved for this chapter,
 		// which defaults to -1. Other types play on every call.
-		if( ( autoplayType != FullscreenMovieAutoplayType.PlayedOnce ) || ( GameSave.GetChapterInt( objGUID +"_Movie_Played", -1 ) < 0 ) )
+		if( ( autoplayType != FullscreenMovieAutoplayType.PlayOnce ) || ( GameSave.GetChapterInt( objGUID +"_Movie_Played", -1 ) < 0 ) )
 		{
 			string movieToPlayRightLanguage = movieToPlay;
 			string languageExt = Utils.LanguageExtension("");
@@ -46,7 +46,7 @@ public class SimplePlayFullscreenMovie : MonoBehaviour
 			
 			actionAfterPlay.RunAction( gameObject, null );
 		}
-		else if( autoplayType == FullscreenMovieAutoplayType.PlayedOnce )
+		else if( autoplayType == FullscreenMovieAutoplayType.PlayOnce )
 		{
 			// When the movie was already played, the follow-up action still runs so the scene
 			// continues.

@@ -1,0 +1,6 @@
+namespace BRIVIMEX.TextureTools
+{
+	public class TextureInfo
+	{
+	}
+}

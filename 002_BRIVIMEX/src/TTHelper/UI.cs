@@ -1,0 +1,3 @@
+namespace TTHelper.UI.Windows.Panels
+{
+}

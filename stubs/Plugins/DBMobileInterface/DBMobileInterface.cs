@@ -1,0 +1,64 @@
+// Stand-in for the mobile services bridge DBMobileInterface (store billing, ads, achievements screen, rating prompt, e-mail):
+// a plain stand-in. There is no store here: a purchase answers unpaid by raising OnPurchaseFailed.
+// TestAnswersPaid is for tests only: a test's own call sets it to make the next purchase answer paid (OnPurchaseSucceed).
+using UnityEngine;
+
+public static class DBMobileInterface
+{
+    public static event System.Action OnPurchaseSucceed;
+    public static event System.Action OnRestoreSucceed;
+    public static event System.Action OnPurchaseFailed;
+    public static event System.Action OnRestoreFailed;
+
+    // Set only by tests; read (and cleared) by the next Purchase.
+    public static bool TestAnswersPaid = false;
+
+    public static int PurchaseRequests = 0;
+    public static bool AdsShowing = false;
+    public static int AchievementScreensShown = 0;
+    public static int RatingPrompts = 0;
+    public static string LastMailSubject;
+    public static string LastMailBody;
+
+    public static void Purchase()
+    {
+        PurchaseRequests++;
+        bool paid = TestAnswersPaid;
+        TestAnswersPaid = false;
+        Debug.Log("DBMobileInterface: purchase requested; answered " + (paid ? "paid" : "unpaid (no store)"));
+        System.Action answer = paid ? OnPurchaseSucceed : OnPurchaseFailed;
+        if(answer != null)
+            answer();
+    }
+
+    public static void StartAds()
+    {
+        AdsShowing = true;
+        Debug.Log("DBMobileInterface: ads started");
+    }
+
+    public static void StopAds()
+    {
+        AdsShowing = false;
+        Debug.Log("DBMobileInterface: ads stopped");
+    }
+
+    public static void ShowAchievements()
+    {
+        AchievementScreensShown++;
+        Debug.Log("DBMobileInterface: achievements screen");
+    }
+
+    public static void PromptRating()
+    {
+        RatingPrompts++;
+        Debug.Log("DBMobileInterface: rating prompt");
+    }
+
+    public static void EmailAFriend(string subject, string body)
+    {
+        LastMailSubject = subject;
+        LastMailBody = body;
+        Debug.Log("DBMobileInterface: e-mail a friend\nSubject: " + subject + "\n" + body);
+    }
+}

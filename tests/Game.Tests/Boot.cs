@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Every test starts here: a fresh engine whose Resources are the project's own, and the game's
+/// static save state dropped as at a new start.
+/// </summary>
+static class Boot
+{
+	public static readonly string Root = FindRoot();
+
+	public static void Fresh()
+	{
+		Engine.Reset();
+		Engine.ProjectRoot = Root;
+		DropSaveState();
+	}
+
+	/// <summary>What a restart forgets: the in-memory player list and scope.</summary>
+	public static void DropSaveState()
+	{
+		GameSave._CurrentPlayerGUID = null;
+		GameSave.Players.Clear();
+		GameSave.CurrentPlayerName = GameSave.NullPlayer;
+		GameSave.SubSave = string.Empty;
+		GameSave.CurrentRound = 0;
+	}
+
+	static string FindRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (dir != null && !File.Exists(Path.Combine(dir, "Game.csproj")))
+			dir = Path.GetDirectoryName(dir);
+		return dir;
+	}
+}
