@@ -241,6 +241,23 @@ public partial class Object
     /// <summary>Silently drops every game object and component (no messages); assets stay.</summary>
     internal static void HostReset()
     {
+        // Live objects are destroyed as a level unload would (OnDisable, OnDestroy), so the game's
+        // static event subscriptions are dropped before the rest is cleared without messages.
+        List<GameObject> roots = new List<GameObject>();
+        foreach (Object o in s_All)
+        {
+            if (o is GameObject g && !IsNull(g) && g.transform.parent == null)
+            {
+                roots.Add(g);
+            }
+        }
+        foreach (GameObject g in roots)
+        {
+            if (!IsNull(g))
+            {
+                DestroyNow(g);
+            }
+        }
         foreach (Object o in s_All)
         {
             if (o is GameObject || o is Component)

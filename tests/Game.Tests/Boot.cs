@@ -17,9 +17,10 @@ static class Boot
 		DropSaveState();
 	}
 
-	/// <summary>What a restart forgets: the in-memory player list and scope.</summary>
+	/// <summary>What a restart forgets: the in-memory player list and scope, a quit begun.</summary>
 	public static void DropSaveState()
 	{
+		DBGlobal.ShutdownInitiated = false;
 		GameSave._CurrentPlayerGUID = null;
 		GameSave.Players.Clear();
 		GameSave.CurrentPlayerName = GameSave.NullPlayer;
