@@ -263,7 +263,7 @@ public class CameraControls : MonoBehaviour
 			{
 				// Rebuilds zoom from NormalizedOrthoSize each frame. With the defaults, 0.5 * 120
 				// + 0 gives 60.
-				ZoomAmount = maxZoomAmount * NormalizedOrthoSize + minZoomAmount;
+				ZoomAmount = (maxZoomAmount - minZoomAmount) * NormalizedOrthoSize + minZoomAmount;
 			}
 			
 			// Clamped every frame because zoom changes how much of the area is visible.
@@ -287,7 +287,7 @@ public class CameraControls : MonoBehaviour
 		}
 		else
 		{
-			ZoomAmount = maxZoomAmount * NormalizedOrthoSize + minZoomAmount;
+			ZoomAmount = (maxZoomAmount - minZoomAmount) * NormalizedOrthoSize + minZoomAmount;
 		}
 	}
 	

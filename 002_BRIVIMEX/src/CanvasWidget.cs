@@ -6,10 +6,10 @@ using UnityEngine;
 public class CanvasWidget : HotSpot {
 
 	/// <summary>
-	/// The brush only paints when brushType is paintQuad; other types leave pixelCoords set and
+	/// The brush only paints when brushType is Square; other types leave pixelCoords set and
 	/// draw nothing.
 	/// </summary>
-	public CanvasBrushType brushType;	// 0 = paintQuad, plain and simple
+	public CanvasBrushType brushType;	// 0 = Square, plain and simple
 	public bool invert;	// true = '1' value, punches holes in texture. false = '0' value, the default one.
 
 	public int brushRadius = 3; // determines how many pixels from center of touch to draw

@@ -197,8 +197,8 @@ public class ConditionHelper
 			{
 				return true;
 			}
-			failPrec = cond[j];
 		}
+		failPrec = cond[cond.Length - 1];
 		return false;
 	}
 
@@ -209,13 +209,13 @@ public class ConditionHelper
 	}
 
 	/// <summary>
-	/// Groups are checked in order and the first failing group stops the check. For the Not groups,
-	/// failingPrecondition is overwritten even when the overall result is success.
+	/// Groups are checked in order and the first failing group stops the check.
 	/// </summary>
 	public bool CheckConditions(ref Precondition failingPrecondition)
 	{
 		bool flag = true;
 		bool flag2 = true;
+		Precondition notPrecondition = null;
 		if (flag2 && RequiredALL != null && RequiredALL.Length > 0)
 		{
 			flag2 = CheckConditions(RequiredALL, true, ref failingPrecondition) == flag;
@@ -226,11 +226,11 @@ public class ConditionHelper
 		}
 		if (flag2 && NotALL != null && NotALL.Length > 0)
 		{
-			flag2 = !CheckConditions(NotALL, true, ref failingPrecondition);
+			flag2 = !CheckConditions(NotALL, true, ref notPrecondition);
 		}
 		if (flag2 && NotANY != null && NotANY.Length > 0)
 		{
-			flag2 = !CheckConditions(NotANY, false, ref failingPrecondition);
+			flag2 = !CheckConditions(NotANY, false, ref notPrecondition);
 		}
 		return flag2;
 	}

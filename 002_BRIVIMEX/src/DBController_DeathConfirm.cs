@@ -71,7 +71,7 @@ public class DBController_DeathConfirm : DBControllerHandler
 
         QuestLoader.CurrentQuest.IncreaseRound();
 
-        QuestLoader.instance.LoadScene(QuestLoader.LoadingScene);
+        QuestLoader.instance.LoadScene(QuestLoader.LoadingScene, true);
     }
 
     void ChangeVisibility(bool Visibility)

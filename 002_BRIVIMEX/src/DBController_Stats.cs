@@ -44,8 +44,8 @@ public class DBController_Stats : DBControllerHandler
 	int MaxPoints;
 	public override void Initialize ()
 	{
-		base.Initialize ();
 		MainCharacter.ItemFill();
+		base.Initialize ();
 		SelectorOffset=Selector.transform.position-Power.transform.position;
 		// The skill points saved when the screen opens, or 3 if none are saved, set the cap on how
 		// many points can be refunded.
@@ -228,9 +228,7 @@ public class DBController_Stats : DBControllerHandler
 		Stats.MeleeDamage.text="Melee: "+FormulaController.WeaponDamageMax;
 		Stats.MeleeDamage.Commit();
 		
-		// The string is built left to right, so Wisdom's digits are appended after MagicDamage's
-		// instead of being added to it, e.g. 5 and 3 show as "Magic: 53".
-		Stats.MagicDamage.text="Magic: "+FormulaController.MagicDamage+FormulaController.Wisdom;
+		Stats.MagicDamage.text="Magic: "+(FormulaController.MagicDamage+FormulaController.Wisdom);
 		Stats.MagicDamage.Commit();
 		
 		Stats.CritChance.text="Crit Chance: %"+FormulaController.CriticalHitChance;

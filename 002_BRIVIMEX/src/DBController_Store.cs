@@ -301,7 +301,7 @@ public class DBController_Store : DBControllerHandler {
 				inventory.Add (FilteredItems[ItemIndex].ID);
 				GameSave.SetGlobalIntArray("PlayerInventoryList",inventory.ToArray());
 				MainCharacter.CurrentGold -= FilteredItems[ItemIndex].Cost;
-				StaticItems.Remove(FilteredItems[ItemIndex]);
+				RefreshItems.Remove(FilteredItems[ItemIndex]);
 				SaveInventory();
 				WeaponItem weapon = FilteredItems[ItemIndex] as WeaponItem;
 				if(weapon != null && weapon.Name.Contains("of "))

@@ -704,7 +704,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 			{
 				SFXOnDie.Play();
 				
-				if(!QuestLoader.instance.EnemyIDs.Contains(ObjectID))
+				if(QuestLoader.instance.EnemyIDs.Contains(ObjectID))
 				{
 					QuestLoader.instance.EnemyIDs.Remove(ObjectID);
 				}
@@ -780,11 +780,10 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 	private void IncreaseKillCount()
 	{
 		int NewKillCount = (GameSave.GetGlobalInt(EnemyName+"_KillCount", 0)+1);
+		GameSave.SetGlobalInt(EnemyName+"_KillCount", NewKillCount);
 		// The achievement is only unlocked on the kill whose new count is exactly 50.
 		if(NewKillCount == 50)
 		{
-			GameSave.SetGlobalInt(EnemyName+"_KillCount", NewKillCount);
-			
 			if(EnemyName == "Axe")
 			{
 				AchievementScript.AddAchievement("its_0012_50Axes");

@@ -39,8 +39,8 @@ public class DungeonObject : MonoBehaviour, DungeonPiece
 
     void GetDungeonWallType()
     {
-        // A WallType set in the inspector is kept; only None is inferred from the object name.
-        if (WallType == DungeonWallType.None)
+        // A WallType set in the inspector is kept; only LookAtName is inferred from the object name.
+        if (WallType == DungeonWallType.LookAtName)
         {
             // A DungeonTrap component wins over any name match.
             if (GetComponent<DungeonTrap>() != null)

@@ -142,6 +142,7 @@ public class DungeonTutorial : MonoBehaviour
                 case (0):
                 {
                     DistanceMoved += (MainCharacter.instance.MidPoint - PrevPos).magnitude;
+                    PrevPos = MainCharacter.instance.MidPoint;
                     if (DistanceMoved > RequiredMovement)
                     {
                         Elements[0].Hide();

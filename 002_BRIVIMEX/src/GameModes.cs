@@ -147,10 +147,8 @@ public class GameModes : MonoBehaviour {
         int timePassed = tmpTime - (LevelStartTime + pauseTime);
         int timeRemaining = LevelDuration - timePassed;
 
-        // addToTime is set to zero before it is added, so this branch returns the plain remaining
-        // time; subFromTime stays applied on every call.
+        // addToTime and subFromTime stay applied on every call.
         if (addToTime != 0) {
-            addToTime = 0;
             return (timeRemaining + addToTime);
         } else if (subFromTime != 0) {
             return (timeRemaining - subFromTime);

@@ -374,9 +374,7 @@ public class GlobalAudioListener : MonoBehaviour
         if (FadeInTime > 0f)
         {
 
-            // Play above has already set the volume to full, so with target 0 this loop never runs
-            // and the track stays at full volume.
-            yield return StartCoroutine(FadeInRoutine(0f, Channel));
+            yield return StartCoroutine(FadeInRoutine(1f, Channel));
         }
         else
         {

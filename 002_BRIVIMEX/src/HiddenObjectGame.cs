@@ -728,7 +728,7 @@ public class HiddenObjectGame : MonoBehaviour
     public HiddenObjects GetRandomHiddenItem(bool status = true)
     {
         // Shuffles so hints and revokes pick a random match rather than the first in list order.
-        List<HiddenObjects> ordered_list = Utils.ShuffleList(HiddenObjects);
+        List<HiddenObjects> ordered_list = Utils.ShuffleList(new List<HiddenObjects>(HiddenObjects));
 
         for ( int i = 0; i < ordered_list.Count; ++i )
         {

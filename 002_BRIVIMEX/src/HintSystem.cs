@@ -101,14 +101,13 @@ public class HintSystem : HotSpot
 
 		Object HintParticleObj = null;
 		if( HiddenObject.ParticleOverride != null )
-			HintParticleObj = Instantiate( HiddenObject.ParticleOverride ) as GameObject;
+			HintParticleObj = Instantiate( HiddenObject.ParticleOverride );
 		else if( HiddenObject.Game.ParticleOverride != null )
-			HintParticleObj = Instantiate( HiddenObject.Game.ParticleOverride ) as GameObject;
+			HintParticleObj = Instantiate( HiddenObject.Game.ParticleOverride );
 		else if( DBGameGlobal.HintSettings.HOParticle != null )
 			HintParticleObj = Instantiate( DBGameGlobal.HintSettings.HOParticle, Vector3.zero, Quaternion.identity );
 
-		// Only a ParticleSystem result is animated. A GameObject instance fails this cast, so no
-		// sound plays and it is never destroyed.
+		// Only a ParticleSystem result is animated.
 		ParticleSystem HintParticle = HintParticleObj as ParticleSystem;
 
 		if( HintParticle != null )

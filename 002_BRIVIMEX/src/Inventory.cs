@@ -109,6 +109,7 @@ public class Inventory
         GameSave.SetGlobalInt(ID + "ItemCost", Cost);
         GameSave.SetGlobalString("BonusDescriptor" + ID, this.BonusDescriptor);
         GameSave.SetGlobalInt("BonusType" + ID, (int)BonusType);
+        GameSave.SetGlobalFloat("BonusModifier" + ID, BonusModifier);
         GameSave.SetGlobalInt("MaterialID" + ID, this.MaterialID);
         GameSave.SetGlobalString("ItemMaterial" + ID, this.ItemMaterial);
     }
@@ -121,6 +122,7 @@ public class Inventory
         Cost = GameSave.GetGlobalInt(ID + "ItemCost", Cost);
         BonusDescriptor = GameSave.GetGlobalString("BonusDescriptor" + ID, this.BonusDescriptor);
         BonusType = (ItemBonus)GameSave.GetGlobalInt("BonusType" + ID, (int)BonusType);
+        BonusModifier = GameSave.GetGlobalFloat("BonusModifier" + ID, BonusModifier);
         MaterialID = GameSave.GetGlobalInt("MaterialID" + ID, this.MaterialID);
         ItemMaterial = GameSave.GetGlobalString("ItemMaterial" + ID, this.ItemMaterial);
     }

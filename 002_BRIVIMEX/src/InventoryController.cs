@@ -379,16 +379,16 @@ public class InventoryController : MonoBehaviour
                     AnimateInInventory = false;
                 }
 
+                //Floating Text
+                UIHeadsUpText.instance.ShowText(StringDictionary.GetString(StringOnMiss, Actions_t.Look));
+                
+                SendItemBackToInventory(InventoryDragger.Item.gameObject, InventoryDragger._InventorySlotIndex, AnimateInInventory);
+
                 if (AnimateInInventory)
                 {
                     MultiUseDeactivate();
                     InventoryDragger = null;
                 }
-
-                //Floating Text
-                UIHeadsUpText.instance.ShowText(StringDictionary.GetString(StringOnMiss, Actions_t.Look));
-                
-                SendItemBackToInventory(InventoryDragger.Item.gameObject, InventoryDragger._InventorySlotIndex, AnimateInInventory);
             }
 
             // Only drags end on release. A selection made by MultiUseActivate stays active for

@@ -53,6 +53,7 @@ public class JournalController : MonoBehaviour
 		// Follow-up actions wait until the book animation has stopped.
 		if( runAfterAnimation == true && Book.Playing == false )
 		{
+			runAfterAnimation = false;
 			Run();
 		}
 	}

@@ -183,8 +183,6 @@ public class Level : MonoBehaviour
 			GlintTimer -= Time.deltaTime;
 			if(GlintTimer < 0.0f)
 			{
-				ParticleSystem c_glint = RandomParticleList[CurrentParticle];
-				if(c_glint != null)
 				{
 					// Walks at most one full lap from the current index to the next non-null
 					// glint; a hotspot that is invalid or has glint off ends this turn without

@@ -24,7 +24,7 @@ public class MagnifyDragger : Dragger
 		if (gesture.DeltaMove.sqrMagnitude == 0)
 			return;
 		
-		var mousePos = gesture.Hit.point;
+		var mousePos = (Vector3)gesture.Position;
 		if (NewCamera == null)
 			mousePos = Camera.main.ScreenToWorldPoint(mousePos);
 		else

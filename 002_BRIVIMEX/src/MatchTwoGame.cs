@@ -42,11 +42,9 @@ public class MatchTwoGame : MonoBehaviour {
     // Use this for initialization
     void Start() {
         //See if this is a new Start
-        if (GameSave.GetChapterInt((objGUID + "Match2Score"), 0) == 0) {
+        if (GameSave.GetChapterInt((objGUID + "Match2Score"), -1) == -1) {
             //Set everything up
             Remaining = ObjectSetA.Length;
-            // Zero in the save means "not started", so a finished game, saved as 0, is counted as
-            // new and Remaining is reset to the full set length.
             GameSave.SetChapterInt((objGUID + "Match2Score"), Remaining);
         } else {
             //Get the previous save state

@@ -193,6 +193,7 @@ public class MiniGame : MonoBehaviour
 			}
 		}
 		
+		CancelInvoke("SetCollidersOn");
 		SetColliders(false);
 
 		if (Complete && Options.DestroyOnWin)
@@ -233,7 +234,7 @@ public class MiniGame : MonoBehaviour
 		}
 		if (AutoHideOnWin)
 		{
-			Close();
+			HideMiniGame();
 		}
 	}
 	

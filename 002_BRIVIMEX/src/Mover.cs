@@ -41,8 +41,8 @@ public class Mover : MonoBehaviour
 		}
 		origPosition = gameObject.transform.localPosition;
 		
-		// bMoved is set false just above, so the restore block below never runs.
-		bMoved = false;
+		// A persistent mover restores the moved state WriteMovedState saved.
+		bMoved = Persist && GameSave.GetChapterInt(objGUID + "MV") == 1;
 		
 		if ( bMoved )
 		{

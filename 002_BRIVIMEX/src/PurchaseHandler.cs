@@ -47,15 +47,12 @@ public class PurchaseHandler : MonoBehaviour {
 		}
 	}
 	
-	/// <summary>
-	/// Outside the editor this sends the same request as a purchase.
-	/// </summary>
 	public void RestoreGame() {
 		if(Application.isEditor) {
 			DBGlobal.UnlockFullGame();
 		}
 		else {
-			DBGlobal.MakePurchase();
+			DBGlobal.ActivatePreviousPurchase();
 		}
 	}
 }

@@ -59,8 +59,8 @@ public class ScreenToInventory : HotSpot {
 		if(PickupWhen.CheckConditions(ref prec)){
 			canPickup = true;
 		}
-		// The message is shown only when prec is null, which matches how HotSpot shows it.
-		if(prec == null){
+		// The failing condition's message is shown, as HotSpot shows it.
+		if(prec != null){
 			PickupWhen.ShowString(prec,AssociatedString);
 		}
 		return canPickup;

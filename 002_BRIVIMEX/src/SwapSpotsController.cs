@@ -37,13 +37,10 @@ public class SwapSpotsController : MonoBehaviour
 			CurrentEvaluation.SwapSpots(OtherEvaluation);
 
 		}
-		else
-		{
-			// An invalid pick clears both selections.
-			OtherEvaluation.Activated = false;
-			CurrentEvaluation.Activated = false;
-			CurrentEvaluation = null;
-		}
+		// Either way both selections are cleared.
+		OtherEvaluation.Activated = false;
+		CurrentEvaluation.Activated = false;
+		CurrentEvaluation = null;
 	}
 	
 	public bool EvaluateNode(SwapSpotsNode OtherEvaluation)
@@ -54,11 +51,10 @@ public class SwapSpotsController : MonoBehaviour
 		
 			RaycastHit hit;
 			Ray ray = new Ray(CurrentEvaluation.transform.position, Angle.Vector);
-			// The first allowed direction that hits anything decides the result; later directions
-			// are not tried.
-			if (CurrentEvaluation.collider.Raycast(ray, out hit, Angle.Distance(CurrentEvaluation.collider)))
+			// The first thing hit along an allowed direction must be the other node.
+			if (Physics.Raycast(ray, out hit, Angle.Distance(CurrentEvaluation.collider)) && hit.collider.GetComponent<SwapSpotsNode>() == OtherEvaluation)
 			{
-				return hit.collider.GetComponent<SwapSpotsNode>() == OtherEvaluation;
+				return true;
 			}
 		}
 		return false;

@@ -95,7 +95,7 @@ public class SwapSpotsNode : FGInherit{
 
         // Only the first of the two nodes to start plays the sound, because the partner has not
         // yet set DisableInput; this relies on both swaps starting in the same frame.
-        if(!SwapWith.DisableInput)
+        if(!SwapWith.DisableInput && Controller != null)
             GlobalAudioListener.PlayOnce(Controller.SwapSound,AudioChannels.SFX);
         
         yield return StartCoroutine(Go.to(transform, EaseDuration, new GoTweenConfig().setEaseType(EaseType).position(SwapWith.transform.position)).waitForCompletion());

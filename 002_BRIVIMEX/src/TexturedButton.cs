@@ -27,8 +27,12 @@ public class TexturedButton : HotSpot
 
 	private void Awake()
 	{
-		AddInputDelegate(InputDelegate);
 		Default = renderer.sharedMaterial.mainTexture;
+	}
+
+	private void OnEnable()
+	{
+		AddInputDelegate(InputDelegate);
 	}
 
 	private void OnDisable()

@@ -80,6 +80,7 @@ public class UIHeadsUpText : ShowHide
 	
 	void OnDestroy()
 	{
-		DBGameGlobal.headsUpText = null;
+		if(DBGameGlobal.headsUpText == this)
+			DBGameGlobal.headsUpText = null;
 	}
 }

@@ -14,11 +14,11 @@ public class UIScaleToOrtho : MonoBehaviour
 	
 	void OnEnable()
 	{
+		// The scale at enable time is the base. Each camera reset multiplies that base, not
+		// the current scale, so repeated resets do not compound.
+		OrigScale = transform.localScale;
 		if( DBGameGlobal.Exists )
 		{
-			// The scale at enable time is the base. Each camera reset multiplies that base, not
-			// the current scale, so repeated resets do not compound.
-			OrigScale = transform.localScale;
 			GlobalSceneController.OnSceneLoadEvent += OnSceneLoad;
 		}
 	}

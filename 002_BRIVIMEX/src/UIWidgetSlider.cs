@@ -72,9 +72,8 @@ public class UIWidgetSlider : UIWidget
 
 		Align();
 
-		// Messages go out only when the handle actually moved, so dragging past an end that clamps
-		// it sends nothing.
-		if( oldPosition != transform.position )
+		// Moves past a clamped end send nothing; the begin and end of a drag always send.
+		if( oldPosition != transform.position || gesture.Phase != ContinuousGesturePhase.Updated )
 			SendMessages( gesture );
 	}
 
@@ -100,9 +99,8 @@ public class UIWidgetSlider : UIWidget
 		var aMin = xBasedSlider ? minX : minY;
 		var aMax = xBasedSlider ? maxX : maxY;
 		var a = xBasedSlider ? transform.position.x : transform.position.y;
-		// The ratio is inverted: the handle at the smaller coordinate reports 1, at the larger
-		// reports 0.
-		var dozRatio = 1f - ( ( a - aMin ) / ( aMax - aMin ) );
+		// The handle at the smaller coordinate reports 0, at the larger reports 1, as SetValue places it.
+		var dozRatio = ( a - aMin ) / ( aMax - aMin );
 
 
 		var diff = Mathf.Abs( minValue - maxValue );

@@ -45,6 +45,10 @@ public class WorldMap : MonoBehaviour {
 	}
 	
 	void Update () {
+		if (!Init)
+		{
+			Initialize();
+		}
 		MapCamera.transform.position = ConstrainToMoveArea(MapCamera.transform.position);
 		MapCamera.orthographicSize = ConstrainToZoomArea(MapCamera.orthographicSize);
 	}

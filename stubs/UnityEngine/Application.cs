@@ -58,8 +58,10 @@ public sealed partial class Application
         s_Platform ?? (OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
             : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer);
 
-    public static NetworkReachability internetReachability =>
-        NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+    internal static NetworkReachability? s_Reachability;
+
+    public static NetworkReachability internetReachability => s_Reachability ??
+        (NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable);
 
     /// <summary>The language of the user's culture (English for the invariant culture).</summary>
     public static SystemLanguage systemLanguage
@@ -201,6 +203,7 @@ public sealed partial class Application
         s_Builders.Clear();
         s_Pending.Clear();
         s_Platform = null;
+        s_Reachability = null;
         loadedLevel = -1;
         loadedLevelName = "";
     }

@@ -141,4 +141,5 @@ public static partial class Engine
     public static void SetDeviceOrientation(DeviceOrientation orientation) => Input.HostSetDeviceOrientation(orientation);
     public static void SetScreenSize(int width, int height) => Screen.HostSetSize(width, height);
     public static void SetPlatform(RuntimePlatform platform) => Application.s_Platform = platform;
+    public static void SetInternetReachability(NetworkReachability reachability) => Application.s_Reachability = reachability;
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,7 @@ static class Boot
 	{
 		Engine.Reset();
 		Engine.ProjectRoot = Root;
+		DBMobileInterface.HostReset();
 		DropSaveState();
 	}
 
@@ -28,11 +30,8 @@ static class Boot
 		GameSave.CurrentRound = 0;
 	}
 
-	static string FindRoot()
+	static string FindRoot([CallerFilePath] string here = "")
 	{
-		string dir = AppContext.BaseDirectory;
-		while (dir != null && !File.Exists(Path.Combine(dir, "Game.csproj")))
-			dir = Path.GetDirectoryName(dir);
-		return dir;
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
 	}
 }

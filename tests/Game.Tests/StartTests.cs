@@ -19,8 +19,6 @@ public class StartTests
 	{
 		Boot.Fresh();
 		Host.RegisterGame(Boot.Root);
-		DBMobileInterface.TestAnswersPaid = false;
-		DBMobileInterface.AdsShowing = false;
 		EtceteraAndroid.Alerts.Clear();
 	}
 

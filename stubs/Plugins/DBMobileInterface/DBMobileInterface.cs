@@ -20,6 +20,16 @@ public static class DBMobileInterface
     public static string LastMailSubject;
     public static string LastMailBody;
 
+    /// <summary>A new process: no listeners, nothing recorded, unpaid.</summary>
+    public static void HostReset()
+    {
+        OnPurchaseSucceed = OnRestoreSucceed = OnPurchaseFailed = OnRestoreFailed = null;
+        TestAnswersPaid = false;
+        PurchaseRequests = AchievementScreensShown = RatingPrompts = 0;
+        AdsShowing = false;
+        LastMailSubject = LastMailBody = null;
+    }
+
     public static void Purchase()
     {
         PurchaseRequests++;

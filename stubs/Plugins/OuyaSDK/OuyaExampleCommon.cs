@@ -1,15 +1,18 @@
-// Stand-in for the OUYA SDK's OuyaExampleCommon controller helpers: a plain stand-in. No OUYA controller is attached
-// to this machine, so no button is ever down or up and every axis rests at 0.
+// Stand-in for the OUYA SDK's OuyaExampleCommon controller helpers: the controller's buttons are the engine's
+// joystick buttons, in KeyEnum order (BUTTON_O is JoystickButton0 ... BUTTON_DPAD_RIGHT JoystickButton11); the stick
+// rests at 0.
+using UnityEngine;
+
 public static class OuyaExampleCommon
 {
     public static bool GetButtonDown(OuyaSDK.KeyEnum key, OuyaSDK.OuyaPlayer player = OuyaSDK.OuyaPlayer.player01)
     {
-        return false;
+        return key < OuyaSDK.KeyEnum.AXIS_LS_X && Input.GetKeyDown(KeyCode.JoystickButton0 + (int)key);
     }
 
     public static bool GetButtonUp(OuyaSDK.KeyEnum key, OuyaSDK.OuyaPlayer player = OuyaSDK.OuyaPlayer.player01)
     {
-        return false;
+        return key < OuyaSDK.KeyEnum.AXIS_LS_X && Input.GetKeyUp(KeyCode.JoystickButton0 + (int)key);
     }
 
     public static float GetAxis(OuyaSDK.KeyEnum key, OuyaSDK.OuyaPlayer player = OuyaSDK.OuyaPlayer.player01)
