@@ -204,6 +204,10 @@ public class DungeonBoss : DungeonEnemy {
 		SFXDeath.Play();
 	}
 
+	public void ShakeCamera() {
+		ShakeCamera(2);
+	}
+
 	public void ShakeCamera(float Duration = 2, Vector3 Direction = default(Vector3)) {
 		if (Direction == default(Vector3)) {
 			Direction = -Vector3.up;

@@ -182,6 +182,7 @@ public class AdventureTests
 				spot.ActionsOnClick.GoToScene = i == 0 ? "L02" : string.Empty;
 			}
 			Make<ScreenToInventory>("Key", root, 0, 100, 40);
+			Make<Dragger>("Handle", root, 200, 0, 40).glint = true;
 			root.gameObject.SetActive(true);
 		});
 		float before = GameSave.PlayerTime;
@@ -195,7 +196,7 @@ public class AdventureTests
 		Assert.Same(music, GlobalAudioListener.musicObject.clip);
 		Assert.True(GlobalAudioListener.musicObject.isPlaying);
 		Assert.Equal("Door0", Assert.Single(DBGameGlobal.navigationSpots).name);
-		Assert.Equal(2, DBGameGlobal.glintSpots.Count);
+		Assert.Equal(3, DBGameGlobal.glintSpots.Count);
 		Assert.True(DBGameGlobal.BackButton.collider.enabled);
 		Assert.Equal("Map", DBGameGlobal.BackButton.ActionsOnClick.GoToScene);
 		Assert.Equal("L01", GameSave.GetCurrentParentScene());
@@ -344,6 +345,7 @@ public class AdventureTests
 		HiddenObjectGame hog = root.gameObject.AddComponent<HiddenObjectGame>();
 		HiddenObjects key = Hidden(root, "Key", 0);
 		ScreenToInventory lamp = Make<ScreenToInventory>("Lamp", root, 600, 0, 400);
+		lamp.Inventory = I.Valve;
 		TextHint(root, T.HINT_03_small_key);
 		DBGameGlobal.HintSettings.DefaultHintString.Add(T.HINT_GLOBAL_01_get_net);
 		HintNav nav = Make<HintNav>("HintNav", root, -400, 300);
@@ -353,6 +355,9 @@ public class AdventureTests
 		nav.HintIsReady = Go("Ready", nav.transform);
 		nav.HiddenObjectHintParticle = Go("HOHint");
 		nav.TraversalHintParticle = Go("PathHint");
+		Make<HotSpot>("Exit", root, 1600, 0, 2000).ActionsOnClick.GoToScene = "Hall";
+		LevelOf(root).HintSystem.InventoryHints.Add(new InventoryHint { ConditionalItem = I.Small_key, String = T.HINT_02_battery_use_here, Deplete = false });
+		InventoryController bar = Bar();
 		Start(root);
 
 		nav.Begin();
@@ -372,12 +377,25 @@ public class AdventureTests
 		Assert.True(cam.transform.position.x > 100f);
 		Run(2f);
 		Object.Destroy(lamp.gameObject);
+		bar.AddToInventory(I.Small_key, 1);
+		Engine.Step();
+		nav.Begin();
+		Assert.Equal("A battery would fit here.", Hud());
+		bar.RemoveFromInventory(I.Small_key);
 		Engine.Step();
 		nav.Begin();
 		Assert.Equal("A small key would open this.", Hud());
 		LevelOf(root).HintSystem.SceneHints.Clear();
+		DBGameGlobal.HintSettings.OtherHints.Add(new GlobalHint { Condition = new ConditionHelper(), String = T.HINT_01_net_use_here, Deplete = false });
+		DBGameGlobal.HintSettings.OtherHints[0].RelevantLevels.Add(GlobalSceneController.LoadedParentScene);
+		nav.Begin();
+		Assert.Equal("The net could be used here.", Hud());
+		DBGameGlobal.HintSettings.OtherHints.Clear();
+		Run(5f);
 		nav.Begin();
 		Assert.Equal("I need something to catch the fireflies with.", Hud());
+		Run(0.1f);
+		Assert.NotNull(GameObject.Find("PathHint(Clone)"));
 	}
 
 	// ---- 4. hotspots and actions ----
@@ -755,6 +773,8 @@ public class AdventureTests
 		map.LoadADungeon(7);
 		Run(1f);
 		Assert.Equal(7, GameSave.GetGlobalInt("CurrentQuest"));
+		// What a restart forgets, for the tests that follow: the quest id read once.
+		typeof(QuestLoader).GetField("_CurrentQuestID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
 		Assert.NotNull(GameObject.Find("QuestScene"));
 		ui.GoToMainMenu();
 		Run(1f);

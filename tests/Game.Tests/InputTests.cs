@@ -657,6 +657,7 @@ public class InputTests
 		spin.autoStart = glow.autoStart = false;
 		spin.rotationsAngle = new Vector3(0f, 0f, 0.25f);
 		spin.numberOfRotations = glow.numberOfIterations = 1;
+		spin.Persist = true;
 		lamp.SetActive(true);
 		GameObject pad = Box("Pad", Vector3.zero);
 		pad.collider.isTrigger = true;
@@ -678,6 +679,43 @@ public class InputTests
 		Engine.Run(1.2f);
 		Assert.Equal(Color.red, lamp.renderer.material.color);
 		Assert.Equal(90f, lamp.transform.eulerAngles.z, 1);
+		Object.Destroy(lamp);
+		Engine.Step();
+		GameObject turned = new GameObject("Lamp");
+		turned.SetActive(false);
+		WidgetRotator saved = turned.AddComponent<WidgetRotator>();
+		saved.rotationsAngle = spin.rotationsAngle;
+		saved.Persist = true;
+		saved.autoStart = false;
+		turned.SetActive(true);
+		Assert.Equal(90f, turned.transform.eulerAngles.z, 1);
+
+		// Started on their own: a switch, a texture scroll and a traveller.
+		GameObject sign = new GameObject("Sign");
+		sign.SetActive(false);
+		Mat(sign);
+		WidgetSwitch flip = sign.AddComponent<WidgetSwitch>();
+		flip.switchType = WidgetSwitch.WidgetSwitchType.Toggle;
+		flip.localPosition.active = true;
+		flip.localPosition.vector = new Vector3(0f, 3f, 0f);
+		WidgetTextureMove scroll = sign.AddComponent<WidgetTextureMove>();
+		scroll.movementVector = new Vector2(0.5f, 0f);
+		scroll.numberOfMovements = 1;
+		GameObject bird = new GameObject("Bird");
+		bird.SetActive(false);
+		WidgetTraveler fly = bird.AddComponent<WidgetTraveler>();
+		fly.pointsOfTravel = new[] { Box("P0", Vector3.zero).transform, Box("P1", Vector3.right).transform, Box("P2", Vector3.one).transform };
+		fly.numberOfMovements = 1;
+		fly.loopType = GoLoopType.RestartFromBeginning;
+		sign.SetActive(true);
+		bird.SetActive(true);
+		Engine.Run(1.2f);
+		Near(new Vector3(0f, 3f, 0f), sign.transform.localPosition);
+		Assert.Equal(0.5f, sign.renderer.material.mainTextureOffset.x, 2);
+		Near(Vector3.one, bird.transform.position);
+		flip.Begin();
+		Engine.Run(1.2f);
+		Near(Vector3.zero, sign.transform.localPosition);
 	}
 
 	[Fact]
@@ -713,6 +751,22 @@ public class InputTests
 		Engine.Run(0.3f);
 		Assert.Equal(90f, go.transform.eulerAngles.z, 1);
 		Assert.Equal(new object[] { "act" }, probe.Args);
+
+		GameObject group = new GameObject("Group"), other = new GameObject("Sign2");
+		Mat(other).color = Color.white;
+		go.transform.parent = other.transform.parent = group.transform;
+		GroupFader_Depricated fader = group.AddComponent<GroupFader_Depricated>();
+		fader.Duration = 0.5f;
+		fader.reflectTo = probe;
+		fader.FadeOutCompletionMethod = "Missed";
+		fader.FadeInCompletionMethod = "Hint";
+		fader.FadeOut();
+		Engine.Run(0.6f);
+		Assert.All(group.GetComponentsInChildren<Renderer>(), r => Assert.Equal(0f, r.material.color.a));
+		fader.FadeIn();
+		Engine.Run(0.6f);
+		Assert.All(group.GetComponentsInChildren<Renderer>(), r => Assert.Equal(1f, r.material.color.a));
+		Assert.Equal(new object[] { "act", "miss", "hint" }, probe.Args);
 	}
 
 	static T Lit<T>(string name) where T : Component
@@ -729,9 +783,11 @@ public class InputTests
 	public void AmbientEffectsAndThePointerRunOverFrames()
 	{
 		Scene();
-		GameObject glow = Lit<MeshRenderer>("Glow").gameObject;
+		GameObject glow = new GameObject("Glow");
+		Mat(glow).color = Color.white;
 		FadeOutIn pulse = new FadeOutIn(glow, 0.5f, 0.5f, 0.2f);
 		MorphingObject ghost = Lit<MorphingObject>("Ghost");
+		MorphingSequenceObject rune = Lit<MorphingSequenceObject>("Rune");
 		RandomFlicker candle = Lit<RandomFlicker>("Candle");
 		candle.m_ActiveOnStart = true;
 		Lightning bolt = Lit<Lightning>("Bolt");
@@ -741,7 +797,18 @@ public class InputTests
 		sway.m_ActiveOnStart = true;
 		sway.minRotation = 10f;
 		sway.maxRotation = 20f;
-		float low = 1f, high = 0f, swing = 0f;
+		GameObject poster = new GameObject("Poster");
+		poster.SetActive(false);
+		poster.AddComponent<tk2dSprite>().Collection = poster.AddComponent<tk2dSpriteCollectionData>();
+		RandomSpriteSwitcher switcher = poster.AddComponent<RandomSpriteSwitcher>();
+		switcher.MinTimeUntilSwitch = 0.2f;
+		switcher.MaxTimeUntilSwitch = 0.4f;
+		switcher.AvailableSprites.Add(new ManagedSpriteEntry { Collection = poster.GetComponent<tk2dSpriteCollectionData>(), SpriteID = 3 });
+		poster.SetActive(true);
+		WidgetPunch bell = new GameObject("Bell").AddComponent<WidgetPunch>();
+		bell.punchFactor = 10f;
+		List<int> shown = new List<int>();
+		float low = 1f, high = 0f, swing = 0f, ring = 0f;
 		for (int i = 0; i < 120; i++)
 		{
 			Engine.Step();
@@ -750,12 +817,19 @@ public class InputTests
 			high = Mathf.Max(high, bolt.renderer.material.color.a);
 			float z = sway.transform.eulerAngles.z;
 			swing = Mathf.Max(swing, Mathf.Min(z, 360f - z));
+			shown.Add(poster.GetComponent<tk2dSprite>().spriteId);
+			ring = Mathf.Max(ring, bell.transform.eulerAngles.magnitude);
 		}
 		Assert.Equal(0.2f, low, 1);
 		Assert.Equal(0f, ghost.renderer.material.color.a, 2);
+		Assert.Equal(0f, rune.renderer.material.color.a, 2);
 		Assert.NotEqual(Color.white, candle.renderer.material.color);
 		Assert.Equal(1f, high, 1);
 		Assert.InRange(swing, 1f, 20f);
+		Assert.True(ring > 1f);
+		Near(Vector3.zero, bell.transform.eulerAngles);
+		Assert.Contains(3, shown);
+		Assert.Contains(0, shown.GetRange(shown.IndexOf(3), shown.Count - shown.IndexOf(3)));
 
 		VignettePointer pointer = Lit<VignettePointer>("Pointer");
 		tk2dSlicedSprite art = pointer.gameObject.AddComponent<tk2dSlicedSprite>();
