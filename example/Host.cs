@@ -32,7 +32,7 @@ public static class Host
 		Engine.RegisterScene(StartLevel, () => Text("LevelTitle", "The hall", null, new Vector3(0, 100, 0)));
 	}
 
-	static GameObject BuildDBGlobal()
+	public static GameObject BuildDBGlobal()
 	{
 		GameObject go = new GameObject("DBGlobal");
 		go.SetActive(false);

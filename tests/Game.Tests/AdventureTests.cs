@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -14,12 +13,6 @@ public class AdventureTests
 	public AdventureTests()
 	{
 		Boot.Fresh();
-		// Dead objects of earlier tests stay subscribed to static events: drop them.
-		foreach (Type t in new[] { typeof(FGSystem), typeof(CurrentGameData), typeof(Level) })
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name == "_instance" && t == typeof(CurrentGameData))
-					f.SetValue(null, null);
-		DBGameGlobal.Dictionary.Clear();
 		GameSave.AddPlayer("Ann", true);
 	}
 
@@ -27,23 +20,10 @@ public class AdventureTests
 
 	static GameObject BuildDBGlobal(bool managed)
 	{
-		GameObject go = new GameObject("DBGlobal");
-		go.SetActive(false);
-		DBGlobal global = go.AddComponent<DBGlobal>();
-		global.PlatformCSV = Resources.Load("PlatformCSV", typeof(TextAsset)) as TextAsset;
+		GameObject go = Host.BuildDBGlobal();
+		DBGlobal global = go.GetComponent<DBGlobal>();
 		global._GlobalGameScene = "_Global";
 		global._Settings.UseManaged = managed;
-		global._Settings.NonManagedScenes.Add("Main_Menu");
-		global._globalSceneController = go.AddComponent<GlobalSceneController>();
-		GlobalAudioListener audio = global._globalAudioListener = go.AddComponent<GlobalAudioListener>();
-		audio.m_musicObject = go.AddComponent<AudioSource>();
-		audio.m_sfxObject = new[] { go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>() };
-		audio.m_enviromentObject = new[] { go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>() };
-		go.AddComponent<Jukebox>();
-		FGSystem fg = global._fgSystem = go.AddComponent<FGSystem>();
-		fg.rayCaster = go.AddComponent<ScreenRaycaster>();
-		fg.tapRecognizer = go.GetComponent<TapRecognizer>();
-		fg.dragRecognizer = go.GetComponent<DragRecognizer>();
 		return go;
 	}
 
@@ -773,8 +753,6 @@ public class AdventureTests
 		map.LoadADungeon(7);
 		Run(1f);
 		Assert.Equal(7, GameSave.GetGlobalInt("CurrentQuest"));
-		// What a restart forgets, for the tests that follow: the quest id read once.
-		typeof(QuestLoader).GetField("_CurrentQuestID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
 		Assert.NotNull(GameObject.Find("QuestScene"));
 		ui.GoToMainMenu();
 		Run(1f);

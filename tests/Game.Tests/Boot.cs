@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -17,6 +18,18 @@ static class Boot
 		Engine.ProjectRoot = Root;
 		DBMobileInterface.HostReset();
 		DropSaveState();
+		// A new process: no listeners on the game's static events, no cached singletons.
+		foreach (Type t in new[] { typeof(FGSystem), typeof(CurrentGameData), typeof(Level), typeof(DBGlobal) })
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (typeof(Delegate).IsAssignableFrom(f.FieldType) || (t == typeof(CurrentGameData) && f.Name == "_instance"))
+					f.SetValue(null, null);
+			}
+		}
+		typeof(FGSystem).GetField("_enableCount", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+		typeof(QuestLoader).GetField("_CurrentQuestID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
+		DBGameGlobal.Dictionary.Clear();
 	}
 
 	/// <summary>What a restart forgets: the in-memory player list and scope, a quit begun.</summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using static InputHost;
 using Xunit;
@@ -24,32 +23,8 @@ static class InputHost
 {
 	public static FGSystem Gestures()
 	{
-		// Static listeners and the enable flag outlive Engine.Reset; a fresh start has none.
-		foreach (FieldInfo f in typeof(FGSystem).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			f.SetValue(null, f.FieldType == typeof(int) ? (object)0 : null);
-		DBGameGlobal.Dictionary.Clear();
-		CurrentGameData.instance.SetCurrentMiniGame(null);
-		GameObject go = new GameObject("DBGlobal");
-		go.SetActive(false);
-		DBGlobal global = go.AddComponent<DBGlobal>();
-		global.PlatformCSV = Resources.Load("PlatformCSV", typeof(TextAsset)) as TextAsset;
-		global._Settings.UseManaged = false;
-		FGSystem fg = global._fgSystem = go.AddComponent<FGSystem>();
-		fg.rayCaster = go.AddComponent<ScreenRaycaster>();
-		fg.tapRecognizer = go.GetComponent<TapRecognizer>();
-		fg.doubleTapRecognizer = go.AddComponent<TapRecognizer>();
-		fg.doubleTapRecognizer.RequiredTaps = 2;
-		fg.dragRecognizer = go.GetComponent<DragRecognizer>();
-		fg.pinchRecognizer = go.GetComponent<PinchRecognizer>();
-		fg.swipeRecognizer = go.GetComponent<SwipeRecognizer>();
-		fg.longPressRecognizer = go.GetComponent<LongPressRecognizer>();
-		fg.twistRecognizer = go.GetComponent<TwistRecognizer>();
-		fg.fingerDownDetector = go.AddComponent<FingerDownDetector>();
-		fg.fingerUpDetector = go.AddComponent<FingerUpDetector>();
-		GlobalAudioListener audio = global._globalAudioListener = go.AddComponent<GlobalAudioListener>();
-		audio.m_musicObject = go.AddComponent<AudioSource>();
-		audio.m_sfxObject = new[] { go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>(), go.AddComponent<AudioSource>() };
-		audio.m_enviromentObject = new[] { go.AddComponent<AudioSource>() };
+		GameObject go = Host.BuildDBGlobal();
+		go.GetComponent<DBGlobal>()._Settings.UseManaged = false;
 		Engine.RegisterPrefab("Prefabs/DBGlobal", go);
 		return FGSystem.instance;
 	}
