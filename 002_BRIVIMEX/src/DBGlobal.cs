@@ -428,6 +428,10 @@ public class DBGlobal : MonoBehaviour
         {
             instance.GetComponent<OuyaPurchase>().RestorePurchase();
         }
+        else
+        {
+            DBMobileInterface.Restore();
+        }
     }
 
     /// <summary>

@@ -296,9 +296,12 @@ public class ShellTests : System.IDisposable
 		Assert.Equal(requests + 1, DBMobileInterface.PurchaseRequests);
 		Assert.True(EtceteraAndroid.Alerts.Count > alerts);
 		Assert.Equal("Error", EtceteraAndroid.LastAlert.title);
+		alerts = EtceteraAndroid.Alerts.Count;
 		handler.RestoreGame();
 		bfg.ActivatePreviousPurchase();
 		Assert.Equal(requests + 1, DBMobileInterface.PurchaseRequests);
+		Assert.Equal(2, DBMobileInterface.RestoreRequests);
+		Assert.True(EtceteraAndroid.Alerts.Count > alerts);
 		bfg.PurchaseGame();
 		Assert.Equal(requests + 2, DBMobileInterface.PurchaseRequests);
 

@@ -1,6 +1,6 @@
 // Stand-in for the mobile services bridge DBMobileInterface (store billing, ads, achievements screen, rating prompt, e-mail):
-// a plain stand-in. There is no store here: a purchase answers unpaid by raising OnPurchaseFailed.
-// TestAnswersPaid is for tests only: a test's own call sets it to make the next purchase answer paid (OnPurchaseSucceed).
+// a plain stand-in. There is no store here: a purchase or restore answers unpaid by raising OnPurchaseFailed or OnRestoreFailed.
+// TestAnswersPaid is for tests only: a test's own call sets it to make the next purchase or restore answer paid.
 using UnityEngine;
 
 public static class DBMobileInterface
@@ -14,6 +14,7 @@ public static class DBMobileInterface
     public static bool TestAnswersPaid = false;
 
     public static int PurchaseRequests = 0;
+    public static int RestoreRequests = 0;
     public static bool AdsShowing = false;
     public static int AchievementScreensShown = 0;
     public static int RatingPrompts = 0;
@@ -25,7 +26,7 @@ public static class DBMobileInterface
     {
         OnPurchaseSucceed = OnRestoreSucceed = OnPurchaseFailed = OnRestoreFailed = null;
         TestAnswersPaid = false;
-        PurchaseRequests = AchievementScreensShown = RatingPrompts = 0;
+        PurchaseRequests = RestoreRequests = AchievementScreensShown = RatingPrompts = 0;
         AdsShowing = false;
         LastMailSubject = LastMailBody = null;
     }
@@ -37,6 +38,17 @@ public static class DBMobileInterface
         TestAnswersPaid = false;
         Debug.Log("DBMobileInterface: purchase requested; answered " + (paid ? "paid" : "unpaid (no store)"));
         System.Action answer = paid ? OnPurchaseSucceed : OnPurchaseFailed;
+        if(answer != null)
+            answer();
+    }
+
+    public static void Restore()
+    {
+        RestoreRequests++;
+        bool paid = TestAnswersPaid;
+        TestAnswersPaid = false;
+        Debug.Log("DBMobileInterface: restore requested; answered " + (paid ? "paid" : "unpaid (no store)"));
+        System.Action answer = paid ? OnRestoreSucceed : OnRestoreFailed;
         if(answer != null)
             answer();
     }
