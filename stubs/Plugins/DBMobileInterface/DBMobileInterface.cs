@@ -34,21 +34,21 @@ public static class DBMobileInterface
     public static void Purchase()
     {
         PurchaseRequests++;
-        bool paid = TestAnswersPaid;
-        TestAnswersPaid = false;
-        Debug.Log("DBMobileInterface: purchase requested; answered " + (paid ? "paid" : "unpaid (no store)"));
-        System.Action answer = paid ? OnPurchaseSucceed : OnPurchaseFailed;
-        if(answer != null)
-            answer();
+        Answer("purchase", OnPurchaseSucceed, OnPurchaseFailed);
     }
 
     public static void Restore()
     {
         RestoreRequests++;
+        Answer("restore", OnRestoreSucceed, OnRestoreFailed);
+    }
+
+    static void Answer(string request, System.Action succeed, System.Action fail)
+    {
         bool paid = TestAnswersPaid;
         TestAnswersPaid = false;
-        Debug.Log("DBMobileInterface: restore requested; answered " + (paid ? "paid" : "unpaid (no store)"));
-        System.Action answer = paid ? OnRestoreSucceed : OnRestoreFailed;
+        Debug.Log("DBMobileInterface: " + request + " requested; answered " + (paid ? "paid" : "unpaid (no store)"));
+        System.Action answer = paid ? succeed : fail;
         if(answer != null)
             answer();
     }
