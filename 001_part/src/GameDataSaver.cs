@@ -618,7 +618,7 @@ public class GameDataSaver: MonoBehaviour
             return GameSave.GetFloat(k, 0f);
         else if(t == typeof(int))
             return GameSave.GetInt(k, 0);
-        else if(t == typeof(System.Enum))
+        else if(t.IsEnum)
             return System.Enum.Parse(t, GameSave.GetString(k, string.Empty));
         else if(t == typeof(bool))
             return ReadBool(k);

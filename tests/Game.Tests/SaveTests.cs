@@ -5,6 +5,7 @@ public class SaveSample : MonoBehaviour
 {
 	public int Score;
 	public string Title = string.Empty;
+	public GameMode Mode;
 }
 
 public class SaveTests
@@ -66,17 +67,21 @@ public class SaveTests
 		list.name = "SaveSample";
 		list.componentIndex = index;
 		list.AddField("Score");
+		list.AddField("Mode");
 		saver.members = new[] { list };
 		saver.saveTier = SaveGameMaster.SAVE_TIER.SAVEGAME;
 
 		sample.Score = 42;
 		sample.Title = "kept";
+		sample.Mode = GameMode.Hard;
 		saver.Save("slot", 1, "7");
 		sample.Score = 3;
 		sample.Title = "changed";
+		sample.Mode = GameMode.Timed;
 		saver.Load("slot", 1, "7");
 
 		Assert.Equal(42, sample.Score);
+		Assert.Equal(GameMode.Hard, sample.Mode);
 		Assert.Equal("changed", sample.Title);
 	}
 }
