@@ -57,7 +57,7 @@ public class GameModes : MonoBehaviour {
             }
 
             // CHECK IF CHEATS ARE ON
-            if (GameSave.GetInt("cheats_on", 0) == 1 && changeTimeButtons != null) {
+            if (DBGlobal.CheatMode && changeTimeButtons != null) {
                 changeTimeButtons.Show(true, true);
             }
 

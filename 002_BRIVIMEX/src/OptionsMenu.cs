@@ -139,8 +139,8 @@ public class OptionsMenu : MonoBehaviour
     {
         // MaxMusicVolume is kept equal to the slider, so other code fading music knows the
         // player's limit.
-        GlobalAudioListener.ChangeVolume(MusicVolumeReader.Value, AudioChannels.Music);
         GlobalAudioListener.MaxMusicVolume = MusicVolumeReader.Value;
+        GlobalAudioListener.ChangeVolume(1, AudioChannels.Music);
         PlayerPrefs.SetFloat(MusicVolumeName, MusicVolumeReader.Value);
     }
 
@@ -148,15 +148,15 @@ public class OptionsMenu : MonoBehaviour
     {
         // Unchecked means volume 0. The slider value is kept, so re-checking restores it.
         GlobalAudioListener.MaxMusicVolume = obj.IsOn ? MusicVolumeReader.Value : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? MusicVolumeReader.Value : 0, AudioChannels.Music);
+        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.Music);
         PlayerPrefs.SetInt("MusicVolumeCheckbox", MusicVolumeCheckbox.IsOn ? 1 : 0);
     }
 
     public void AdjustSFXVolume(tk2dUIScrollbar obj)
     {
         // The SFX slider also drives the transition and movie channels.
-        GlobalAudioListener.ChangeVolume(SoundVolumeReader.Value, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
         GlobalAudioListener.MaxSFXVolume = SoundVolumeReader.Value;
+        GlobalAudioListener.ChangeVolume(1, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
         // When combined, the SFX slider also sets environment volume. AdjustEnviroVolume then
         // reads SoundVolumeReader, not the obj passed in.
         if (SFXAndEnviroCombined)
@@ -167,7 +167,7 @@ public class OptionsMenu : MonoBehaviour
     public void AdjustSFXCheckbox(tk2dUIToggleButton obj)
     {
         GlobalAudioListener.MaxSFXVolume = obj.IsOn ? SoundVolumeReader.Value : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? SoundVolumeReader.Value : 0, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
+        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
         if (SFXAndEnviroCombined)
             AdjustEnviroCheckbox(obj);
         PlayerPrefs.SetInt("FXVolumeCheckbox", obj.IsOn ? 1 : 0);
@@ -178,15 +178,15 @@ public class OptionsMenu : MonoBehaviour
         // With SFXAndEnviroCombined the environment channels follow the SFX slider, and
         // EnvironmentReader may be left unassigned.
         var obj2 = SFXAndEnviroCombined ? SoundVolumeReader : EnvironmentReader;
-        GlobalAudioListener.ChangeVolume(obj2.Value, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
         GlobalAudioListener.MaxEnviroVolume = obj2.Value;
+        GlobalAudioListener.ChangeVolume(1, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
         PlayerPrefs.SetFloat(EnviroVolumeName, obj2.Value);
     }
 
     public void AdjustEnviroCheckbox(tk2dUIToggleButton obj)
     {
         GlobalAudioListener.MaxEnviroVolume = obj.IsOn ? (SFXAndEnviroCombined ? SoundVolumeReader.Value : EnvironmentReader.Value) : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? (SFXAndEnviroCombined ? SoundVolumeReader.Value : EnvironmentReader.Value) : 0, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
+        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
         PlayerPrefs.SetInt("EnviroVolumeCheckbox", obj.IsOn ? 1 : 0);
     }
 

@@ -101,14 +101,15 @@ public class ShellTests : System.IDisposable
 		Assert.True(audio.m_musicObject.volume > 0f);
 		Assert.Equal(0f, audio.m_sfxObject[2].volume + audio.m_enviromentObject[1].volume);
 
-		float before = audio.m_musicObject.volume;
+		menu.MusicVolumeReader.Value = 0.7f;
 		menu.MusicVolumeReader.Value = 0.2f;
 		Assert.Equal(0.2f, PlayerPrefs.GetFloat("MusicVolume"));
-		Assert.True(audio.m_musicObject.volume < before);
+		Assert.Equal(0.2f, audio.m_musicObject.volume, 3);
 
 		menu.SoundVolumeCheckbox.uiItem.SimulateClick();
 		Assert.Equal(1, PlayerPrefs.GetInt("FXVolumeCheckbox"));
-		Assert.True(audio.m_sfxObject[2].volume > 0f && audio.m_enviromentObject[1].volume > 0f);
+		Assert.Equal(0.6f, audio.m_sfxObject[0].volume, 3);
+		Assert.Equal(0.6f, audio.m_enviromentObject[1].volume, 3);
 		menu.SoundVolumeReader.Value = 0.3f;
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("FXVolume"));
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("EnviroVolume"));
@@ -348,6 +349,7 @@ public class ShellTests : System.IDisposable
 		modes.TimeModeFail = Panel("Fail");
 		modes.Photos = Panel("Photos", true);
 		modes.Hint = Panel("Hint", true);
+		modes.changeTimeButtons = Panel("TimeButtons");
 		go.SetActive(true);
 		Engine.Step();
 		return modes;
@@ -356,11 +358,13 @@ public class ShellTests : System.IDisposable
 	[Fact]
 	public void TimedModeCountsDownTakesTimeChangesAndFailsAtZeroHardModeHidesHelp()
 	{
+		Global();
+		Add<OptionsMenu>("Options").ToggleCheats();
 		GameModes hard = Modes(GameMode.Hard);
 		Assert.False(hard.Photos.visible || hard.Hint.visible || hard.Timer.GetComponent<ShowHide>().visible);
 		GameModes modes = Modes(GameMode.Timed);
 		Assert.Equal("2:05", modes.Timer.text);
-		Assert.True(modes.Photos.visible);
+		Assert.True(modes.Photos.visible && modes.changeTimeButtons.visible && !hard.changeTimeButtons.visible);
 
 		modes.addTime();
 		Engine.Step();
