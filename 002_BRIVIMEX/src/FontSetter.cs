@@ -13,6 +13,11 @@ public class FontSetter : MonoBehaviour
 	static int minimumScreenThreshold = 600;
 	static int maximumScreenThreshold = 1600;
 
+	void Start()
+	{
+		SetFonts();
+	}
+
 	public static void SetFonts()
 	{
 	Debug.Log ("SETTING THE FONTS");

@@ -642,19 +642,22 @@ public class ShellTests : System.IDisposable
 	}
 
 	[Fact]
-	public void FontSetterSwapsToTheFontForTheScreenWidth()
+	public void FontSetterInASceneSwapsToTheFontForTheScreenWidth()
 	{
 		GameObject hd = Inactive("TestFont_hddata");
 		hd.AddComponent<tk2dFontData>();
 		Engine.RegisterPrefab("Fonts/TestFont/TestFont_hddata", hd);
-		tk2dTextMesh text = Add<tk2dTextMesh>("Label");
-		text.font = Add<tk2dFontData>("TestFontdata");
-		text.scale = Vector3.one;
-
-		FontSetter.SetFonts();
-		Assert.Equal("TestFontdata", text.font.name);
+		tk2dTextMesh text = null;
+		Engine.RegisterScene("Fonts", () =>
+		{
+			Add<FontSetter>("FontSetter");
+			text = Add<tk2dTextMesh>("Label");
+			text.font = Add<tk2dFontData>("TestFontdata");
+			text.scale = Vector3.one;
+		});
 		Engine.SetScreenSize(2048, 1536);
-		FontSetter.SetFonts();
+		Application.LoadLevel("Fonts");
+		Engine.Step();
 		Assert.Equal("TestFont_hddata", text.font.name);
 		Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), text.scale);
 	}
