@@ -115,6 +115,7 @@ public static class Host
 		Button("Confirm", "OK", players.transform, new Vector3(-100, -200, 0), entry, "Confirm");
 		Button("Remove", "Remove", players.transform, new Vector3(100, -200, 0), entry, "Remove");
 		Button("Close", "Close", players.transform, new Vector3(300, -200, 0), entry, "Hide");
+		Button("Players", "Players", root.transform, new Vector3(0, -350, 0), entry, "Show");
 		menu.PlayerEntryObject = entry;
 
 		GameObject modes = new GameObject("ModePanel");
@@ -205,6 +206,8 @@ public static class Host
 				camera = c;
 		}
 		Vector3 point = camera.WorldToScreenPoint(go.transform.position);
+		if (point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+			return false;
 		Engine.SetMousePosition(point);
 		Engine.SetMouseButton(0, true);
 		Engine.Step();

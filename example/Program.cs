@@ -28,7 +28,7 @@ public static class Program
 			{
 				case "tap":
 					if (!Host.Tap(arg))
-						Console.WriteLine("no object named " + arg);
+						Console.WriteLine("no object on screen named " + arg);
 					break;
 				case "type":
 					Host.Type(arg);

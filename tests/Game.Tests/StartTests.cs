@@ -111,6 +111,7 @@ public class StartTests
 		Engine.PlayerPrefsFile = System.IO.Path.GetTempFileName();
 		OpenMenu();
 		Host.Type("Ann");
+		Host.Tap("Players");
 		Host.Tap("NewPlayer");
 		Host.Type("Bob");
 		Assert.Equal("Bob", GameSave.PlayerName);
@@ -124,9 +125,9 @@ public class StartTests
 		OpenMenu();
 		Assert.Contains("Welcome back, Bob", Host.ScreenTexts());
 		Assert.False(Panel("PlayerPanel").visible);
+		Assert.False(Host.Tap("NewPlayer"));
 
-		GameObject.Find("PlayerPanel").GetComponent<PlayerEntryController>().Show();
-		Host.Wait(0.5f);
+		Host.Tap("Players");
 		Host.Tap("Player1");
 		Assert.Equal("Ann", GameSave.PlayerName);
 		Host.Tap("Remove");
