@@ -377,9 +377,9 @@ public class DBController_Store : DBControllerHandler {
 		}
 		CurrentButton = 0;
 		GenerateButtons();
-		// Changing the filter may complete a tutorial step asking for this filter; this call also
-		// fires the tutorial's fail action when it does not match.
-		TutorialHandle.VerifyAndStep(DBStepName.ChangeFilterTo,Filter,true);
+		// Choosing a kind may complete a tutorial step asking for it, or fires the tutorial's fail
+		// action when it does not match. All is not checked: VerifyAndStep reads -1 as any value.
+		if(Filter >= 0) TutorialHandle.VerifyAndStep(DBStepName.ChangeFilterTo,Filter,true);
 		TutorialHandle.SetVignette(this);
 	}
 	

@@ -437,14 +437,13 @@ public class DungeonDataTests
 		ShowHide filterDialog = Obj("FilterDialog").AddComponent<ShowHide>();
 		DBController_TutorialElement buy = new DBController_TutorialElement { StepName = DBStepName.SelectBuyItem, Argument = 1, StepShowHide = buyDialog, OverrideItem = true };
 		buy.Settings = new DBController_TutorialItemOverride { ForceType = Inventory.InventoryType.Weapon, ForceBaseName = "Broadsword", ForceName = "Tutorial Broadsword" };
-		Tutorial = MakeTutorial(true, buy, new DBController_TutorialElement { StepName = DBStepName.ChangeFilterTo, Argument = 0, StepShowHide = filterDialog });
+		Tutorial = MakeTutorial(true, buy, new DBController_TutorialElement { StepName = DBStepName.ChangeFilterTo, Argument = 1, StepShowHide = filterDialog });
 		ShowHide failed = Obj("Failed").AddComponent<ShowHide>();
 		Tutorial.OnFail.ShowObjects = new[] { failed };
 		DBController_Store s = Store();
 		Tutorial.StoreScreen = s;
 		Engine.Step();
-		Assert.True(Tutorial.InitialQuestion.visible);
-		failed.Hide();
+		Assert.True(Tutorial.InitialQuestion.visible && !failed.visible);
 		Tutorial.StartTutorial();
 		Engine.Step();
 		Assert.True(GameSave.GetGlobalBool("TutorialCompleted", false) && GameSave.GetGlobalBool("InGameTutorial", false));
@@ -461,7 +460,11 @@ public class DungeonDataTests
 		Assert.Equal(s.ConfirmationScreen.ButtonsToPress[0].transform.position, Tutorial.Pointer.transform.position);
 		Press(OuyaSDK.KeyEnum.BUTTON_A);
 		Assert.Equal(new object[] { 1, 40, false, true }, new object[] { Tutorial.TutorialStep, MainCharacter.CurrentGold, buyDialog.visible, filterDialog.visible });
-		Assert.Equal(s.FilterButtons[1].transform.position, Tutorial.Pointer.transform.position);
+		Assert.Equal(s.FilterButtons[2].transform.position, Tutorial.Pointer.transform.position);
+		Axis("Horizontal", 1);
+		Axis("Horizontal", -1);
+		Assert.True(Tutorial.TutorialOn && s.Filter == -1);
+		Axis("Horizontal", 1);
 		Axis("Horizontal", 1);
 		Assert.False(Tutorial.TutorialOn);
 	}
