@@ -21,8 +21,7 @@ public class DungeonTrigger : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        // Exit sends the same message name as enter.
         foreach (GameObject Object in ListenerObjects)
-            Object.SendMessage("DungeonTriggerEnter");
+            Object.SendMessage("DungeonTriggerExit", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -575,13 +575,14 @@ public class DungeonQuestTests
 		Engine.Run(0.1f);
 		hero.transform.position += Vector3.up * 3;
 		Engine.Run(0.1f);
-		Assert.Equal(2, listener.Heard);
+		Assert.Equal(new[] { 1, 1 }, new[] { listener.Heard, listener.Left });
 	}
 
 	class Listener : MonoBehaviour
 	{
-		public int Heard;
+		public int Heard, Left;
 		void DungeonTriggerEnter() { Heard++; }
+		void DungeonTriggerExit() { Left++; }
 	}
 
 	[Fact]
