@@ -119,7 +119,8 @@ public class QuestLoader : MonoBehaviour
     public IEnumerator LoadSceneRoutine(string Scene, bool StartAtEntrance)
     {
         // These are captured before the old terrain is destroyed so HP and Magika carry over
-        // between floors. -1 means there is no character to restore.
+        // between floors. -1 means there is no character to restore; a dead hero's 0 HP is not
+        // restored either.
         var MainCharacterHealth = MainCharacter.instance == null ? -1 : MainCharacter.instance.HP;
         var MainCharacterMagika = MainCharacter.instance == null ? -1 : MainCharacter.instance.Magika;
 
@@ -150,7 +151,7 @@ public class QuestLoader : MonoBehaviour
         DBTerrain.CurrentTerrain.Load();
 
         GlobalAudioListener.FadeIn(1, AudioChannels.Music);
-        if (MainCharacter.instance != null && MainCharacterHealth >= 0) MainCharacter.instance.HP = MainCharacterHealth;
+        if (MainCharacter.instance != null && MainCharacterHealth > 0) MainCharacter.instance.HP = MainCharacterHealth;
         if (MainCharacter.instance != null && MainCharacterMagika >= 0) MainCharacter.instance.Magika = MainCharacterMagika;
         DBGlobal.LoadingScreen.Hide();
         _ChangingScenes = false;

@@ -669,11 +669,12 @@ public class DungeonQuestTests
 		Engine.Step();
 		Assert.True(death.GetComponent<ShowHide>().IsShowing());
 		Assert.False(death.BuyButton.gameObject.activeSelf);
-		death.BackToMap();
+		Press(KeyCode.JoystickButton0 + (int)OuyaSDK.KeyEnum.BUTTON_O, 0.1f);
 		Settle();
 		Assert.Equal(50, MainCharacter.CurrentGold);
 		Assert.Equal(1, QuestLoader.CurrentQuest.CurrentRound);
 		Assert.False(MainCharacter.instance.Dead);
+		Assert.Equal(FormulaController.Health, MainCharacter.instance.HP);
 
 		loader.CurrentFloor = loader.NumberOfFloors;
 		loader.GoDownstairs();
