@@ -46,6 +46,11 @@ public class AllThingsDestroyedMinigame : MiniGame
 		base.Reset();
 	}
 	
+	public override void UpdateMiniGame()
+	{
+		CheckWin();
+	}
+	
 	public void CheckWin()
 	{
 		if (EvaluationNodes.Count > 0)

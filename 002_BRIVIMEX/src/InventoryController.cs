@@ -469,6 +469,7 @@ public class InventoryController : MonoBehaviour
                 CreateParticleSystem(ItemParent.attachedParticle, Slot.transform.position - Vector3.forward * 2, Swatch);
             }
 
+            ItemParent.Count = numberAdded;
             Inventory.Add(ItemParent);
             
             //Trigger OnAdd Event

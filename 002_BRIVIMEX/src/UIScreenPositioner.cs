@@ -113,12 +113,12 @@ public class UIScreenPositioner : MonoBehaviour
 		if(shClone != null)
 		{
 			// An object with ShowHide gets its shown position updated instead of being moved. If
-			// visible, it is re-shown instantly so it jumps to the new spot.
-			shClone.ShowPos = shClone.usesLocalCoords ? targetPosition : transform.InverseTransformPoint(targetPosition);
+			// visible, its show is run to the end at once so it jumps to the new spot.
+			shClone.ShowPos = shClone.usesLocalCoords && transform.parent != null ? transform.parent.InverseTransformPoint(targetPosition) : targetPosition;
 			
 			if( shClone.visible )
 			{
-				shClone.Show( false, false );
+				shClone.RunThreads( 1 );
 			}
 		}
 		else

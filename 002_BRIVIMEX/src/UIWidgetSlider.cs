@@ -82,13 +82,11 @@ public class UIWidgetSlider : UIWidget
 		var nextPosition = transform.position;
 		if( xBasedSlider )
 		{
-			// The value is scaled by the range width, not offset by minValue, so with min 2 and
-			// max 4 a value of 1 lands halfway.
-			nextPosition.x = minX + Mathf.Abs( maxX - minX ) * ( newValue / Mathf.Abs( minValue - maxValue ) );
+			nextPosition.x = minX + Mathf.Abs( maxX - minX ) * ( ( newValue - minValue ) / Mathf.Abs( minValue - maxValue ) );
 		}
 		else
 		{
-			nextPosition.y = minY + Mathf.Abs( maxY - minY ) * ( newValue / Mathf.Abs( minValue - maxValue ) );
+			nextPosition.y = minY + Mathf.Abs( maxY - minY ) * ( ( newValue - minValue ) / Mathf.Abs( minValue - maxValue ) );
 		}
 		transform.position = nextPosition;
 		Align();

@@ -611,8 +611,7 @@ public class AdventureTests
 		shelf.objGUID = "shelf";
 		shelf.Inventory = new[] { new AcceptInventoryData { Item = I.Valve, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() } };
 		Start(root);
-		bar.AddToInventory(I.Small_key, 1);
-		bar.AddToInventory(I.Small_key, 1);
+		bar.AddToInventory(I.Small_key, 2);
 		bar.AddToInventory(I.Valve, 1);
 		Assert.Equal(2, bar.Inventory[0].Count);
 

@@ -490,13 +490,17 @@ public class InputTests
 		UIWidgetSlider slider = handle.AddComponent<UIWidgetSlider>();
 		slider.zeroPosition = Box("Zero", new Vector3(-2f, -3f, 5f), 0.01f).transform;
 		slider.onePosition = Box("One", new Vector3(2f, -3f, 5f), 0.01f).transform;
+		slider.minValue = 10f;
+		slider.maxValue = 20f;
+		slider.defaultValue = 15f;
 		slider.messages.Add(new MethodReflects(probe, "Report"));
 		Engine.Step();
-		Near(new Vector3(2f, -3f, 0f), handle.transform.position);
-
-		Drag(Px(2, -3), Px(0, -2.8f), 8);
 		Near(new Vector3(0f, -3f, 0f), handle.transform.position);
-		Assert.Equal(0.5f, (float)probe.Args[probe.Args.Count - 1], 2);
+		Assert.Equal(15f, (float)probe.Args[0], 2);
+
+		Drag(Px(0, -3), Px(1, -2.8f), 8);
+		Near(new Vector3(1f, -3f, 0f), handle.transform.position);
+		Assert.Equal(17.5f, (float)probe.Args[probe.Args.Count - 1], 2);
 	}
 
 	static ShowHide Panel(InputProbe probe, ShowHideRevealType reveal)
@@ -617,6 +621,23 @@ public class InputTests
 		Engine.Step();
 		Near(new Vector3(4f, 4f, 4f), badge.transform.localScale);
 		Near(new Vector3(1f - 6f * 16f / 9f, -4f, 0f), corner.transform.position);
+
+		// A shown tray moves at once; a hidden drawer under an offset parent shows at its anchor.
+		ShowHide tray = new GameObject("Tray").AddComponent<ShowHide>();
+		tray.visible = true;
+		ShowHide drawer = new GameObject("Drawer").AddComponent<ShowHide>();
+		drawer.transform.parent = new GameObject("Shelf").transform;
+		drawer.transform.parent.position = new Vector3(3f, 1f, 0f);
+		drawer.HidePos = new Vector3(0f, -20f, 0f);
+		Engine.Step();
+		tray.gameObject.AddComponent<UIScreenPositioner>().horizontalAnchor = HorizontalAnchor.Middle;
+		tray.GetComponent<UIScreenPositioner>().verticalAnchor = VerticalAnchor.Bottom;
+		drawer.gameObject.AddComponent<UIScreenPositioner>().horizontalAnchor = HorizontalAnchor.Left;
+		drawer.GetComponent<UIScreenPositioner>().verticalAnchor = VerticalAnchor.Bottom;
+		Engine.Step();
+		drawer.Show(false);
+		Near(new Vector3(1f, -4f, 0f), tray.transform.position);
+		Near(corner.transform.position, drawer.transform.position);
 	}
 
 	[Fact]

@@ -190,25 +190,33 @@ public class MinigameTests
 	}
 
 	[Fact]
-	public void DestroyingOrDisablingEveryNodeWins()
+	public void TappingAwayOrDisablingEveryNodeWins()
 	{
 		AllThingsDestroyedMinigame game = Game<AllThingsDestroyedMinigame>("atd");
 		for (int i = 0; i < 2; i++)
-			game.EvaluationNodes.Add(Box("Rock" + i, new Vector3(i, 0f, 0f)));
+		{
+			// Each rock's tap tells the game, then destroys the rock.
+			HotSpot rock = Piece<HotSpot>("Rock" + i, i * 2 - 1, 0, game.transform);
+			rock.ActionsOnClick.reflectTo = game;
+			rock.ActionsOnClick.methodName = "CheckWin";
+			rock.ActionsOnClick.MinigameOptions.DestroyObject = rock.gameObject;
+			game.EvaluationNodes.Add(rock.gameObject);
+		}
 		game.CheckMethod = AllThingsDestroyedMinigame.AllThingsDestroyedCheckMethod.Inactive;
 		game.gameObject.SetActive(true);
 		game.Begin();
-		Object.Destroy(game.EvaluationNodes[0]);
+		Tap(Px(-1, 0));
 		Engine.Step();
-		game.CheckWin();
 		Assert.False(game.HasWon());
 		game.CheckMethod = AllThingsDestroyedMinigame.AllThingsDestroyedCheckMethod.Destroyed;
 		game.EvaluationNodes[1].SetActive(false);
-		game.CheckWin();
+		Engine.Step();
 		Assert.False(game.HasWon());
-		game.CheckMethod = AllThingsDestroyedMinigame.AllThingsDestroyedCheckMethod.Inactive;
-		game.CheckWin();
+		game.EvaluationNodes[1].SetActive(true);
+		Tap(Px(1, 0));
+		Engine.Step();
 		Assert.True(game.HasWon());
+		Assert.Contains("won", probe.Args);
 	}
 
 	[Fact]
