@@ -554,12 +554,15 @@ public class GameDataSaver: MonoBehaviour
     
     protected static void WriteArrayType(string k, object value)
     {        
+        // The key is cleared first, so an array that is now null or empty does not keep the values
+        // of an earlier save.
+        GameSave.SetString(k, string.Empty);
         if(value is float[])
             WriteFloatArray(k, (float[])value);
+        else if(value is System.Array && value.GetType().GetElementType().IsEnum)
+            WriteEnumArray(k, (System.Array)value); // before int[], which an int-based enum array also passes
         else if(value is int[])
             WriteIntArray(k, (int[])value);
-        else if(value is System.Enum[])
-            WriteEnumArray(k, (System.Enum[])value);
         else if(value is bool[])
             WriteBoolArray(k, (bool[])value);
         else if(value is string[])
@@ -632,7 +635,7 @@ public class GameDataSaver: MonoBehaviour
             return ReadVector3(k);
         else if(t == typeof(Quaternion))
             return ReadQuaternion(k);
-        else if(t == typeof(Component))
+        else if(typeof(Component).IsAssignableFrom(t))
             return ReadEZRef(k);
         else if(t == typeof(Transform))
             return ReadEZRef(k);
@@ -647,12 +650,15 @@ public class GameDataSaver: MonoBehaviour
     // Key, type
     protected object ReadArrayType(string k, System.Type t)
     {
+        // An array saved empty or never saved reads back empty; ReadIntArray gives null for it.
+        if(t != typeof(int[]) && GameSave.GetString(k, string.Empty).Length == 0)
+            return System.Array.CreateInstance(t.GetElementType(), 0);
         if(t == typeof(float[]))
             return ReadFloatArray(k);
         else if(t == typeof(int[]))
             return ReadIntArray(k);
-        else if(t == typeof(System.Enum[]))
-            return ReadEnumArray(t, k);
+        else if(t.GetElementType().IsEnum)
+            return ReadEnumArray(t.GetElementType(), k);
         else if(t == typeof(bool[]))
             return ReadBoolArray(k);
         else if(t == typeof(string[]))
@@ -719,7 +725,7 @@ public class GameDataSaver: MonoBehaviour
     }
     
     /// <summary>
-    /// A null or empty array writes nothing, so the key keeps whatever was stored before.
+    /// A null or empty array writes nothing here; WriteArrayType clears the key before.
     /// </summary>
     protected static void WriteFloatArray(string k, float[] a)
     {
@@ -767,21 +773,21 @@ public class GameDataSaver: MonoBehaviour
         GameSave.SetString(k, sb.ToString());
     }
     
-    protected static void WriteEnumArray(string k, System.Enum[] a)
+    protected static void WriteEnumArray(string k, System.Array a)
     {
         StringBuilder sb = new StringBuilder();
         if(a == null)
             return;
         
         if(a.Length > 0)
-            sb.Append(a[0]);
+            sb.Append(a.GetValue(0));
         else
             return;
         
         for(int i = 1; i < a.Length; ++i)
         {
             // Enum values are written by name and joined with '^', for example "Red^Blue".
-            sb.AppendFormat("{0}{1}", strSeparator[0], a[i]);
+            sb.AppendFormat("{0}{1}", strSeparator[0], a.GetValue(i));
         }
         
         GameSave.SetString(k, sb.ToString());
@@ -985,9 +991,7 @@ public class GameDataSaver: MonoBehaviour
     protected static float[] ReadFloatArray(string k)
     {
         string s = GameSave.GetString(k, string.Empty);
-        // A missing key returns the empty string, which splits into one empty element; float.Parse
-        // then throws. float.Parse also uses the current culture, as does the string concatenation
-        // on the write side.
+        // float.Parse uses the current culture, as does the string concatenation on the write side.
         string[] a = s.Split('\t');
         
         float[] v = new float[a.Length];
@@ -1019,16 +1023,16 @@ public class GameDataSaver: MonoBehaviour
         return v;
     }
     
-    protected static System.Enum[] ReadEnumArray(System.Type type, string k)
+    protected static System.Array ReadEnumArray(System.Type type, string k)
     {
         string s = GameSave.GetString(k, string.Empty);
         string[] a = s.Split(strSeparator);
         
-        System.Enum[] v = new System.Enum[a.Length];
+        System.Array v = System.Array.CreateInstance(type, a.Length);
         
         for(int i = 0; i < v.Length; ++i)
         {
-            v[i] = (System.Enum)System.Enum.Parse(type, a[i]);
+            v.SetValue(System.Enum.Parse(type, a[i]), i);
         }
 
         return v;

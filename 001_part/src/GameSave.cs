@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// The GUID identifies a player. Names are not checked for duplicates.
@@ -166,11 +167,12 @@ public class GameSave
     {
         get
         {
-            // A negative value means not loaded yet. After the first read the value is cached and
-            // stored per player, slot and round.
-            if (gameTime < 0f)
+            // A negative value means not loaded yet. The value is stored per player, slot and round,
+            // and cached for the one it was read for.
+            if (gameTime < 0f || gameTimeScope != PlayerGUID)
             {
                 gameTime = GetGlobalFloat("TotalGameTime", 0f);
+                gameTimeScope = PlayerGUID;
             }
             return gameTime;
         }
@@ -178,6 +180,7 @@ public class GameSave
         {
             SetGlobalFloat("TotalGameTime", value);
             gameTime = value;
+            gameTimeScope = PlayerGUID;
         }
     }
     public static bool FreemiumEnabled
@@ -516,6 +519,7 @@ public class GameSave
         SetInt(PlayerGUID + key, val ? 1 : -1);
     }
     private static float gameTime = -1f;
+    private static string gameTimeScope;
 
     public static Vector3 ReadVector3(string objId, Vector3 defaultVector)
     {
@@ -526,11 +530,11 @@ public class GameSave
         {
             return defaultVector;
         }
-        return new Vector3(float.Parse(vector[0]), float.Parse(vector[1]), float.Parse(vector[2]));
+        return new Vector3(float.Parse(vector[0], CultureInfo.InvariantCulture), float.Parse(vector[1], CultureInfo.InvariantCulture), float.Parse(vector[2], CultureInfo.InvariantCulture));
     }
     public static void WriteVector3(string objId, Vector3 v)
     {
-        SetString(PrefKey + objId, v.x + "," + v.y + "," + v.z);
+        SetString(PrefKey + objId, v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "," + v.z.ToString(CultureInfo.InvariantCulture));
     }
 
     public static Dictionary<string, string> GameSaveBackup = new Dictionary<string, string>();
@@ -540,12 +544,17 @@ public class GameSave
     }
     public static void RecoverBackup(string fileName)
     {
+        // Resources.Load takes a path without extension, so ".txt" is stripped from the name.
+        TextAsset backup = Resources.Load("PlayerPrefBackups/" + fileName.Replace(".txt", string.Empty), typeof(TextAsset)) as TextAsset;
+        if (backup == null)
+        {
+            return;
+        }
         // This wipes every key, including the player list and current GUID, before the snapshot is
         // applied.
         PlayerPrefs.DeleteAll();
         GameSaveBackup.Clear();
-        // Resources.Load takes a path without extension, so ".txt" is stripped from the name.
-        string file = (Resources.Load("PlayerPrefBackups/" + fileName.Replace(".txt", string.Empty), typeof(TextAsset)) as TextAsset).text;
+        string file = backup.text;
         string[] lines = file.Split('\n');
         for (int i = 0; i < lines.Length; ++i)
         {
@@ -567,7 +576,7 @@ public class GameSave
                 }
                 else if (type == "F")
                 {
-                    SetFloat(key, float.Parse(data));
+                    SetFloat(key, float.Parse(data, CultureInfo.InvariantCulture));
                 }
             }
         }

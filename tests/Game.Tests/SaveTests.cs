@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +7,10 @@ public class SaveSample : MonoBehaviour
 	public int Score;
 	public string Title = string.Empty;
 	public GameMode Mode;
+	public GameMode[] Modes;
+	public float[] Speeds;
+	public bool[] Flags;
+	public Rigidbody Body;
 }
 
 public class SaveTests
@@ -54,6 +59,34 @@ public class SaveTests
 		Assert.Equal(0, GameSave.GetChapterInt("Key"));
 		GameSave.SetCurrentPlayer(GameSave.Players[0].playerGUID);
 		Assert.Equal(5, GameSave.GetChapterInt("Key"));
+
+		GameSave.PlayerTime = 100f;
+		GameSave.SetCurrentPlayer(GameSave.Players[1].playerGUID);
+		Assert.Equal(0f, GameSave.PlayerTime);
+		GameSave.SetCurrentPlayer(GameSave.Players[0].playerGUID);
+		Assert.Equal(100f, GameSave.PlayerTime);
+	}
+
+	[Fact]
+	public void PositionsSurviveACommaLocaleAndAMissingBackupKeepsTheSaves()
+	{
+		CultureInfo before = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		try
+		{
+			CultureInfo.CurrentCulture = comma;
+			GameSave.WriteVector3("Key", new Vector3(1.5f, -2.25f, 3f));
+			Assert.Equal(new Vector3(1.5f, -2.25f, 3f), GameSave.ReadVector3("Key", Vector3.zero));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = before;
+		}
+
+		GameSave.AddPlayer("Ann", true);
+		GameSave.RecoverBackup("NoSuchBackup.txt");
+		Assert.True(PlayerPrefs.HasKey("Players"));
 	}
 
 	[Fact]
@@ -68,20 +101,37 @@ public class SaveTests
 		list.componentIndex = index;
 		list.AddField("Score");
 		list.AddField("Mode");
+		list.AddField("Modes");
+		list.AddField("Speeds");
+		list.AddField("Flags");
+		list.AddField("Body");
 		saver.members = new[] { list };
 		saver.saveTier = SaveGameMaster.SAVE_TIER.SAVEGAME;
 
 		sample.Score = 42;
 		sample.Title = "kept";
 		sample.Mode = GameMode.Hard;
+		sample.Modes = new[] { GameMode.Hard, GameMode.Timed };
+		sample.Speeds = new[] { 1.5f };
+		Rigidbody body = sample.Body = go.AddComponent<Rigidbody>();
 		saver.Save("slot", 1, "7");
+		sample.Speeds = new float[0];
+		saver.Save("slot", 1, "7");
+		sample.Modes = null;
+		sample.Speeds = null;
+		sample.Body = null;
 		sample.Score = 3;
 		sample.Title = "changed";
 		sample.Mode = GameMode.Timed;
 		saver.Load("slot", 1, "7");
+		SaveGameManager.instance.ResolveReferences();
 
 		Assert.Equal(42, sample.Score);
 		Assert.Equal(GameMode.Hard, sample.Mode);
 		Assert.Equal("changed", sample.Title);
+		Assert.Equal(new[] { GameMode.Hard, GameMode.Timed }, sample.Modes);
+		Assert.Empty(sample.Speeds);
+		Assert.Empty(sample.Flags);
+		Assert.Same(body, sample.Body);
 	}
 }
