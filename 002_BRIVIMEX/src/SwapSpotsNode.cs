@@ -153,7 +153,7 @@ public class ValidEvaluationAngle{
         
         //reassign angle if necessary
         if(angle < 180 && cross > 0)
-            angle += 180;
+            angle = 360 - angle;
         
         return new ValidEvaluationAngle(angle);
     }

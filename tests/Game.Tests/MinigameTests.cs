@@ -161,6 +161,21 @@ public class MinigameTests
 		Engine.Run(1.2f);
 		Assert.Equal(1f, a.transform.position.x, 2);
 		Assert.Equal(0f, b.transform.position.x, 2);
+
+		// Only up-left is allowed: the down-left neighbour is refused, the up-left one taken.
+		SwapSpotsController diag = new GameObject("Diagonal").AddComponent<SwapSpotsController>();
+		diag.ValidEvaluationAngles = new[] { new ValidEvaluationAngle(315f) };
+		SwapSpotsNode c = Piece<SwapSpotsNode>("Centre", -4, 3, diag.transform);
+		SwapSpotsNode downLeft = Piece<SwapSpotsNode>("DownLeft", -5, 2, diag.transform);
+		SwapSpotsNode upLeft = Piece<SwapSpotsNode>("UpLeft", -5, 4, diag.transform);
+		c.AutoSwap = true;
+		c.OnlySwapWithThese = new[] { downLeft, upLeft };
+		Engine.Step();
+		Tap(Px(-4, 3));
+		Engine.Run(1.2f);
+		Near(new Vector3(-5f, 4f, 0f), c.transform.position);
+		Near(new Vector3(-4f, 3f, 0f), upLeft.transform.position);
+		Near(new Vector3(-5f, 2f, 0f), downLeft.transform.position);
 	}
 
 	[Fact]
