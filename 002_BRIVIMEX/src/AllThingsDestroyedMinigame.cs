@@ -38,6 +38,10 @@ public class AllThingsDestroyedMinigame : MiniGame
 	{
 		for (int i = 0; i < EvaluationNodes.Count; ++i)
 		{
+			if (!EvaluationNodes[i])
+			{
+				continue;
+			}
 			EvaluationNodes[i].SetActive(true);
 			EvaluationNodes[i].transform.localPosition = OrigPos[i];
 			EvaluationNodes[i].transform.localRotation = OrigRot[i];
