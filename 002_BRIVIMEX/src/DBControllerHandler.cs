@@ -177,7 +177,7 @@ public class DBControllerHandler : MonoBehaviour
     {
         // Sliders is filled by UpdateButtons, so this requires UpdateButtons to have run at least
         // once, which Initialize does.
-        if (Sliders.Length > 0 && Sliders[CurrentButton] != null)
+        if (Sliders.Length > 0 && CurrentButton < Sliders.Length && Sliders[CurrentButton] != null)
         {
             // Each press moves the slider by 0.15 of its 0..1 range, clamped at the ends; from 0.1
             // a press gives 0 rather than -0.05.
@@ -195,7 +195,7 @@ public class DBControllerHandler : MonoBehaviour
                 // Mathf.Repeat wraps -1 to Buttons.Length - 1, which a plain % would not do for
                 // negatives.
                 CurrentButton = (int)Mathf.Repeat(CurrentButton, Buttons.Length);
-                if (Buttons[CurrentButton].gameObject.activeSelf)
+                if (ButtonsToPress[CurrentButton].gameObject.activeSelf)
                     break;
             }            
             
@@ -206,7 +206,7 @@ public class DBControllerHandler : MonoBehaviour
 
     public virtual void OnRight(bool OnPress)
     {
-        if (Sliders.Length > 0 && Sliders[CurrentButton] != null)
+        if (Sliders.Length > 0 && CurrentButton < Sliders.Length && Sliders[CurrentButton] != null)
         {
             Sliders[CurrentButton].Value += 0.15f;
             Sliders[CurrentButton].Value = Mathf.Clamp(Sliders[CurrentButton].Value, 0, 1);
@@ -218,7 +218,7 @@ public class DBControllerHandler : MonoBehaviour
             {
                 CurrentButton++;
                 CurrentButton = (int)Mathf.Repeat(CurrentButton, Buttons.Length);
-                if (Buttons[CurrentButton].gameObject.activeSelf)
+                if (ButtonsToPress[CurrentButton].gameObject.activeSelf)
                     break;
             }            
             
@@ -239,7 +239,7 @@ public class DBControllerHandler : MonoBehaviour
             {
                 CurrentButton++;
                 CurrentButton = (int)Mathf.Repeat(CurrentButton, Buttons.Length);
-                if (Buttons[CurrentButton].gameObject.activeSelf)
+                if (ButtonsToPress[CurrentButton].gameObject.activeSelf)
                     break;
             }            
             UpdateButtons();
@@ -255,7 +255,7 @@ public class DBControllerHandler : MonoBehaviour
             {
                 CurrentButton--;
                 CurrentButton = (int)Mathf.Repeat(CurrentButton, Buttons.Length);
-                if (Buttons[CurrentButton].gameObject.activeSelf)
+                if (ButtonsToPress[CurrentButton].gameObject.activeSelf)
                     break;
             }            
             

@@ -468,4 +468,27 @@ public class DungeonDataTests
 		Axis("Horizontal", 1);
 		Assert.False(Tutorial.TutorialOn);
 	}
+
+	[Fact]
+	public void PadStepsOntoAHotspotWithoutAButtonAndOutOfAShortenedList()
+	{
+		DBControllerHandler h = Screen<DBControllerHandler>("Menu", true);
+		HotSpot[] three = { Spot("A0", h.transform), Obj("Plain", h.transform).AddComponent<HotSpot>(), Spot("A2", h.transform) };
+		h.ButtonsToPress = three;
+		Engine.Step();
+		Axis("Vertical", 1);
+		Assert.Equal(1, h.CurrentButton);
+		Assert.Equal(0, three[0].GetComponent<tk2dSprite>().spriteId);
+		foreach (float dir in new[] { 1f, -1f })
+		{
+			h.ButtonsToPress = three;
+			h.UpdateButtons();
+			Axis("Vertical", dir);
+			Assert.Equal(2, h.CurrentButton);
+			h.ButtonsToPress = new[] { three[0] };
+			h.UpdateButtons();
+			Axis("Horizontal", dir);
+			Assert.Equal(0, h.CurrentButton);
+		}
+	}
 }
