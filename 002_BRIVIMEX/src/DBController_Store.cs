@@ -378,8 +378,9 @@ public class DBController_Store : DBControllerHandler {
 		CurrentButton = 0;
 		GenerateButtons();
 		// Choosing a kind may complete a tutorial step asking for it, or fires the tutorial's fail
-		// action when it does not match. All is not checked: VerifyAndStep reads -1 as any value.
-		if(Filter >= 0) TutorialHandle.VerifyAndStep(DBStepName.ChangeFilterTo,Filter,true);
+		// action when it does not match. VerifyAndStep reads -1 as any value, so All is checked only
+		// against a step asking for All.
+		if(Filter >= 0 || TutorialHandle.TutorialOn && TutorialHandle.VerifyBehaviour(DBStepName.ChangeFilterTo) && TutorialHandle.Elements[TutorialHandle.TutorialStep].Argument < 0) TutorialHandle.VerifyAndStep(DBStepName.ChangeFilterTo,Filter,true);
 		TutorialHandle.SetVignette(this);
 	}
 	

@@ -63,7 +63,7 @@ public class DBController_Tutorial : MonoBehaviour {
 						TutorialStep++;
 						// The previous step's dialog is kept if the next step shares the same one,
 						// which avoids a hide and re-show flicker.
-						if(Elements[TutorialStep-1].StepShowHide != null && TutorialStep < Elements.Length && Elements[TutorialStep-1].StepShowHide != Elements[TutorialStep].StepShowHide)
+						if(Elements[TutorialStep-1].StepShowHide != null && (TutorialStep >= Elements.Length || Elements[TutorialStep-1].StepShowHide != Elements[TutorialStep].StepShowHide))
 							Elements[TutorialStep-1].StepShowHide.Hide();
 						if(TutorialStep < Elements.Length)
 						{
@@ -223,7 +223,8 @@ public class DBController_Tutorial : MonoBehaviour {
 				Pointer.ShowAtPoint(StoreHandler.FilterButtons[Elements[TutorialStep].Argument+1].transform.position + Offset);
 				VignettePointed = true;
 			}
-			ChangeItemOnStep(StoreScreen.RefreshItems[Elements[TutorialStep].Argument]);
+			if(Elements[TutorialStep].Argument >= 0)
+				ChangeItemOnStep(StoreScreen.RefreshItems[Elements[TutorialStep].Argument]);
 		}
 		else if(Elements[TutorialStep].StepName == DBStepName.SelectEquipItem)
 		{

@@ -491,4 +491,34 @@ public class DungeonDataTests
 			Assert.Equal(0, h.CurrentButton);
 		}
 	}
+
+	[Fact]
+	public void TutorialStepAskingForAllPointsTheWayAndPassesOnAllAndItsDialogCloses()
+	{
+		ShowHide armourDialog = Obj("ArmourDialog").AddComponent<ShowHide>();
+		ShowHide allDialog = Obj("AllDialog").AddComponent<ShowHide>();
+		Tutorial = MakeTutorial(true, new DBController_TutorialElement { StepName = DBStepName.ChangeFilterTo, Argument = 1, StepShowHide = armourDialog },
+			new DBController_TutorialElement { StepName = DBStepName.ChangeFilterTo, Argument = -1, StepShowHide = allDialog });
+		DBController_Store s = Store();
+		Tutorial.StoreScreen = s;
+		DBControllerHandler other = Screen<DBControllerHandler>("Other", false);
+		Engine.Step();
+		Tutorial.StartTutorial();
+		WorldMapUI map = Obj("MapUI").AddComponent<WorldMapUI>();
+		map.Windows = new[] { s.GetComponent<ShowHide>(), other.GetComponent<ShowHide>() };
+		map.TutorialHandle = Tutorial;
+		Engine.Step();
+		Axis("Horizontal", 1);
+		Axis("Horizontal", 1);
+		Assert.Equal(new object[] { 1, false, true }, new object[] { Tutorial.TutorialStep, armourDialog.visible, allDialog.visible });
+		map.NextWindow();
+		Engine.Step();
+		Assert.Equal(Tutorial.RightButton.transform.position, Tutorial.Pointer.transform.position);
+		map.PreviousWindow();
+		Engine.Step();
+		Axis("Horizontal", -1);
+		Assert.True(Tutorial.TutorialOn);
+		Axis("Horizontal", -1);
+		Assert.Equal(new object[] { false, -1, false }, new object[] { Tutorial.TutorialOn, s.Filter, allDialog.visible });
+	}
 }
