@@ -74,8 +74,9 @@ public class DBController_DeathConfirm : DBControllerHandler
         QuestLoader.instance.LoadScene(QuestLoader.LoadingScene, true);
     }
 
-    void ChangeVisibility(bool Visibility)
+    public override void ChangeVisibility(bool Visibility)
     {
+        base.ChangeVisibility(Visibility);
         if (Visibility)
             Load();
     }

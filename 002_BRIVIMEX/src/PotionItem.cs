@@ -35,9 +35,7 @@ public class PotionItem : Inventory
     }
     public PotionItem(int ItemID = -1, int Level = 1) : base(Inventory.InventoryType.Potion)
     {
-        // ID is tested before being assigned, so this reads the field's default value rather than
-        // ItemID.
-        if (ID >= 0)
+        if (ItemID >= 0)
         {
             ID = ItemID;
             

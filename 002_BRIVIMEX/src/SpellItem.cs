@@ -40,7 +40,7 @@ public class SpellItem : Inventory
 
     public SpellItem(int ItemID = -1, int Level = 1) : base(Inventory.InventoryType.Spell)
     {
-        if (ID != -1)
+        if (ItemID != -1)
         {
             ID = ItemID;
 

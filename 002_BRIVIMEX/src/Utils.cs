@@ -50,7 +50,7 @@ public class Utils  {
 	public static float AngleRadians2D(Vector3 A, Vector3 B) { // Find the angle between 2 3d vectors in the X,Y plane
 		// http://answers.unity3d.com/questions/23066/how-do-you-calculate-a-vector-3s-angle.html
 		float dot = A.x * B.x + A.y * B.y;
-		return Mathf.Acos(dot);
+		return Mathf.Acos(Mathf.Clamp(dot / (new Vector2(A.x, A.y).magnitude * new Vector2(B.x, B.y).magnitude), -1f, 1f));
 	}
 
 	public static bool IsGerman() {

@@ -249,6 +249,9 @@ public class WeaponItem : Inventory
         w.BonusType = ItemBonus.None;
         w.MinDamagePercent = 0.8f;
         w.MaxDamagePercent = 1f;
+        w.SwingSpeed = 1f;
+        w.EffectChance = 0f;
+        w.BonusDescriptor = string.Empty;
         w.Save();
 
         return w;

@@ -470,6 +470,23 @@ public class DungeonDataTests
 	}
 
 	[Fact]
+	public void InitialWeaponIsThePlainShortswordWhateverTheRollAndAnglesTakeAnyLength()
+	{
+		for (int seed = 1; seed <= 30; seed++)
+		{
+			Random.seed = seed;
+			GameSave.SetGlobalInt("CurrentWeapon", -1);
+			GameSave.SetGlobalString("1ItemName", string.Empty);
+			MainCharacter.ItemFill();
+			WeaponItem saved = (WeaponItem)Inventory.FromID(1);
+			foreach (WeaponItem w in new[] { MainCharacter.PlayerWeapon, saved })
+				Assert.Equal(new object[] { "Stone Basic Shortsword", 1f, 0f, string.Empty }, new object[] { w.Name, w.SwingSpeed, w.EffectChance, w.BonusDescriptor });
+		}
+		Assert.Equal(Mathf.PI / 4, Utils.AngleRadians2D(new Vector3(2, 0, 5), new Vector3(3, 3, 0)), 4);
+		Assert.Equal(Mathf.PI, Utils.AngleRadians2D(new Vector3(0, 4, 0), new Vector3(0, -0.5f, 1)), 4);
+	}
+
+	[Fact]
 	public void PadStepsOntoAHotspotWithoutAButtonAndOutOfAShortenedList()
 	{
 		DBControllerHandler h = Screen<DBControllerHandler>("Menu", true);
