@@ -50,7 +50,9 @@ public class BlockFreeHotspot : HotSpot {
                     }
                     // This runs even when the conditions fail, so that the reason is shown to the
                     // player.
-                    EnabledWhen.ShowString(prec, AssociatedString);
+                    if (EnabledWhen != null) {
+                        EnabledWhen.ShowString(prec, AssociatedString);
+                    }
                 }
             }
         }

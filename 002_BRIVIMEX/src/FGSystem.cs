@@ -329,7 +329,7 @@ public class FGSystem : MonoBehaviour
 		
 		// Send directly to start falling through any intermediate colliders/gameobjects
 		if (type == FGEvent.Type.OnSwipe || type == FGEvent.Type.OnSwipeBegin) { 
-			if (gesture.StartSelection != null) {
+			if (gesture.StartSelection != null && gesture.StartSelection != gesture.Selection) {
 				gesture.StartSelection.SendMessage ("OnInput", outEvent, SendMessageOptions.DontRequireReceiver);
 			}
 		}

@@ -51,7 +51,9 @@ public class HotSpot : FGInherit{
                     }
                 }
                 // Runs even when the conditions pass, with prec still null.
-                EnabledWhen.ShowString(prec, AssociatedString);
+                if(EnabledWhen != null){
+                    EnabledWhen.ShowString(prec, AssociatedString);
+                }
             }
         }
     }

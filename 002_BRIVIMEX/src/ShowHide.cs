@@ -268,7 +268,7 @@ public class ShowHide : FGInherit
                     GameSave.SetChapterBool(objGUID+"ActionOnFirstShow", true);
                 }
             }
-            else if (ActionsOnHide != null) 
+            else if (!showing && ActionsOnHide != null) 
             {
                 ActionsOnHide.RunAction(gameObject);
             }

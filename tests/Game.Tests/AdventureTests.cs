@@ -462,6 +462,71 @@ public class AdventureTests
 		Assert.False(Has(S.RESTORE_BOOKPAGE_0));
 	}
 
+	static string Errors(Action act)
+	{
+		System.IO.TextWriter was = Console.Error;
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		Console.SetError(log);
+		try
+		{
+			act();
+		}
+		finally
+		{
+			Console.SetError(was);
+		}
+		return log.ToString();
+	}
+
+	[Fact]
+	public void UnsetConditionsAndShowActionsAreSkipped()
+	{
+		Globals();
+		Transform root = LevelRoot();
+		HotSpot spot = Make<HotSpot>("Spot", root, 0, 0, 40);
+		spot.EnabledWhen = null;
+		spot.ActionsOnClick.AddState = new[] { S.Hint_Button_Gwen };
+		BlockFreeHotspot free = Make<BlockFreeHotspot>("Free", root, 0, 200, 40);
+		free.EnabledWhen = null;
+		free.ActionsOnClick.AddState = new[] { S.main_game_complete };
+		ShowHide door = Make<ShowHide>("Door", root, 0, -200);
+		door.ActionsOnShow = null;
+		door.ActionsOnHide = Adds(S.prologue_game_complete);
+		Start(root);
+
+		Assert.DoesNotContain("Exception", Errors(() =>
+		{
+			Tap(spot);
+			FGSystem.enable = false;
+			Engine.SetTouches(new Touch(0, cam.WorldToScreenPoint(free.transform.position), TouchPhase.Ended));
+			Engine.Step();
+			Engine.SetTouches();
+			FGSystem.enable = true;
+		}));
+		Assert.True(Has(S.Hint_Button_Gwen) && Has(S.main_game_complete));
+		door.Show();
+		Assert.True(door.visible);
+		Assert.False(Has(S.prologue_game_complete));
+		door.Hide();
+		Assert.True(Has(S.prologue_game_complete));
+	}
+
+	[Fact]
+	public void SwipeOverOneHotSpotActsOnce()
+	{
+		Globals();
+		Transform root = LevelRoot();
+		ShowHide door = Make<ShowHide>("Door", root, 0, 200);
+		HotSpot pad = Make<HotSpot>("Pad", root, 0, 0, 800);
+		pad.activateType = FGEvent.Type.OnSwipe;
+		pad.ActionsOnClick.reflectTo = door;
+		pad.ActionsOnClick.methodName = "Toggle";
+		Start(root);
+
+		Drag(new Vector3(-300, 0, 0), 300, 0);
+		Assert.True(door.visible);
+	}
+
 	[Fact]
 	public void ConditionGroupsCheckCountsStatesAndMethodsAndNameTheFailingOne()
 	{
