@@ -56,7 +56,7 @@ public class HotSpotInvDrop : HotSpot {
 			// Tells the caller whether the item was used up.
 			return !DontConsumeInventory;
 		}else{
-			if(prec.prec == null && prec.precInventory != null && prec.precInventory.WantsInventoryWhen != null){
+			if(prec.prec != null && prec.precInventory != null && prec.precInventory.WantsInventoryWhen != null){
 				prec.precInventory.WantsInventoryWhen.ShowString(prec.prec,AssociatedString);
 			}
 		}

@@ -131,9 +131,11 @@ public class StateMachineHotSpot : HotSpotInvDrop
             WriteStateDone(_stateIdx);
             if (_stateIdx == StateIndex)
             {
-                // Advances by one only. If the next state was already finished out of order, it
-                // stays current but is skipped by the Done checks.
-                StateIndex = StateIndex + 1;
+                // Advances past the next states already finished out of order.
+                while (StateIndex < States.Length && States[StateIndex].Done)
+                {
+                    StateIndex = StateIndex + 1;
+                }
                 GameSave.SetChapterInt(objGUID, StateIndex);
             }
             // Runs after the save writes, so the action sees the progress already recorded.

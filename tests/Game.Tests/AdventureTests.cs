@@ -703,6 +703,44 @@ public class AdventureTests
 		Assert.Equal(0, GameSave.GetChapterInt("shelf"));
 	}
 
+	[Fact]
+	public void RefusedItemShowsWhyAndStatesDoneOutOfOrderAreSkipped()
+	{
+		Globals();
+		InventoryController bar = Bar();
+		Transform root = LevelRoot();
+		HotSpotInvDrop drop = Lock(root);
+		drop.AssociatedString = T._00_04_the_panel_is_closed;
+		drop.Inventory[0].WantsInventoryWhen.RequiredALL = new[] { State(S.Hint_Button_Gwen, Actions_t.Look) };
+		StateMachineHotSpot machine = Make<StateMachineHotSpot>("Machine", root, -300, 150, 40);
+		machine.objGUID = "machine";
+		machine.States = new[] {
+			new EZSimpleState { State = S.Hint_Button_Blueprint, Precondition = new ActionOnHelper(), Postcondition = new ActionOnHelper() },
+			new EZSimpleState { Inventory = I.Valve, Any = true, Precondition = new ActionOnHelper(), Postcondition = new ActionOnHelper() },
+			new EZSimpleState { State = S.main_game_complete, Precondition = new ActionOnHelper(), Postcondition = Adds(S.prologue_game_complete) } };
+		Start(root);
+		bar.AddToInventory(I.Small_key, 2);
+		bar.AddToInventory(I.Valve, 1);
+		Run(1f);
+
+		bar.MultiUseActivate(0);
+		Tap(drop);
+		Assert.Equal("The panel is closed.", Hud());
+		Assert.Equal(2, bar.Inventory[0].Count);
+		bar.MultiUseActivate(0);
+
+		Drag(bar.InventorySlots[1].transform.position, -300, 0);
+		Run(1f);
+		Assert.Equal(new[] { I.Small_key }, Held());
+		Add(S.Hint_Button_Blueprint);
+		Tap(machine);
+		Run(1f);
+		Add(S.main_game_complete);
+		Tap(machine);
+		Assert.True(Has(S.prologue_game_complete));
+		Assert.Equal(3, GameSave.GetChapterInt("machine"));
+	}
+
 	// ---- 6. journal ----
 
 	[Fact]
