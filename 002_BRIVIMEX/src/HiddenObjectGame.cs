@@ -147,7 +147,7 @@ public class HiddenObjectGame : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyDown(KeyCode.B))
+        if (Input.GetKeyDown(KeyCode.B) && DBGlobal.CheatMode)
         {
             Skip();
         }
@@ -192,7 +192,7 @@ public class HiddenObjectGame : MonoBehaviour
             DBGameGlobal.currentHOG = null;
         }
 
-        if (InventoryController.instance != null)
+        if (InventoryController.instance != null && DBGameGlobal.currentHOG == null)
         {
             InventoryController.Show();
         }
@@ -329,9 +329,10 @@ public class HiddenObjectGame : MonoBehaviour
             return;
         }
 
+        // The shared slots are left alone while another round is the current one.
         foreach (tk2dTextMesh TextObject in TextObjects)
         {
-            if (TextObject != null)
+            if (TextObject != null && (DBGameGlobal.currentHOG == null || DBGameGlobal.currentHOG == this))
             {
                 TextObject.gameObject.SetActive(false);
                 TextObject.color = DBGameGlobal.HiddenObjectSettings.TextObjectInactiveColor;
@@ -689,6 +690,9 @@ public class HiddenObjectGame : MonoBehaviour
             {
                 HiddenObjectRevoke();
             }
+
+            // A new streak must reach the threshold again before the next spam.
+            MissedTapCount = -1;
         }
 
         // Stamped last so the window check above measures the gap from the previous tap.
@@ -751,7 +755,7 @@ public class HiddenObjectGame : MonoBehaviour
 
     public void HideHiddenObjectText()
     {
-        if (DBGameGlobal.Exists && DBGameGlobal.HiddenObjectSettings.TextContainer != null && DBGameGlobal.HiddenObjectSettings.TextContainer.visible)
+        if (DBGameGlobal.Exists && (DBGameGlobal.currentHOG == null || DBGameGlobal.currentHOG == this) && DBGameGlobal.HiddenObjectSettings.TextContainer != null && DBGameGlobal.HiddenObjectSettings.TextContainer.visible)
         {
             DBGameGlobal.HiddenObjectSettings.TextContainer.Hide(true, true);
         }
@@ -776,7 +780,7 @@ public class HiddenObjectGame : MonoBehaviour
 
         // The name is struck only when its last copy is found; copies left over just lower the
         // count.
-        if (Count == 0)
+        if (Count == 0 && HiddenObject.Strikethrough != null)
         {
         	HiddenObject.Strikethrough.SetActive(true);
         }

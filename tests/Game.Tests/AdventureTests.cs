@@ -277,10 +277,61 @@ public class AdventureTests
 		for (int i = 0; i < 3; i++)
 			Tap(0, 200);
 		Assert.True(Has(S.Hint_Button_Gwen));
+		Data.RemoveState(S.Hint_Button_Gwen);
+		Tap(0, 200);
+		Assert.False(Has(S.Hint_Button_Gwen));
 		Assert.False(hog.GameWon);
 		Tap(200, 0);
 		Run(2f);
 		Assert.True(hog.GameWon && GameSave.GetChapterBool("roundGameWon") && Has(S.main_game_complete));
+	}
+
+	[Fact]
+	public void RoundFindsWithoutStrikeTemplateAndSkipsByKeyOnlyInCheatMode()
+	{
+		Globals();
+		DBGameGlobal.HiddenObjectSettings.TextObjectStrikethrough = null;
+		HiddenObjectGame hog = Round(LevelRoot());
+		Tap(0, 0);
+		Assert.Equal("Find\n1 / 3", Title());
+		Run(2f);
+		Assert.Null(GameObject.Find("Key0"));
+
+		Action pressB = () =>
+		{
+			Engine.SetKey(KeyCode.B, true);
+			Engine.Step();
+			Engine.SetKey(KeyCode.B, false);
+			Run(2f);
+		};
+		pressB();
+		Assert.False(hog.GameWon);
+		DBGlobal.CheatMode = true;
+		pressB();
+		Assert.True(hog.GameWon);
+	}
+
+	[Fact]
+	public void DisablingAnOlderRoundLeavesTheCurrentRoundsList()
+	{
+		Globals();
+		HiddenObjectGame first = Round(LevelRoot());
+		GameObject go = Go("Round2");
+		go.SetActive(false);
+		HiddenObjectGame next = go.AddComponent<HiddenObjectGame>();
+		next.objGUID = "round2";
+		next.GameTitle = "Next";
+		next.PickupSounds = new AudioClip[0];
+		Hidden(go.transform, "Lamp", 100);
+		go.SetActive(true);
+		Engine.Step();
+		Assert.Equal(new[] { "Lamp", "-", "-" }, Slots());
+
+		first.enabled = false;
+		Engine.Step();
+		Assert.Same(next, DBGameGlobal.currentHOG);
+		Assert.Equal(new[] { "Lamp", "-", "-" }, Slots());
+		Assert.True(DBGameGlobal.HiddenObjectSettings.TextContainer.visible);
 	}
 
 	// ---- 3. hints ----
