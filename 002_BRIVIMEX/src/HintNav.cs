@@ -320,16 +320,15 @@ public class HintNav : MonoBehaviour {
 		
 		Debug.Log("Place better if off screen");
 		// Targets near an edge are pulled inward by half their size. If the adjusted point is
-		// already on screen, nothing is spawned and the camera does not move.
+		// already on screen, the camera does not move.
 		AlignToScreen(ref toPos, targetObj);
-		if(IsOnScreen(toPos))
-			yield break;
+		bool OnScreen = IsOnScreen(toPos);
 
 
 		Debug.Log("Inst. the object");
 		GameObject particle = Instantiate(ParticlePrefab, fromPos, Quaternion.identity) as GameObject;
 		particle.transform.parent = Level.instance.transform;
-		if( CameraControls.instance != null )
+		if( CameraControls.instance != null && !OnScreen )
 			CameraControls.instance.FlyTo( toPos );
 
 		Debug.Log("Move. the object");

@@ -134,12 +134,12 @@ public class HintSystem : HotSpot
 		Object HintParticleObj = null;
 		if( DBGameGlobal.currentLevel.HintSystem.ParticleOverride != null )
 			HintParticleObj = Instantiate( DBGameGlobal.currentLevel.HintSystem.ParticleOverride, Vector3.zero, Quaternion.identity );
-		// When both are set, the global HintParticle is instantiated after the level override and
-		// replaces it.
-		if( DBGameGlobal.HintSettings.HintParticle != null )
+		// The level override wins over the global HintParticle.
+		else if( DBGameGlobal.HintSettings.HintParticle != null )
 			HintParticleObj = Instantiate( DBGameGlobal.HintSettings.HintParticle, Vector3.zero, Quaternion.identity );
 
-		ParticleSystem HintParticle = HintParticleObj as ParticleSystem;
+		// The level override is a GameObject, the global particle a ParticleSystem.
+		GameObject HintParticle = HintParticleObj is Component ? ((Component)HintParticleObj).gameObject : HintParticleObj as GameObject;
 
 		if( HintParticle != null )
 		{

@@ -429,6 +429,32 @@ public class AdventureTests
 		Assert.NotNull(GameObject.Find("PathHint(Clone)"));
 	}
 
+	[Fact]
+	public void HintsReachItemsOnScreenWithTheLevelsOwnParticle()
+	{
+		Globals();
+		Bar();
+		Transform root = LevelRoot();
+		Make<ScreenToInventory>("Lamp", root, 200, 0, 40).Inventory = I.Valve;
+		HintSystem button = Make<HintSystem>("HintButton", root, -400, 300, 40);
+		HintNav nav = Make<HintNav>("HintNav", root, -400, 250);
+		nav.RefillBar = Make<ShowHide>("Refill", nav.transform);
+		nav.TraversalHintParticle = Go("PathHint");
+		Start(root);
+
+		nav.Begin();
+		Run(1f);
+		Assert.NotNull(GameObject.Find("PathHint(Clone)"));
+		Run(5f);
+		LevelOf(root).HintSystem.ParticleOverride = Go("LevelSparkle");
+		Tap(button);
+		Run(1f);
+		Assert.NotNull(GameObject.Find("LevelSparkle(Clone)"));
+		Assert.Null(GameObject.Find("HintParticle(Clone)"));
+		Run(2f);
+		Assert.Null(GameObject.Find("LevelSparkle(Clone)"));
+	}
+
 	// ---- 4. hotspots and actions ----
 
 	[Fact]
