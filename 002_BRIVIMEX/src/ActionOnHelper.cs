@@ -442,7 +442,7 @@ public class ActionOnHelper
 
 		for (int i = 0; i < ShowObjects.Length; i++)
 		{
-			float duration = ShowObjects[i].showProperties.revealDuration;
+			float duration = ShowObjects[i] == null ? 0f : ShowObjects[i].showProperties.revealDuration;
 			if (duration > maxDuration)
 			{
 				maxDuration = duration;
@@ -451,7 +451,7 @@ public class ActionOnHelper
 
 		for (int i = 0; i < HideObjects.Length; i++)
 		{
-			float duration2 = HideObjects[i].hideProperties.revealDuration;
+			float duration2 = HideObjects[i] == null ? 0f : HideObjects[i].hideProperties.revealDuration;
 			if (duration2 > maxDuration)
 			{
 				maxDuration = duration2;
@@ -460,7 +460,7 @@ public class ActionOnHelper
 
 		for (int i = 0; i < AnimationOptions.PlayOtherAnimation.Length; i++)
 		{
-			float length = AnimationOptions.PlayOtherAnimation[i].clip.length;
+			float length = AnimationOptions.PlayOtherAnimation[i].clip == null ? 0f : AnimationOptions.PlayOtherAnimation[i].clip.length;
 			if (length > maxDuration)
 			{
 				maxDuration = length;
