@@ -21,13 +21,17 @@ public class DungeonCollection : MonoBehaviour
     
     private void Awake()
     {
-        Load();
+        if (!Loaded)
+        {
+            Load();
+        }
     }
 
     void Load()
     {
         List<DungeonObject> ChildrenObjs = new List<DungeonObject>(GetComponentsInChildren<DungeonObject>(false));
         ChildrenObjs.AddRange(Include);
+        List<DungeonObject> Shared = new List<DungeonObject>();
 
         // A collection may pull in a sibling GenericCollection's walls. That collection is loaded
         // on demand because the order of Awake calls between objects is not fixed.
@@ -45,7 +49,8 @@ public class DungeonCollection : MonoBehaviour
                     }
                     // Only Walls are taken from the generic collection, so its stairs are not
                     // inherited.
-                    ChildrenObjs.AddRange(GenericCollectionData.Walls);
+                    Shared = GenericCollectionData.Walls;
+                    ChildrenObjs.AddRange(Shared);
                 }
             }
         }
@@ -93,6 +98,11 @@ public class DungeonCollection : MonoBehaviour
             float PercentageSum = 0.0f;
             for (int i = 0; i < TypeList.Count; i++)
             {
+                // The generic collection's walls keep the weights it normalised.
+                if (Shared.Contains(TypeList[i]))
+                {
+                    continue;
+                }
                 // Zero or negative weights are treated as 1, so the sum is never zero. Weights 0,
                 // 2 and 1 become 1, 2 and 1, then 0.25, 0.5 and 0.25.
                 if (TypeList[i].PercentageProp <= 0.0f)
@@ -103,7 +113,10 @@ public class DungeonCollection : MonoBehaviour
             }
             for (int i = 0; i < TypeList.Count; i++)
             {
-                TypeList[i].PercentageProp = TypeList[i].PercentageProp / PercentageSum;
+                if (!Shared.Contains(TypeList[i]))
+                {
+                    TypeList[i].PercentageProp = TypeList[i].PercentageProp / PercentageSum;
+                }
             }
 
             // Every enum value gets an entry, possibly empty. If Load ran twice, Add would throw

@@ -61,13 +61,13 @@ public class DungeonObject : MonoBehaviour, DungeonPiece
                 WallType = DungeonWallType.OuterBottomLeft;
             else if (name.Contains("OuterBottomRight"))
                 WallType = DungeonWallType.OuterBottomRight;
-            else if (name.Contains("Left"))
+            else if (name.Contains("Left") && !name.Contains("LeftDoor"))
                 WallType = DungeonWallType.Left;
-            else if (name.Contains("Right"))
+            else if (name.Contains("Right") && !name.Contains("RightDoor"))
                 WallType = DungeonWallType.Right;
             else if (name.Contains("Top"))
                 WallType = DungeonWallType.Top;
-            else if (name.Contains("Bottom"))
+            else if (name.Contains("Bottom") && !name.Contains("BottomDoor"))
                 WallType = DungeonWallType.Bottom;
             else if (name.Contains("Floor"))
                 WallType = DungeonWallType.Floor;

@@ -586,6 +586,34 @@ public class DungeonQuestTests
 	}
 
 	[Fact]
+	public void CollectionsTypeDoorsByNameAndLoadTheGenericWallsOnceKeepingTheirWeights()
+	{
+		GameObject doors = Obj("Doors", null, 0, 0);
+		foreach (string n in new[] { "LeftDoor", "RightDoor", "BottomDoor", "WallLeft" })
+			Part<DungeonDoor>(n, doors.transform);
+		DungeonCollection byName = doors.AddComponent<DungeonCollection>();
+		foreach (DungeonWallType type in new[] { DungeonWallType.LeftDoor, DungeonWallType.RightDoor, DungeonWallType.BottomDoor, DungeonWallType.Left })
+			Assert.Single(byName.GetWalls(type));
+
+		GameObject tileset = new GameObject("Tileset");
+		tileset.SetActive(false);
+		GameObject cave = Obj("Cave", tileset.transform, 0, 0);
+		GameObject generic = Obj("GenericCollection", tileset.transform, 0, 0);
+		Obj("UsesGenericCollection", cave.transform, 0, 0);
+		DungeonObject own = Piece<DungeonObject>("WallTop", cave.transform);
+		own.Percentage = 2;
+		Piece<DungeonObject>("WallTop", generic.transform);
+		Piece<DungeonObject>("WallTop", generic.transform);
+		DungeonCollection caveSet = cave.AddComponent<DungeonCollection>();
+		DungeonCollection genericSet = generic.AddComponent<DungeonCollection>();
+		tileset.SetActive(true);
+		Assert.Equal(2, genericSet.Walls.Count);
+		Assert.Equal(new[] { 0.5f, 0.5f }, genericSet.GetWalls(DungeonWallType.Top).Select(w => w.Percentage));
+		Assert.Equal(3, caveSet.GetWalls(DungeonWallType.Top).Count);
+		Assert.Equal(1f, own.Percentage);
+	}
+
+	[Fact]
 	public void PickupsGiveTheHeroAndInventoryUnlessFull()
 	{
 		EnterQuest(5);
