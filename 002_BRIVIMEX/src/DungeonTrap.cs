@@ -104,11 +104,12 @@ public class DungeonTrap : DungeonObject
     public IEnumerator PlaceObjectOnTrapRoutine()
     {
         // When triggered before Load has run, Load is called with no room.
-        if (WarnedObject == null)
+        if (!Loaded)
         {
             Load(null);
         }
-        WarnedObject.SetActive(true);
+        if (WarnedObject != null)
+            WarnedObject.SetActive(true);
         yield return new WaitForSeconds(Delay);
 
         SpellCastGeneric Spell = ObjectToMake.GetComponent<SpellCastGeneric>();
@@ -128,7 +129,8 @@ public class DungeonTrap : DungeonObject
 
     public IEnumerator PlaceObjectsRandomlyRoutine()
     {
-        WarnedObject.SetActive(true);
+        if (WarnedObject != null)
+            WarnedObject.SetActive(true);
         yield return new WaitForSeconds(Delay);
         // The prefab is activated only while copies are made, so the clones start active, and then
         // it is switched off again.
@@ -148,7 +150,8 @@ public class DungeonTrap : DungeonObject
 
     public IEnumerator ShootObjectAtPlayerRoutine()
     {
-        WarnedObject.SetActive(true);
+        if (WarnedObject != null)
+            WarnedObject.SetActive(true);
         yield return new WaitForSeconds(Delay);
         ObjectToMake.SetActive(true);
 
@@ -162,10 +165,10 @@ public class DungeonTrap : DungeonObject
             Vector3 Position = DBTerrainBuilder.ConvertPointToPosition(Coords);
             Vector3 Direction = (MainCharacter.instance.MidPoint - Position).normalized;
             Spell.Cast(this.gameObject, Direction, Position, (float)FormulaController.EnemyAttackDamageSmallEnemy(Level));
-            Energies = Spell.GetComponentsInChildren<NegativeEnergy>();
-            // Colliders near the prefab at cast time, other than the main character, go on the
+            Energies = Spell.CurrentCast.GetComponentsInChildren<NegativeEnergy>();
+            // Colliders near the shot at cast time, other than the main character, go on the
             // ignore list of each energy so it doesn't hit them at spawn.
-            List<Collider> Hits = new List<Collider>(Physics.OverlapSphere(ObjectToMake.transform.position, 0.5f));
+            List<Collider> Hits = new List<Collider>(Physics.OverlapSphere(Position, 0.5f));
             for (int j = 0; j < Energies.Length; j++)
             {
                 // Shots fired from the room border ignore walls, so they can pass through them.

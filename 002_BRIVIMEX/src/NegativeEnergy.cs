@@ -172,7 +172,7 @@ public class NegativeEnergy : MonoBehaviour
             }
         }
 
-        // Clearing the list drops tags added before Load, such as the "Wall" tag a trap adds.
+        // Clearing the list drops tags added before Load.
         IgnoreColliderTagList.Clear();
         IgnoreColliderTagList.Add("Pickup");
         IgnoreColliderTagList.Add("Spell");

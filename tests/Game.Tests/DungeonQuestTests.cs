@@ -613,6 +613,55 @@ public class DungeonQuestTests
 		Assert.Equal(1f, own.Percentage);
 	}
 
+	static List<SpellProjectile> Shots(DungeonTrap trap)
+	{
+		return Object.FindObjectsOfType(typeof(SpellProjectile)).Cast<SpellProjectile>().Where(p => p.Caster == trap.gameObject).ToList();
+	}
+
+	[Fact]
+	public void TrapsWithoutAWarningStillFireAndShootingTrapsArmTheShotsTheyFire()
+	{
+		EnterQuest(5);
+		DBTerrainBuilder builder = DBTerrain.CurrentBuilder;
+		MainCharacter hero = HeroIn(builder.Rooms[0]);
+		System.Func<GameObject, DungeonTrap> trap = make =>
+		{
+			DungeonTrap t = Part<DungeonTrap>("Trap", builder.transform, 0.8f, true);
+			t.ObjectToMake = make;
+			t.PlaceObjectOnTrap = false;
+			t.Load(builder.Rooms[0]);
+			return t;
+		};
+		DungeonTrap onTrap = trap(Resources.Load("Prefabs/Spells/Tier 1/Fireball") as GameObject);
+		onTrap.PlaceObjectOnTrap = true;
+		onTrap.LeftOverObject = new GameObject("Rubble");
+		onTrap.Load(builder.Rooms[0]);
+		string id = onTrap.ObjectID;
+		onTrap.transform.position = hero.transform.position;
+		Engine.Run(0.1f);
+		Assert.Single(Shots(onTrap));
+		Assert.True(GameSave.GetGlobalBool(id + "TrapTriggered", false));
+		Assert.Single(onTrap.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("Rubble"));
+
+		DungeonTrap scatter = trap(new GameObject("Spikes"));
+		scatter.PlaceObjectsRandomly = true;
+		scatter.MaxNumber = 2;
+		scatter.transform.position = hero.transform.position;
+		Engine.Run(0.1f);
+		Assert.NotNull(GameObject.Find("Spikes(Clone)"));
+
+		GameObject bolt = SpellPrefab<SpellProjectile>("Fireball");
+		bolt.AddComponent<NegativeEnergy>();
+		DungeonTrap shooter = trap(bolt);
+		shooter.ShootObjectAtPlayer = true;
+		shooter.MinNumber = 2;
+		shooter.MaxNumber = 3;
+		shooter.transform.position = hero.transform.position;
+		Engine.Run(0.05f);
+		Assert.Equal(2, Shots(shooter).Count);
+		Assert.All(Shots(shooter).SelectMany(p => p.GetComponentsInChildren<NegativeEnergy>()), e => Assert.Contains("Wall", e.IgnoreColliderTagList));
+	}
+
 	[Fact]
 	public void PickupsGiveTheHeroAndInventoryUnlessFull()
 	{
