@@ -233,10 +233,10 @@ public class DungeonActor : MonoBehaviour {
 	/// </summary>
 	public virtual Vector3 GetDirectionVector() {
 		if (MovementAngles == 4) {
-			return Quaternion.AngleAxis(IntDirection * 90, Vector3.forward) * Vector3.up;
+			return Quaternion.AngleAxis(IntDirection * 90, -Vector3.forward) * -Vector3.up;
 		}
 		if (MovementAngles == 8) {
-			return Quaternion.AngleAxis(IntDirection * 45, Vector3.forward) * Vector3.up;
+			return Quaternion.AngleAxis(IntDirection * 45, -Vector3.forward) * -Vector3.up;
 		}
 		return Vector3.zero;
 	}

@@ -74,9 +74,9 @@ public class NegativeEnergy : MonoBehaviour
             {
                 // Only the yaw follows movement. X and Z come from the rotation captured at the
                 // first set.
-                Vector3 NewEuler = Quaternion.AngleAxis(Utils.GetAngleFromVector(Direction) + CurrentObjectRotation.y, Vector3.up).eulerAngles;
-                NewEuler.x = CurrentObjectRotation.x;
-                NewEuler.z = CurrentObjectRotation.z;
+                Vector3 NewEuler = Quaternion.AngleAxis(Utils.GetAngleFromVector(Direction) + CurrentObjectRotation.eulerAngles.y, Vector3.up).eulerAngles;
+                NewEuler.x = CurrentObjectRotation.eulerAngles.x;
+                NewEuler.z = CurrentObjectRotation.eulerAngles.z;
                 transform.eulerAngles = NewEuler;
             }
         }

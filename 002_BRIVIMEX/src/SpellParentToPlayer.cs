@@ -25,9 +25,8 @@ public class SpellParentToPlayer : SpellAreaOfEffect {
         if (RotateWithPlayer && Caster != null)
         {
             Vector3 Angle = Quaternion.AngleAxis(Utils.GetAngleFromVector(Caster.CurrentDirection), -Vector3.forward).eulerAngles;
-            // This copies quaternion components, not Euler angles, into the Euler vector.
-            Angle.x = OrigRot.x;
-            Angle.y = OrigRot.y;
+            Angle.x = OrigRot.eulerAngles.x;
+            Angle.y = OrigRot.eulerAngles.y;
             transform.eulerAngles = Angle;
         }
     }

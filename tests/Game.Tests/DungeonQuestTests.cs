@@ -663,6 +663,35 @@ public class DungeonQuestTests
 	}
 
 	[Fact]
+	public void TheHeroStrikesTheWayItFacesAndTiltedSpellsKeepTheirTilt()
+	{
+		EnterQuest(5);
+		DungeonEnemy enemy = DBTerrain.CurrentBuilder.Rooms[1].Enemies[0];
+		MainCharacter hero = HeroIn(DBTerrain.CurrentBuilder.Rooms[1]);
+		Press(KeyCode.UpArrow, 0.1f);
+		enemy.transform.position = hero.MidPoint + Vector3.up * 0.8f;
+		enemy.HP = 1;
+		Press(KeyCode.Space, 0.1f);
+		Assert.True(enemy.Dead);
+		Assert.Equal(1, GameSave.GetGlobalInt("Axe_KillCount", 0));
+
+		GameObject bolt = SpellPrefab<SpellProjectile>("Fireball");
+		NegativeEnergy energy = bolt.GetComponentInChildren<NegativeEnergy>();
+		energy.RotateObjectToMovement = true;
+		energy.transform.rotation = Quaternion.Euler(30, 0, 0);
+		SpellCastGeneric cast = bolt.GetComponent<SpellCastGeneric>();
+		cast.Cast(hero.gameObject, Vector3.right, 5);
+		Assert.Equal(30f, (cast.CurrentCast as SpellProjectile).Energy.transform.eulerAngles.x, 1);
+
+		SpellParentToPlayer aura = SpellPrefab<SpellParentToPlayer>("Frost").GetComponent<SpellParentToPlayer>();
+		aura.RotateWithPlayer = true;
+		aura.transform.rotation = Quaternion.Euler(30, 0, 0);
+		aura.Cast(hero.gameObject, Vector3.up, 1);
+		Engine.Run(0.1f);
+		Assert.Equal(30f, aura.CurrentCast.transform.eulerAngles.x, 1);
+	}
+
+	[Fact]
 	public void PickupsGiveTheHeroAndInventoryUnlessFull()
 	{
 		EnterQuest(5);
