@@ -70,6 +70,7 @@ public class Dragger : FGInherit
 			// Restoring must happen before the original positions are captured, so a saved
 			// position becomes the spot it returns to.
 			transform.localPosition = GameSave.ReadVector3(objGUID, transform.localPosition);
+			Locked = GameSave.GetChapterInt(objGUID + "lock", (Locked == true) ? 1 : 0) != 0;
 		}
 
 		OriginalPosition = transform.position;
@@ -273,9 +274,9 @@ public class Dragger : FGInherit
 	/// </summary>
 	/// <param name="_OriginalPosition">_ original position.</param>
 	public void SetDropBackLocation(Vector3 _OriginalPosition) {
-		// Only OriginalPosition changes, but ReturnToLocation uses OriginalLocalPosition, so the
-		// return spot stays the same.
+		// ReturnToLocation tweens the local position, so the world spot is taken into local space.
 		OriginalPosition = _OriginalPosition;
+		OriginalLocalPosition = (transform.parent != null) ? transform.parent.InverseTransformPoint(_OriginalPosition) : _OriginalPosition;
 	}
 
 	public bool IsDragging() {
@@ -328,10 +329,8 @@ public class Dragger : FGInherit
 	private void SaveDragger() {
 		if(Persist == true) {
 			GameSave.WriteVector3(objGUID, gameObject.transform.localPosition);
-            // The lock state read back from the chapter save overrides Locked, and the current
-            // value is used when no value is saved.
-            int iValue = GameSave.GetChapterInt(objGUID + "lock", (Locked == true) ? 1 : 0);
-            Locked = iValue == 0 ? false : true;
+            // The lock state is kept in the chapter save and read back in Start.
+            GameSave.SetChapterInt(objGUID + "lock", (Locked == true) ? 1 : 0);
 		}
 	}
 

@@ -187,6 +187,7 @@ public class LegacyCameraControls : MonoBehaviour
 		// when the first finger goes down, lets take where he pushed down as his finger position
 		origFingerCenter = (Vector3)gesture.Position;
 		m_velocity = Vector3.zero;
+		m_tracking.Clear();
 	}
 	
     void OnDragMove( DragGesture gesture )

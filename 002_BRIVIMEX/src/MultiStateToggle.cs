@@ -61,9 +61,8 @@ public class MultiStateToggle : MonoBehaviour {
 	
 	public void DisableToggle()
 	{
-		// Toggle it Off!
-		ImageIndex0Based = -1;
-		// Only the destroyed flag is saved here; the -1 index is not written to GameSave.
+		// Toggle it Off! The shown image goes home and, with Persist, the -1 index is saved.
+		Toggle(-1);
 		bDestroyed = 1;
 		if(Persist)
 			GameSave.SetChapterInt(objGUID+"destroyed", bDestroyed);

@@ -58,7 +58,7 @@ public class Rotator : MonoBehaviour
 
         startRot = gameObject.transform.localEulerAngles;
 
-        // The z angle of a single step from origRotation is multiplied by a random count of 15 to
+        // The z turn of a single step from origRotation is multiplied by a random count of 15 to
         // 19, since the upper bound of Next is exclusive.
         float step = (1f / (float)NumSteps);
         endRot = origRotation + (step * (Final - origRotation));   
@@ -71,7 +71,7 @@ public class Rotator : MonoBehaviour
         // Keeps the remainder as the step. With NumSteps 4 and 17 jumps, currentStep becomes 1.
         currentStep = (randJump % NumSteps);
         
-        endZ = endZ * randJump;
+        endZ = origRotation.z + (endZ - origRotation.z) * randJump;
         
         endRot.z = endZ;
 

@@ -17,7 +17,7 @@ public class SpriteController : MonoBehaviour {
     
     void Awake () 
     {
-        sprite = GetComponent<tk2dSprite>();
+        sprite = GetComponent<tk2dBaseSprite>();
         RetrieveSprite();
 	}
 
@@ -38,8 +38,10 @@ public class SpriteController : MonoBehaviour {
 
         if (spriteID >= 0)
         {
-            // Only the id is restored; the stored collection guid is not read back here.
-            sprite.spriteId = spriteID;
+            // The stored collection guid is read back; one that cannot be loaded keeps the current
+            // collection.
+            tk2dSpriteCollectionData Collection = tk2dSystem.LoadResourceByGUID<tk2dSpriteCollectionData>(GameSave.GetChapterString(objGUID + "SpriteGUID", string.Empty));
+            sprite.SetSprite((Collection != null) ? Collection : sprite.Collection, spriteID);
         }
     }
 

@@ -12,6 +12,7 @@ public class InputProbe : MonoBehaviour
 	void OnInput(FGEvent e) { Got.Add(e); }
 	void Report(float v) { Args.Add(v); }
 	void Dropped(DraggingParams p) { Drop = p; p.lockedAfterDrop = true; }
+	void Refused(DraggingParams p) { p.bSucceedDrop = false; p.dragObject.GetComponent<Dragger>().SetDropBackLocation(new Vector3(-1f, 1f, 0f)); }
 	void Missed() { Args.Add("miss"); }
 	void Act() { Args.Add("act"); }
 	void Hint() { Args.Add("hint"); }
@@ -305,6 +306,22 @@ public class InputTests
 	}
 
 	[Fact]
+	public void LegacyCameraShortDragGetsNoMomentumFromTheDragBefore()
+	{
+		Gestures();
+		Camera cam = Cam();
+		cam.gameObject.AddComponent<LegacyCameraControls>();
+		FGSystem.SetupCameras();
+		Engine.Step();
+		Drag(new Vector2(500, 384), new Vector2(560, 384));
+		Engine.Run(3f);
+		float x = cam.transform.position.x;
+		Drag(new Vector2(300, 384), new Vector2(290, 384), 1);
+		Engine.Run(3f);
+		Assert.InRange(cam.transform.position.x - x, 0f, 20f);
+	}
+
+	[Fact]
 	public void ThirdPersonCameraOrbitsZoomsAndFollows()
 	{
 		Gestures();
@@ -376,6 +393,27 @@ public class InputTests
 		Dragger again = Key("key-1", probe, spot);
 		Engine.Step();
 		Assert.Equal(3f, again.transform.position.x, 1);
+		// The lock the listener set is saved with it.
+		Assert.True(again.Locked);
+		Drag(Px(3, 0), Px(0, 0));
+		Engine.Run(1.2f);
+		Assert.Equal(3f, again.transform.position.x, 1);
+	}
+
+	[Fact]
+	public void RefusedDropReturnsToTheSpotTheListenerSets()
+	{
+		InputProbe probe = Scene();
+		GameObject spot = Box("Lock", new Vector3(3f, 0f, 0f));
+		Dragger key = Key("key-4", probe, spot);
+		key.MethodName = "Refused";
+		key.transform.parent = new GameObject("Shelf").transform;
+		key.transform.parent.position = new Vector3(1f, 0f, 0f);
+		Engine.Step();
+
+		Drag(Px(1, 0), Px(3, 0));
+		Engine.Run(1.2f);
+		Near(new Vector3(-1f, 1f, 0f), key.transform.position);
 	}
 
 	[Fact]
@@ -841,5 +879,76 @@ public class InputTests
 		Engine.Run(0.6f);
 		Assert.False(pointer.renderer.enabled);
 		Near(Vector3.zero, pointer.transform.position);
+	}
+
+	[Fact]
+	public void RandomSpinEndsOnThePoseOfItsStep()
+	{
+		GameObject go = new GameObject("Dial");
+		go.transform.localEulerAngles = new Vector3(0f, 0f, 30f);
+		Rotator dial = go.AddComponent<Rotator>();
+		dial.NumSteps = 4;
+		dial.Final = new Vector3(0f, 0f, 390f);
+		Engine.Step();
+		dial.RandomRotate();
+		Engine.Run(3.5f);
+		Assert.False(dial.IsRotating());
+		Assert.Equal(30f + dial.currentStep * 90f, go.transform.localEulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void DisabledToggleParksItsImageAndStaysOffAfterAReload()
+	{
+		for (int run = 0; run < 2; run++)
+		{
+			GameObject go = new GameObject("Slot");
+			go.SetActive(false);
+			go.transform.position = new Vector3(2f, 2f, 0f);
+			MultiStateToggle slot = go.AddComponent<MultiStateToggle>();
+			slot.Persist = true;
+			slot.objGUID = "slot";
+			slot.theImageList = new[] { new GameObject("Rune0"), new GameObject("Rune1") };
+			go.SetActive(true);
+			Engine.Step();
+			if (run == 1)
+			{
+				Assert.Equal(-1, slot.TogglePosition);
+				Near(Vector3.zero, slot.theImageList[1].transform.position);
+				break;
+			}
+			slot.Toggle(1);
+			Near(new Vector3(2f, 2f, 0f), slot.theImageList[1].transform.position);
+			slot.DisableToggle();
+			Near(Vector3.zero, slot.theImageList[1].transform.position);
+			Object.Destroy(go);
+			Engine.Step();
+		}
+	}
+
+	[Fact]
+	public void SpriteControllerSwitchesAnySpriteKindAndRestoresItsCollection()
+	{
+		tk2dSpriteCollectionData props = new GameObject("Props").AddComponent<tk2dSpriteCollectionData>();
+		props.dataGuid = "props";
+		GameObject template = new GameObject("SignsData");
+		template.SetActive(false);
+		tk2dSpriteCollectionData signs = template.AddComponent<tk2dSpriteCollectionData>();
+		signs.dataGuid = "signs";
+		Engine.RegisterPrefab("tk2d/tk2d_signs", template);
+		for (int run = 0; run < 2; run++)
+		{
+			GameObject go = new GameObject("Sign");
+			go.SetActive(false);
+			go.AddComponent<tk2dSlicedSprite>().Collection = props;
+			SpriteController sc = go.AddComponent<SpriteController>();
+			sc.objGUID = "sign";
+			go.SetActive(true);
+			if (run == 0)
+				sc.SwitchSprite(signs, 2);
+			Assert.Same(signs, sc.GetSprite().Collection);
+			Assert.Equal(2, sc.GetSprite().spriteId);
+			Object.Destroy(go);
+			Engine.Step();
+		}
 	}
 }
