@@ -286,7 +286,8 @@ public class InventoryController : MonoBehaviour
             {
 
                 // The saved ID, count and use arrays are read in parallel by the same index.
-                var ItemInstance = Instantiate(FindInventoryItem(ItemIDs[i])) as InventoryItem;
+                var ItemFound = FindInventoryItem(ItemIDs[i]);
+                var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
                 if(ItemInstance != null){
                 	ItemInstance.Count = ItemCounts[i];
                 	ItemInstance.NumberOfUses = ItemNumberOfUses[i];
@@ -311,7 +312,8 @@ public class InventoryController : MonoBehaviour
     public void AddInventoryItemsFromList(Inventory_Items_t[] array)
     {
        	foreach(var id in array){
-       		var ItemInstance = Instantiate(this.FindInventoryItem((int)id)) as InventoryItem;
+       		var ItemFound = this.FindInventoryItem((int)id);
+       		var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
 			if(ItemInstance == null){
 				Debug.Log("Can't find inventory item preset in scene " + id);
 				continue;
@@ -427,7 +429,8 @@ public class InventoryController : MonoBehaviour
     
     public void AddToInventory(Inventory_Items_t id, int numberAdded)
     {
-	    var ItemInstance = Instantiate(FindInventoryItem(id)) as InventoryItem;
+	    var ItemFound = FindInventoryItem(id);
+	    var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
 	    if (ItemInstance != null && ItemInstance.gameObject != null)
 	    {
 	        AddToInventory(ItemInstance.gameObject, id, numberAdded);
@@ -616,7 +619,7 @@ public class InventoryController : MonoBehaviour
             AddToInventory(Swatch, ItemInstance.Item, 1);
             ItemInstance.transform.parent = InventorySlots[SlotPosition].transform;
             
-			Trigger.transform.position = Utils.GetObjectToCameraPosition(Trigger.transform, CameraControls.main, CameraControls.uiCamera);
+            if (Trigger != null) { Trigger.transform.position = Utils.GetObjectToCameraPosition(Trigger.transform, CameraControls.main, CameraControls.uiCamera); }
 			if(Animate){
 				//Trigger Animation
 				

@@ -98,7 +98,7 @@ public class InventoryItem : MonoBehaviour
 			textMesh.text = _count.ToString() + AppendToCount;
 			Debug.Log("CounterUpdate" + _count);
 			textMesh.Commit();
-			foreach (Renderer renderer in FoundNeededCounter.GetComponentsInChildren<Renderer>())
+			foreach (Renderer renderer in ((FoundNeededCounter != null) ? FoundNeededCounter : textMesh.gameObject).GetComponentsInChildren<Renderer>())
 			{
 				// Hidden unless ShowCount is on and at least MinToShowCount remain; with the
 				// default of 2 a single item shows no number.

@@ -49,7 +49,7 @@ public class JournalPageController : MonoBehaviour
 			// Entries follow the order they were recorded in by JournalController.
 			States_t state = (States_t)GameSave.GetGlobalInt( "JournalEntriesOrder_" + i.ToString(), 0 );
 
-			if( state != States_t.NONE )
+			if( state != States_t.NONE && FindStateInt(state) != -1 )
 			{
 				AddToOrderedPages( CameraImages[ FindStateInt(state) ] );
 			}

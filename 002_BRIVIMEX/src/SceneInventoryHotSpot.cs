@@ -191,6 +191,7 @@ public class SceneInventoryHotSpot : HotSpotInvDrop {
 
        var item = Instantiate(InventoryController.instance.FindInventoryItem(id)) as InventoryItem;
         Swatch = item.gameObject;
+        bOffsetHide = false;
        var dragger = Swatch.AddComponent<Dragger>();
        	dragger.FindScreenInvObjects = true;
        dragger.MethodName = "OnDraggerDrop";
@@ -275,13 +276,16 @@ public class SceneInventoryHotSpot : HotSpotInvDrop {
     }
  
     /// <summary>
-    /// Dropped onto another slot: this slot is emptied and saved empty before the target takes the
-    /// item.
+    /// Dropped onto another slot that wants the item: this slot is emptied and saved empty before
+    /// the target takes the item. A slot that does not want it fails the drop, so the item returns.
     /// </summary>
     public	void OnDraggerDrop(DraggingParams parms){
 	    InventoryItem item = parms.dragObject.GetComponent<InventoryItem>();
         SceneInventoryHotSpot si = parms.droppedOn.GetComponent<SceneInventoryHotSpot>();
-        if(item != null && si != null) {
+        if(item != null && si != null && !si.HitTestWantsInventory(item.Item)) {
+            parms.bSucceedDrop = false;
+        }
+        else if(item != null && si != null) {
 			  Debug.Log(gameObject.name  + " OnDraggerDrop " + item.Item);
 
             Debug.Log("DESTROY!!!");

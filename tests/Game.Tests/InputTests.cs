@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using static InputHost;
 using Xunit;
+using I = Inventory_Items_t;
 
 public class InputProbe : MonoBehaviour
 {
@@ -950,5 +951,199 @@ public class InputTests
 			Object.Destroy(go);
 			Engine.Step();
 		}
+	}
+
+	// ---- the inventory bar and scene slots, built as AdventureTests builds them ----
+
+	Camera world;
+
+	static GameObject Go(string name, Transform parent = null, float x = 0, float y = 0)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, 0);
+		return go;
+	}
+
+	static T Make<T>(string name, Transform parent = null, float x = 0, float y = 0, float w = 0) where T : Component
+	{
+		GameObject go = Go(name, parent, x, y);
+		if (w > 0)
+			go.AddComponent<BoxCollider>().size = new Vector3(w, 40, 1);
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>DBGlobal, a camera of one unit a pixel, DBGameGlobal and its settings; returns an inactive level root.</summary>
+	Transform World()
+	{
+		GameSave.AddPlayer("Ann", true);
+		GameObject g = Host.BuildDBGlobal();
+		g.GetComponent<DBGlobal>()._GlobalGameScene = "_Global";
+		g.GetComponent<DBGlobal>()._Settings.UseManaged = false;
+		g.SetActive(true);
+		world = Make<Camera>("Main Camera");
+		world.tag = "MainCamera";
+		world.orthographic = true;
+		world.orthographicSize = Screen.height / 2f;
+		world.transform.position = new Vector3(0, 0, -10);
+		Transform go = Go("DBGameGlobal").transform;
+		go.gameObject.SetActive(false);
+		DBGameGlobal dbg = go.gameObject.AddComponent<DBGameGlobal>();
+		HiddenObjectSettings hos = dbg._HiddenObjectSettings;
+		hos.TextContainer = Make<ShowHide>("HOList", go);
+		hos.TextObjectStrikethrough = Go("Strike", go);
+		hos.GameTitleTextObject = Make<tk2dTextMesh>("HOTitle", go);
+		dbg._HintSettings.HOParticle = Make<ParticleSystem>("HOParticle", go);
+		dbg._HintSettings.HintParticle = Make<ParticleSystem>("HintParticle", go);
+		dbg._GlintPrefab = Make<ParticleSystem>("Glint", go);
+		dbg._BackButton = Make<HotSpot>("Back", go, -400, -300, 40);
+		Make<UIHeadsUpText>("HUD", go, 0, -300).TextBox = Make<tk2dTextMesh>("HUDText", go);
+		go.gameObject.SetActive(true);
+		Engine.Step();
+		GameObject root = Go("Level");
+		root.SetActive(false);
+		root.AddComponent<Level>();
+		return root.transform;
+	}
+
+	/// <summary>Three slots at the bottom, an off-screen point each side, a counter, a dictionary of key and valve.</summary>
+	static InventoryController Bar()
+	{
+		Transform go = Go("InventoryBar").transform;
+		go.gameObject.SetActive(false);
+		InventoryController bar = go.gameObject.AddComponent<InventoryController>();
+		bar.InventoryContainer = go.gameObject.AddComponent<ShowHide>();
+		bar.InventoryContainer.visible = true;
+		bar.StartingInventorySlots = new InventorySlot[3];
+		for (int i = 0; i < 3; i++)
+			(bar.StartingInventorySlots[i] = Make<InventorySlot>("Slot" + i, go, -100 + 100 * i, -300, 40)).SlotID = i;
+		bar.LeftOffscreenSlotPositions = new[] { Go("Left", go, -200, -300).transform };
+		bar.RightOffscreenSlotPositions = new[] { Go("Right", go, 200, -300).transform };
+		bar.ItemNamePrefab = Make<tk2dTextMesh>("ItemName", go).gameObject;
+		bar.MultiUseActivatePrefab = Go("MultiUse", go);
+		bar.ItemCountPrefab = Make<tk2dTextMesh>("Counter", go, 0, -5000).gameObject;
+		bar.StringOnMiss = Strings_t.InventoryDropMiss;
+		bar.InventoryDictionaryParent = Go("Dictionary", go, 0, -5000);
+		foreach (I id in new[] { I.Small_key, I.Valve })
+		{
+			InventoryItem item = Make<InventoryItem>(id.ToString(), bar.InventoryDictionaryParent.transform, 0, 0, 40);
+			item.Item = id;
+			item.ShowCount = true;
+			item.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		}
+		go.gameObject.SetActive(true);
+		return bar;
+	}
+
+	static I[] Held() => InventoryController.instance.Inventory.ConvertAll(i => i.Item).ToArray();
+
+	void WorldTap(float x, float y)
+	{
+		Engine.SetMousePosition(world.WorldToScreenPoint(new Vector3(x, y, 0)));
+		Engine.SetMouseButton(0, true);
+		Engine.Step();
+		Engine.SetMouseButton(0, false);
+		Engine.Step();
+	}
+
+	void WorldDrag(Vector3 from, float x, float y)
+	{
+		Vector3 to = new Vector3(x, y, 0);
+		Engine.SetMouseButton(0, true);
+		for (int i = 0; i <= 5; i++)
+		{
+			Engine.SetMousePosition(world.WorldToScreenPoint(Vector3.Lerp(from, to, i / 5f)));
+			Engine.Step();
+		}
+		Engine.SetMouseButton(0, false);
+		Engine.Step();
+	}
+
+	[Fact]
+	public void InventoryLoadsPastAnUnknownItemStacksWithoutATriggerAndKeepsItsLabel()
+	{
+		World();
+		GameSave.WriteInventory(new[] { (int)I.Small_key, (int)I.Fireflies, (int)I.Valve }, new[] { 1, 1, 1 }, new[] { 1, 1, 1 });
+		InventoryController bar = Bar();
+		Engine.Step();
+		Assert.Equal(new[] { I.Small_key, I.Valve }, Held());
+
+		// A kind already held, sent without a trigger object, adds to its stack and ends its pending add.
+		int pending = InventoryController.PendingAdds;
+		bar.SendItemToInventory((GameObject)Object.Instantiate(bar.FindInventoryItem(I.Small_key).gameObject), null);
+		Engine.Run(2f);
+		InventoryItem key = bar.Inventory[0];
+		Assert.Equal(2, key.Count);
+		Assert.Equal(pending, InventoryController.PendingAdds);
+		tk2dTextMesh label = key.FoundNeededCounter.GetComponentInChildren<tk2dTextMesh>();
+		Assert.Equal("2", label.text);
+
+		// With its counter object cleared, the cached label still follows the count.
+		key.FoundNeededCounter = null;
+		key.Count = 3;
+		Assert.Equal("3", label.text);
+	}
+
+	[Fact]
+	public void SceneSlotsShowANewItemAndKeepOneAnotherSlotRefuses()
+	{
+		Transform root = World();
+		InventoryController bar = Bar();
+		SceneInventoryHotSpot shelf = Make<SceneInventoryHotSpot>("Shelf", root, -300, 150, 160);
+		shelf.siType = SceneInventoryHotSpot.TYPE.TapBackToInventory;
+		shelf.objGUID = "shelf";
+		shelf.Inventory = new[] { new AcceptInventoryData { Item = I.Valve, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() },
+			new AcceptInventoryData { Item = I.Small_key, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() } };
+		shelf.Displays = new[] { new ScreenInventoryProxy { SceneGameObject = Go("ValveOnShelf", null, 0, 5000), Inventory = I.Valve } };
+		SceneInventoryHotSpot hook = Make<SceneInventoryHotSpot>("Hook", root, 300, 150, 160);
+		hook.objGUID = "hook";
+		hook.Inventory = new[] { new AcceptInventoryData { Item = I.Valve, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() } };
+		GameSave.SetChapterInt("shelf", (int)I.Valve);
+		root.gameObject.SetActive(true);
+		Engine.Step();
+		bar.AddToInventory(I.Small_key, 1);
+
+		// The valve shown by its display object goes back; the key, which has none, shows on the shelf.
+		Assert.Equal(I.Valve, shelf.CurrentItem);
+		Engine.Run(1f);
+		WorldTap(-240, 150);
+		Engine.Run(3f);
+		Assert.Equal(new[] { I.Small_key, I.Valve }, Held());
+		WorldDrag(bar.InventorySlots[0].transform.position, -300, 0);
+		Engine.Run(1f);
+		Assert.Equal(I.Small_key, shelf.CurrentItem);
+		Assert.Equal(150f, shelf.Swatch.transform.position.y, 0);
+
+		// The hook does not take the key: the drop fails, the key stays on the shelf and in its save.
+		DraggingParams drop = new DraggingParams(shelf.Swatch, hook.gameObject, States_t.NONE);
+		shelf.OnDraggerDrop(drop);
+		Assert.False(drop.bSucceedDrop);
+		Assert.Equal(I.NONE, hook.CurrentItem);
+		Assert.Equal(I.Small_key, shelf.CurrentItem);
+		Assert.Equal((int)I.Small_key, GameSave.GetChapterInt("shelf"));
+	}
+
+	[Fact]
+	public void JournalPhotosSkipARecordedPageTheyHaveNoImageFor()
+	{
+		World();
+		Bar();
+		JournalController book = Make<JournalController>("Journal");
+		book.Book = Make<tk2dAnimatedSprite>("Book");
+		book.Book.anim = book.Book.gameObject.AddComponent<tk2dSpriteAnimation>();
+		book.Book.anim.clips = new[] { new tk2dSpriteAnimationClip { frames = new tk2dSpriteAnimationFrame[30], wrapMode = tk2dSpriteAnimationClip.WrapMode.Once } };
+		Engine.Step();
+		CurrentGameData.instance.AddState(States_t.RESTORE_BOOKPAGE_0 + 2);
+		CurrentGameData.instance.AddState(States_t.RESTORE_BOOKPAGE_0);
+
+		JournalPageController photos = Make<JournalPageController>("Photos");
+		photos.StartingStates = new States_t[0];
+		photos.HintStates = new[] { States_t.NONE, States_t.RESTORE_BOOKPAGE_0 };
+		photos.CameraImages = new[] { Make<ShowHide>("Cover", photos.transform), Make<ShowHide>("Photo", photos.transform) };
+		photos.pageNumberDisplay = Make<tk2dTextMesh>("PageNumber", photos.transform);
+		photos.localizationObjects = new Renderer[0];
+		Engine.Step();
+		Assert.Equal(new[] { "Cover", "Photo" }, photos.OrderedPages.ConvertAll(p => p.name).ToArray());
+		Assert.Equal("2", photos.pageNumberDisplay.text);
 	}
 }
