@@ -267,7 +267,7 @@ public class Utils  {
 	
 				if(Items.Count >= 2) {
 					string Key = (string)Items[0];
-					string[] Parameters = new string[Items.Count - 2];
+					string[] Parameters = new string[Items.Count - 1];
 	
 					for(int i = 0; i < Parameters.Length; ++i) {
 						Parameters[i] = (string)Items[i + 1];

@@ -39,6 +39,7 @@ public class StartTests
 		Engine.PlayerPrefsFile = System.IO.Path.GetTempFileName();
 		Assert.Equal(PurchasePlatform.Free, DBGlobal.PurchasePlatform);
 		Assert.Equal("game.unlock.none.free", DBGlobal.ProductInfo.ProductID);
+		Assert.Equal(new[] { "a", "b" }, Utils.ReadCSV(new TextAsset("Key,a,b"))["Key"]);
 		Assert.Equal(1, DBGlobal.LaunchCount);
 		GameObject first = GameObject.Find("DBGlobal(Clone)");
 
