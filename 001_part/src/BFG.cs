@@ -107,7 +107,7 @@ public class BFG
 	{
 		if (Validation())
 		{
-			BFGInternal.SendMessage("StartBranding", SendMessageOptions.DontRequireReceiver);
+			BFGInternal.SendMessage("StopBranding", SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -199,7 +199,7 @@ public class BFG
 	{
 		if (Validation())
 		{
-			BFGInternal.SendMessage("LogPurchaseSuccessful", paywallID, SendMessageOptions.DontRequireReceiver);
+			BFGInternal.SendMessage("LogPurchasePayWallShown", paywallID, SendMessageOptions.DontRequireReceiver);
 		}
 		// This also runs regardless of the gate above and is gated inside the helper.
 		logPaywallsShownIDs(paywallID);
