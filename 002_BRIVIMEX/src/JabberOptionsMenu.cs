@@ -44,9 +44,9 @@ public class JabberOptionsMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Detaches the handlers so the scrollbars stop calling into this menu once it is disabled.
+	/// Detaches the handlers so the scrollbars stop calling into this menu once it is destroyed.
 	/// </summary>
-	void OnDisable()
+	void OnDestroy()
 	{
 		if(MusicVolumeReader != null)
 			MusicVolumeReader.OnScroll -= AdjustMusicVolume;

@@ -103,7 +103,7 @@ public class OptionsMenu : MonoBehaviour
     /// <summary>
     /// The joystick toggle bound in Start is not unbound here.
     /// </summary>
-    void OnDisable()
+    void OnDestroy()
     {
         if (MusicVolumeReader != null)
             MusicVolumeReader.OnScroll -= AdjustMusicVolume;

@@ -79,6 +79,7 @@ public class UIWidgetSlider : UIWidget
 
 	public void SetValue( float newValue )
 	{
+		_currentValue = newValue;
 		var nextPosition = transform.position;
 		if( xBasedSlider )
 		{

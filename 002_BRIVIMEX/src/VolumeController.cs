@@ -74,9 +74,9 @@ public class VolumeController : MonoBehaviour {
         
      }
 
-     void OnDisable()
+     void OnDestroy()
      {
-        // Removes these handlers so a disabled controller no longer gets slider messages.
+        // Removes these handlers so a destroyed controller no longer gets slider messages.
         MethodReflects.Remove(ref widgetSlider.messages, this);
         MethodReflects.Remove(ref widgetSlider.onDragEndMessages, this);
      }

@@ -215,6 +215,47 @@ public class ShellTests : System.IDisposable
 		Engine.SetMouseButton(0, false);
 		Engine.Step();
 		Assert.Equal(1f, PlayerPrefs.GetFloat("MusicVolume"), 3);
+
+		// Hidden and shown again, the slider still sets and saves; a value set reads back.
+		handle.SetActive(false);
+		handle.SetActive(true);
+		Engine.SetMouseButton(0, true);
+		Engine.Step();
+		Engine.SetMousePosition(new Vector3(440, 384, 0));
+		Engine.Step();
+		Assert.Equal(0.2f, source.volume, 3);
+		Engine.SetMouseButton(0, false);
+		Engine.Step();
+		Assert.Equal(0.2f, PlayerPrefs.GetFloat("MusicVolume"), 3);
+		slider.currentValue = 0.6f;
+		Assert.Equal(0.6f, slider.currentValue);
+		Assert.Equal(520f, handle.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void VolumeMenusHiddenAndShownAgainStillSetAndSave()
+	{
+		GlobalAudioListener audio = Global();
+		GameObject go = Inactive("Options");
+		OptionsMenu menu = go.AddComponent<OptionsMenu>();
+		menu.MusicVolumeReader = Add<tk2dUIScrollbar>("Music");
+		menu.MusicVolumeCheckbox = Add<tk2dUIItem>("MusicCheck").gameObject.AddComponent<tk2dUIToggleButton>();
+		JabberOptionsMenu jabber = go.AddComponent<JabberOptionsMenu>();
+		jabber.EnvironmentReader = Add<tk2dUIScrollbar>("Enviro");
+		go.SetActive(true);
+		Engine.Step();
+		go.SetActive(false);
+		go.SetActive(true);
+		Engine.Step();
+
+		menu.MusicVolumeReader.Value = 0.3f;
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
+		Assert.Equal(0.3f, audio.m_musicObject.volume, 3);
+		menu.MusicVolumeCheckbox.uiItem.SimulateClick();
+		Assert.Equal(0, PlayerPrefs.GetInt("MusicVolumeCheckbox", 1));
+		jabber.EnvironmentReader.Value = 0.4f;
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("EnviroVolume"));
+		Assert.Equal(0.4f, audio.m_enviromentObject[1].volume);
 	}
 
 	[Fact]
