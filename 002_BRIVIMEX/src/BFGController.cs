@@ -134,7 +134,7 @@ public class BFGController: MonoBehaviour
 		body = body.Replace( "@device", Device );
 		body = body.Replace( "@link", Link );
 
-		BFG.LogTellAFriendTapped();
+		DBMobileInterface.EmailAFriend( subject, body );
 	}
 	
 	public void Rating()

@@ -375,7 +375,7 @@ public class DBGlobal : MonoBehaviour
 
     void Update()
     {
-        if(Input.GetKey("escape"))
+        if(Input.GetKeyDown(KeyCode.Escape))
         {
 			if(Application.loadedLevelName == "Main_Menu")
 				Application.Quit();

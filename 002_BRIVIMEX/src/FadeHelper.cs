@@ -64,6 +64,7 @@ public class FadeHelper
 		if (duration == 0.0f)
 		{
 			// Immediate show/hide pass along requested state.
+			bFadeIn = _bFadeIn;
 			ForceShowHide(_bFadeIn);
 			return;
 		}

@@ -64,6 +64,9 @@ public class FadeOutIn
 
 	public void KillFade()
 	{
-		m_fader.ForceShowHide( true );
+		if( m_fader != null )
+		{
+			m_fader.ForceShowHide( true );
+		}
 	}
 }

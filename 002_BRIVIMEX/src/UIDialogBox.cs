@@ -39,6 +39,7 @@ public class UIDialogBox : MonoBehaviour
 
 	public void HideText()
 	{
+		CancelInvoke( "HideText" );
 		m_showHide.Hide( true, true );	
 		m_currentlyShowing = false;
 	}

@@ -12,11 +12,15 @@ public class UIScaleToOrtho : MonoBehaviour
 		OnCameraReset();
 	}
 	
+	void Awake()
+	{
+		// The scale at wake is the base. Each camera reset multiplies that base, not the
+		// current scale, so repeated resets and re-enables do not compound.
+		OrigScale = transform.localScale;
+	}
+	
 	void OnEnable()
 	{
-		// The scale at enable time is the base. Each camera reset multiplies that base, not
-		// the current scale, so repeated resets do not compound.
-		OrigScale = transform.localScale;
 		if( DBGameGlobal.Exists )
 		{
 			GlobalSceneController.OnSceneLoadEvent += OnSceneLoad;

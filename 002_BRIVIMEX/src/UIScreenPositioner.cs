@@ -30,7 +30,7 @@ public class UIScreenPositioner : MonoBehaviour
 		}
 	}
 	
-	void OnDisable()
+	void OnDestroy()
 	{
 		if( ListenForOnReset && (CameraControls.instance != null) )
 		{
@@ -105,7 +105,7 @@ public class UIScreenPositioner : MonoBehaviour
 		}
 		else
 		{
-			targetPosition.y = transform.position.z;
+			targetPosition.y = transform.position.y;
 		}
 		
 		ShowHide shClone = GetComponent<ShowHide>();

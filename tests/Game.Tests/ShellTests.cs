@@ -602,6 +602,107 @@ public class ShellTests : System.IDisposable
 		Assert.False(panel.visible);
 		box.ShowObjText("Again");
 		Assert.Equal("Again", text.text);
+
+		// Hidden early by hand, the next message keeps its own full time.
+		Engine.Run(1f);
+		box.HideText();
+		box.ShowObjText("Next");
+		Engine.Run(1.5f);
+		Assert.True(panel.visible);
+		Assert.Equal("Next", text.text);
+		Engine.Run(0.6f);
+		Assert.False(panel.visible);
+	}
+
+	[Fact]
+	public void EscapeHeldOutsideTheMenuGoesToTheMenuAndStaysThere()
+	{
+		Global();
+		Engine.SetKey(KeyCode.Escape, true);
+		Engine.Run(0.1f);
+		Assert.Equal("Main_Menu", Application.loadedLevelName);
+		Assert.False(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void TellAFriendComposesTheMailFromItsTemplates()
+	{
+		Global();
+		BFGController bfg = Add<BFGController>("BFG");
+		bfg.EmailGameName = new LocalizedStringCollection("Into the Shadows");
+		bfg.EmailSubject = new LocalizedStringCollection("Try @game_name on @device");
+		bfg.EmailBody = new LocalizedStringCollection("@game_name for @device: @link");
+		Engine.Step();
+		bfg.TellAFriend();
+		string device = bfg.EmailDeviceName.device;
+		Assert.Equal("Try Into the Shadows on " + device, DBMobileInterface.LastMailSubject);
+		Assert.Equal("Into the Shadows for " + device + ": " + bfg.EmailDeviceLink.device, DBMobileInterface.LastMailBody);
+	}
+
+	[Fact]
+	public void AnInstantFadeInShowsAndAParticlePulseStops()
+	{
+		GameObject sign = new GameObject("Sign");
+		sign.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
+		sign.renderer.material.color = Color.white;
+		FadeIn fadeIn = new FadeIn(sign, 0f);
+		Engine.Step();
+		Assert.True(fadeIn.Update());
+		Assert.Equal(1f, sign.renderer.material.color.a);
+
+		GameObject sparks = new GameObject("Sparks");
+		sparks.AddComponent<ParticleEmitter>();
+		FadeOutIn pulse = new FadeOutIn(sparks, 1f, 1f, 0.2f);
+		Assert.True(pulse.Update());
+		pulse.KillFade();
+	}
+
+	[Fact]
+	public void ScreenAnchorsKeepTheirScaleAndPlaceThroughHideShowAndCameraResets()
+	{
+		GameObject global = Host.BuildDBGlobal();
+		global.GetComponent<DBGlobal>()._Settings.UseManaged = false;
+		global.SetActive(true);
+		Add<DBGameGlobal>("DBGameGlobal");
+		Camera cam = Add<Camera>("Main Camera");
+		cam.tag = "MainCamera";
+		cam.orthographic = true;
+		cam.transform.position = new Vector3(0, 0, -10);
+		CameraControls controls = cam.gameObject.AddComponent<CameraControls>();
+		controls.playAreaPadding = 384f;
+		UIScaleToOrtho badge = Add<UIScaleToOrtho>("Badge");
+		UIScreenPositioner corner = Add<UIScreenPositioner>("Corner");
+		corner.ListenForOnReset = true;
+		Engine.Step();
+		Assert.Equal(768f, cam.orthographicSize);
+		Assert.Equal(new Vector3(2, 2, 2), badge.transform.localScale);
+		Assert.Equal(new Vector3(1024, 768, 0), corner.transform.position);
+
+		badge.gameObject.SetActive(false);
+		badge.gameObject.SetActive(true);
+		corner.gameObject.SetActive(false);
+		corner.gameObject.SetActive(true);
+		GlobalSceneController.OnSceneLoadEvent();
+		Assert.Equal(new Vector3(2, 2, 2), badge.transform.localScale);
+		controls.playAreaPadding = 0f;
+		controls.Reset();
+		Assert.Equal(Vector3.one, badge.transform.localScale);
+		Assert.Equal(new Vector3(512, 384, 0), corner.transform.position);
+
+		// A top-down camera: the XY anchor keeps the object's height and places it on the ground.
+		Camera down = Add<Camera>("Down");
+		down.orthographic = true;
+		down.orthographicSize = 5f;
+		down.transform.position = new Vector3(0, 10, 0);
+		down.transform.rotation = Quaternion.Euler(90, 0, 0);
+		UIScreenPositioner flat = Inactive("Flat").AddComponent<UIScreenPositioner>();
+		flat.transform.position = new Vector3(0, 0, 3);
+		flat.targetCamera = down;
+		flat.XY = true;
+		flat.gameObject.SetActive(true);
+		Engine.Step();
+		Assert.Equal(0f, flat.transform.position.y, 3);
+		Assert.Equal(5f, flat.transform.position.z, 3);
 	}
 
 	[Fact]
