@@ -659,12 +659,14 @@ public class AdventureTests
 		bar.RightOffscreenSlotPositions = new[] { Go("Right", go, 200, -300).transform };
 		bar.ItemNamePrefab = Make<tk2dTextMesh>("ItemName", go).gameObject;
 		bar.MultiUseActivatePrefab = Go("MultiUse", go);
+		bar.ItemCountPrefab = Make<tk2dTextMesh>("Counter", go, 0, -5000).gameObject;
 		bar.StringOnMiss = T.InventoryDropMiss;
 		bar.InventoryDictionaryParent = Go("Dictionary", go, 0, -5000);
 		foreach (I id in new[] { I.Small_key, I.Valve })
 		{
 			InventoryItem item = Make<InventoryItem>(id.ToString(), bar.InventoryDictionaryParent.transform, 0, 0, 40);
 			item.Item = id;
+			item.ShowCount = true;
 			item.gameObject.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
 		}
 		go.gameObject.SetActive(true);
@@ -818,6 +820,71 @@ public class AdventureTests
 		Assert.Equal(3, GameSave.GetChapterInt("machine"));
 	}
 
+	[Fact]
+	public void InventoryLoadsPastAnUnknownItemStacksWithoutATriggerAndKeepsItsLabel()
+	{
+		Globals();
+		GameSave.WriteInventory(new[] { (int)I.Small_key, (int)I.Fireflies, (int)I.Valve }, new[] { 1, 1, 1 }, new[] { 1, 1, 1 });
+		InventoryController bar = Bar();
+		Engine.Step();
+		Assert.Equal(new[] { I.Small_key, I.Valve }, Held());
+
+		// A kind already held, sent without a trigger object, adds to its stack and ends its pending add.
+		int pending = InventoryController.PendingAdds;
+		bar.SendItemToInventory((GameObject)Object.Instantiate(bar.FindInventoryItem(I.Small_key).gameObject), null);
+		Engine.Run(2f);
+		InventoryItem key = bar.Inventory[0];
+		Assert.Equal(2, key.Count);
+		Assert.Equal(pending, InventoryController.PendingAdds);
+		tk2dTextMesh label = key.FoundNeededCounter.GetComponentInChildren<tk2dTextMesh>();
+		Assert.Equal("2", label.text);
+
+		// With its counter object cleared, the cached label still follows the count.
+		key.FoundNeededCounter = null;
+		key.Count = 3;
+		Assert.Equal("3", label.text);
+	}
+
+	[Fact]
+	public void SceneSlotsShowANewItemAndKeepOneAnotherSlotRefuses()
+	{
+		Globals();
+		Transform root = LevelRoot();
+		InventoryController bar = Bar();
+		SceneInventoryHotSpot shelf = Make<SceneInventoryHotSpot>("Shelf", root, -300, 150, 160);
+		shelf.siType = SceneInventoryHotSpot.TYPE.TapBackToInventory;
+		shelf.objGUID = "shelf";
+		shelf.Inventory = new[] { new AcceptInventoryData { Item = I.Valve, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() },
+			new AcceptInventoryData { Item = I.Small_key, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() } };
+		shelf.Displays = new[] { new ScreenInventoryProxy { SceneGameObject = Go("ValveOnShelf", null, 0, 5000), Inventory = I.Valve } };
+		SceneInventoryHotSpot hook = Make<SceneInventoryHotSpot>("Hook", root, 300, 150, 160);
+		hook.objGUID = "hook";
+		hook.Inventory = new[] { new AcceptInventoryData { Item = I.Valve, WantsInventoryWhen = new ConditionHelper(), InvDropAction = new ActionOnHelper() } };
+		GameSave.SetChapterInt("shelf", (int)I.Valve);
+		root.gameObject.SetActive(true);
+		Engine.Step();
+		bar.AddToInventory(I.Small_key, 1);
+
+		// The valve shown by its display object goes back; the key, which has none, shows on the shelf.
+		Assert.Equal(I.Valve, shelf.CurrentItem);
+		Engine.Run(1f);
+		Tap(-240, 150);
+		Engine.Run(3f);
+		Assert.Equal(new[] { I.Small_key, I.Valve }, Held());
+		Drag(bar.InventorySlots[0].transform.position, -300, 0);
+		Engine.Run(1f);
+		Assert.Equal(I.Small_key, shelf.CurrentItem);
+		Assert.Equal(150f, shelf.Swatch.transform.position.y, 0);
+
+		// The hook does not take the key: the drop fails, the key stays on the shelf and in its save.
+		DraggingParams drop = new DraggingParams(shelf.Swatch, hook.gameObject, S.NONE);
+		shelf.OnDraggerDrop(drop);
+		Assert.False(drop.bSucceedDrop);
+		Assert.Equal(I.NONE, hook.CurrentItem);
+		Assert.Equal(I.Small_key, shelf.CurrentItem);
+		Assert.Equal((int)I.Small_key, GameSave.GetChapterInt("shelf"));
+	}
+
 	// ---- 6. journal ----
 
 	[Fact]
@@ -886,6 +953,30 @@ public class AdventureTests
 		photos.nextImage();
 		photos.nextImage();
 		Assert.Equal("3", photos.pageNumberDisplay.text);
+	}
+
+	[Fact]
+	public void JournalPhotosSkipARecordedPageTheyHaveNoImageFor()
+	{
+		Globals();
+		Bar();
+		JournalController book = Make<JournalController>("Journal");
+		book.Book = Make<tk2dAnimatedSprite>("Book");
+		book.Book.anim = book.Book.gameObject.AddComponent<tk2dSpriteAnimation>();
+		book.Book.anim.clips = new[] { new tk2dSpriteAnimationClip { frames = new tk2dSpriteAnimationFrame[30], wrapMode = tk2dSpriteAnimationClip.WrapMode.Once } };
+		Engine.Step();
+		CurrentGameData.instance.AddState(S.RESTORE_BOOKPAGE_0 + 2);
+		CurrentGameData.instance.AddState(S.RESTORE_BOOKPAGE_0);
+
+		JournalPageController photos = Make<JournalPageController>("Photos");
+		photos.StartingStates = new States_t[0];
+		photos.HintStates = new[] { S.NONE, S.RESTORE_BOOKPAGE_0 };
+		photos.CameraImages = new[] { Make<ShowHide>("Cover", photos.transform), Make<ShowHide>("Photo", photos.transform) };
+		photos.pageNumberDisplay = Make<tk2dTextMesh>("PageNumber", photos.transform);
+		photos.localizationObjects = new Renderer[0];
+		Engine.Step();
+		Assert.Equal(new[] { "Cover", "Photo" }, photos.OrderedPages.ConvertAll(p => p.name).ToArray());
+		Assert.Equal("2", photos.pageNumberDisplay.text);
 	}
 
 	// ---- 7. world map ----
