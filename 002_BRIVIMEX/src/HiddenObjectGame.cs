@@ -322,6 +322,12 @@ public class HiddenObjectGame : MonoBehaviour
         }
     }
 
+    // The shared list slots are left alone while another round is the current one.
+    bool OwnsSharedList
+    {
+        get { return DBGameGlobal.currentHOG == null || DBGameGlobal.currentHOG == this; }
+    }
+
     void ClearText()
     {
         if ( !DBGameGlobal.Exists )
@@ -329,10 +335,9 @@ public class HiddenObjectGame : MonoBehaviour
             return;
         }
 
-        // The shared slots are left alone while another round is the current one.
         foreach (tk2dTextMesh TextObject in TextObjects)
         {
-            if (TextObject != null && (DBGameGlobal.currentHOG == null || DBGameGlobal.currentHOG == this))
+            if (TextObject != null && OwnsSharedList)
             {
                 TextObject.gameObject.SetActive(false);
                 TextObject.color = DBGameGlobal.HiddenObjectSettings.TextObjectInactiveColor;
@@ -755,7 +760,7 @@ public class HiddenObjectGame : MonoBehaviour
 
     public void HideHiddenObjectText()
     {
-        if (DBGameGlobal.Exists && (DBGameGlobal.currentHOG == null || DBGameGlobal.currentHOG == this) && DBGameGlobal.HiddenObjectSettings.TextContainer != null && DBGameGlobal.HiddenObjectSettings.TextContainer.visible)
+        if (DBGameGlobal.Exists && OwnsSharedList && DBGameGlobal.HiddenObjectSettings.TextContainer != null && DBGameGlobal.HiddenObjectSettings.TextContainer.visible)
         {
             DBGameGlobal.HiddenObjectSettings.TextContainer.Hide(true, true);
         }

@@ -236,6 +236,12 @@ public class InventoryController : MonoBehaviour
         return null;
     }
 
+    // A copy of a dictionary item, or null for an id the dictionary does not hold.
+    InventoryItem CopyOfItem(InventoryItem item)
+    {
+        return (item != null) ? Instantiate(item) as InventoryItem : null;
+    }
+
     public InventoryItem FindInventoryItem(int id)
     {
         return this.FindInventoryItem((Inventory_Items_t)id);
@@ -286,8 +292,7 @@ public class InventoryController : MonoBehaviour
             {
 
                 // The saved ID, count and use arrays are read in parallel by the same index.
-                var ItemFound = FindInventoryItem(ItemIDs[i]);
-                var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
+                var ItemInstance = CopyOfItem(FindInventoryItem(ItemIDs[i]));
                 if(ItemInstance != null){
                 	ItemInstance.Count = ItemCounts[i];
                 	ItemInstance.NumberOfUses = ItemNumberOfUses[i];
@@ -312,8 +317,7 @@ public class InventoryController : MonoBehaviour
     public void AddInventoryItemsFromList(Inventory_Items_t[] array)
     {
        	foreach(var id in array){
-       		var ItemFound = this.FindInventoryItem((int)id);
-       		var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
+       		var ItemInstance = CopyOfItem(this.FindInventoryItem((int)id));
 			if(ItemInstance == null){
 				Debug.Log("Can't find inventory item preset in scene " + id);
 				continue;
@@ -429,8 +433,7 @@ public class InventoryController : MonoBehaviour
     
     public void AddToInventory(Inventory_Items_t id, int numberAdded)
     {
-	    var ItemFound = FindInventoryItem(id);
-	    var ItemInstance = (ItemFound != null) ? Instantiate(ItemFound) as InventoryItem : null;
+	    var ItemInstance = CopyOfItem(FindInventoryItem(id));
 	    if (ItemInstance != null && ItemInstance.gameObject != null)
 	    {
 	        AddToInventory(ItemInstance.gameObject, id, numberAdded);
