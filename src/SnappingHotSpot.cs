@@ -61,18 +61,18 @@ public class SnappingHotSpot : HotSpot
         if (dragger != null)
         {
             // An empty ValidDraggers list means any dragger is accepted.
-            bool validObj = (ValidDraggers.Count == 0);
+            bool validDragger = (ValidDraggers.Count == 0);
 
-            if (validObj == false)
+            if (validDragger == false)
             {
-                validObj = ValidDraggers.Contains(dragger);
+                validDragger = ValidDraggers.Contains(dragger);
             }
 
-            if (validObj == true)
+            if (validDragger == true)
             {
                 // The drop only counts if the gesture position hits this spot's collider.
-                GameObject obj = Utils.GetSelectionFromOffset(gesture.Position, CameraControls.main, this.collider);
-                if (obj != null)
+                GameObject hitObject = Utils.GetSelectionFromOffset(gesture.Position, CameraControls.main, this.collider);
+                if (hitObject != null)
                 {
                     if (RunActionAndReturn == true)
                     {

@@ -7,10 +7,10 @@ public class SpellAreaOfEffect : SpellCastGeneric
     {
         // Copies this spell at the position with a repeat of 1 s, so each target is hit at most
         // once a second. The copy dies after MagicLife.
-        SpellAreaOfEffect Cast = Instantiate(this, Position, transform.rotation) as SpellAreaOfEffect;
-        Cast.AreaDamageRepeat = 1;
-        Cast.BaseCast(Caster, Direction, Position, Damage);
-        CurrentCast = Cast;
+        SpellAreaOfEffect OwnedSpell = Instantiate(this, Position, transform.rotation) as SpellAreaOfEffect;
+        OwnedSpell.AreaDamageRepeat = 1;
+        OwnedSpell.BaseCast(Caster, Direction, Position, Damage);
+        CurrentCast = OwnedSpell;
         CurrentCast.transform.parent = DBTerrain.CurrentTerrain.transform;
         CurrentCast.StartCoroutine(CurrentCast.DestroyObj(CurrentCast.gameObject, CurrentCast.MagicLife));
         if (ScaleUp)
