@@ -105,7 +105,7 @@ public class TexturedButton : HotSpot
 			{
 				// The texture is swapped on the shared material, so every renderer using that
 				// material changes with it.
-				renderer.sharedMaterial.mainTexture = (Texture)Pressed;
+				renderer.sharedMaterial.mainTexture = Pressed;
 			}
 		}
 	}
@@ -117,7 +117,7 @@ public class TexturedButton : HotSpot
 			bTracking = false;
 			if (Pressed != null)
 			{
-				renderer.sharedMaterial.mainTexture = (Texture)Default;
+				renderer.sharedMaterial.mainTexture = Default;
 			}
 		}
 	}

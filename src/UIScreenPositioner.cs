@@ -108,17 +108,17 @@ public class UIScreenPositioner : MonoBehaviour
 			targetPosition.y = transform.position.y;
 		}
 		
-		ShowHide shClone = GetComponent<ShowHide>();
+		ShowHide showHide = GetComponent<ShowHide>();
 		
-		if(shClone != null)
+		if(showHide != null)
 		{
 			// An object with ShowHide gets its shown position updated instead of being moved. If
 			// visible, its show is run to the end at once so it jumps to the new spot.
-			shClone.ShowPos = shClone.usesLocalCoords && transform.parent != null ? transform.parent.InverseTransformPoint(targetPosition) : targetPosition;
+			showHide.ShowPos = showHide.usesLocalCoords && transform.parent != null ? transform.parent.InverseTransformPoint(targetPosition) : targetPosition;
 			
-			if( shClone.visible )
+			if( showHide.visible )
 			{
-				shClone.RunThreads( 1 );
+				showHide.RunThreads( 1 );
 			}
 		}
 		else

@@ -95,44 +95,44 @@ public class UIWidgetSlider : UIWidget
 
 	private void SendMessages( DragGesture gesture = null )
 	{
-		var aMin = xBasedSlider ? minX : minY;
-		var aMax = xBasedSlider ? maxX : maxY;
-		var a = xBasedSlider ? transform.position.x : transform.position.y;
+		var axisMin = xBasedSlider ? minX : minY;
+		var axisMax = xBasedSlider ? maxX : maxY;
+		var axisPosition = xBasedSlider ? transform.position.x : transform.position.y;
 		// The handle at the smaller coordinate reports 0, at the larger reports 1, as SetValue places it.
-		var dozRatio = ( a - aMin ) / ( aMax - aMin );
+		var value = ( axisPosition - axisMin ) / ( axisMax - axisMin );
 
 
 		var diff = Mathf.Abs( minValue - maxValue );
 
-		// dozRatio is between 0 and 1.0, so we need to transform that over the range
-		dozRatio = minValue + ( dozRatio * diff );
+		// value is between 0 and 1.0, so we need to transform that over the range
+		value = minValue + ( value * diff );
 
 		if( messages.Count > 0 )
 		{
-			foreach( var objC in messages )
+			foreach( var reflect in messages )
 			{
-				if( objC != null && objC.reflectTo != null )
+				if( reflect != null && reflect.reflectTo != null )
 				{
-					objC.reflectTo.SendMessage( objC.methodName, dozRatio );
+					reflect.reflectTo.SendMessage( reflect.methodName, value );
 				}
 			}
 		}
 
 		if( gesture != null && gesture.Phase == ContinuousGesturePhase.Started )
 		{
-			foreach( var objC in onDragBeginMessages )
+			foreach( var reflect in onDragBeginMessages )
 			{
 				// Unlike the main list, these entries are not null checked, so an empty entry
 				// throws.
-				objC.reflectTo.SendMessage( objC.methodName, dozRatio );
+				reflect.reflectTo.SendMessage( reflect.methodName, value );
 			}
 		}
 
 		if( gesture != null && gesture.Phase == ContinuousGesturePhase.Ended )
 		{
-			foreach( var objC in onDragEndMessages )
+			foreach( var reflect in onDragEndMessages )
 			{
-				objC.reflectTo.SendMessage( objC.methodName, dozRatio );
+				reflect.reflectTo.SendMessage( reflect.methodName, value );
 			}
 		}
 
