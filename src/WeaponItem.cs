@@ -53,7 +53,7 @@ public class WeaponItem : Inventory
 
         if (GameSave.GetGlobalString(ID + "ItemName", string.Empty) == string.Empty)
         {
-            var csv = DBGameGlobal.GetGlobal("WeaponList").GetComponent<CSVToCollection>();
+            var weaponTable = DBGameGlobal.GetGlobal("WeaponList").GetComponent<CSVToCollection>();
             var bonuses = DBGameGlobal.GetGlobal("WeaponBonuses").GetComponent<CSVToDictionary>();
             var materials = DBGameGlobal.GetGlobal("Materials").GetComponent<CSVToDictionary>();
 
@@ -65,15 +65,15 @@ public class WeaponItem : Inventory
             }
 
             //Generate random weapon
-            WeaponType = csv.GetRand("Weapon");
+            WeaponType = weaponTable.GetRand("Weapon");
             // Every column list in the weapon table is indexed by this row, so the columns must be
             // the same length and order.
-            int master_index = csv.GetList("Weapon").IndexOf(WeaponType);
-            SpriteSet = csv.GetList("SpriteSet")[master_index];
+            int master_index = weaponTable.GetList("Weapon").IndexOf(WeaponType);
+            SpriteSet = weaponTable.GetList("SpriteSet")[master_index];
 
-            MinDamagePercent = float.Parse(csv.GetList("MinDamagePercent")[master_index]);
-            MaxDamagePercent = float.Parse(csv.GetList("MaxDamagePercent")[master_index]);
-            SwingSpeed = float.Parse(csv.GetList("AttackSpeed")[master_index]);
+            MinDamagePercent = float.Parse(weaponTable.GetList("MinDamagePercent")[master_index]);
+            MaxDamagePercent = float.Parse(weaponTable.GetList("MaxDamagePercent")[master_index]);
+            SwingSpeed = float.Parse(weaponTable.GetList("AttackSpeed")[master_index]);
 
             float med_quality_chance = FormulaController.GetDistributionData("W_MediumQuality");
             float high_quality_chance = FormulaController.GetDistributionData("W_HighQuality");
@@ -99,7 +99,7 @@ public class WeaponItem : Inventory
             rand = UnityEngine.Random.Range(0f, 1f);
             if (rand <= description_chance)
             {
-                List<string> possibleWeapons = new List<string>();
+                List<string> possibleBonuses = new List<string>();
 
                 // Only bonuses whose "Level Requirement" is at or below the hero's level can be
                 // rolled.
@@ -107,59 +107,59 @@ public class WeaponItem : Inventory
                 {
                     if (bonuses.GetDataAsInt(bonuses.Keys[i], "Level Requirement") <= MainCharacter.CurrentLevel)
                     {
-                        possibleWeapons.Add(bonuses.Keys[i]);
+                        possibleBonuses.Add(bonuses.Keys[i]);
                     }
                 }
 
-                if (possibleWeapons.Count > 0)
+                if (possibleBonuses.Count > 0)
                 {
-                    possibleWeapons = Utils.ShuffleList(possibleWeapons);
-                    var theChosenWeapon = possibleWeapons[UnityEngine.Random.Range(0, possibleWeapons.Count)];
+                    possibleBonuses = Utils.ShuffleList(possibleBonuses);
+                    var chosenBonus = possibleBonuses[UnityEngine.Random.Range(0, possibleBonuses.Count)];
 
                     // The checks run in a fixed order and each positive column overwrites the
                     // last, so a row with several bonuses keeps only the last one (critical chance
                     // wins).
-                    float health = bonuses.GetDataAsFloat(theChosenWeapon, "Bonus Health");
+                    float health = bonuses.GetDataAsFloat(chosenBonus, "Bonus Health");
                     if (health > 0)
                     {
                         BonusModifier = health;
                         BonusType = ItemBonus.Bonus_Health;
                     }
-                    float stamina = bonuses.GetDataAsFloat(theChosenWeapon, "Bonus Stamina");
+                    float stamina = bonuses.GetDataAsFloat(chosenBonus, "Bonus Stamina");
                     if (stamina > 0)
                     {
                         BonusModifier = stamina;
                         BonusType = ItemBonus.Bonus_Stamina;
                     }
-                    float power = bonuses.GetDataAsFloat(theChosenWeapon, "Bonus Power");
+                    float power = bonuses.GetDataAsFloat(chosenBonus, "Bonus Power");
                     if (power > 0)
                     {
                         BonusModifier = power;
                         BonusType = ItemBonus.Bonus_Power;
                     }
-                    float wisdom = bonuses.GetDataAsFloat(theChosenWeapon, "Bonus Wisdom");
+                    float wisdom = bonuses.GetDataAsFloat(chosenBonus, "Bonus Wisdom");
                     if (wisdom > 0)
                     {
                         BonusModifier = wisdom;
                         BonusType = ItemBonus.Bonus_Wisdom;
                     }
-                    float dexterity = bonuses.GetDataAsFloat(theChosenWeapon, "Bonus Dexterity");
+                    float dexterity = bonuses.GetDataAsFloat(chosenBonus, "Bonus Dexterity");
                     if (dexterity > 0)
                     {
                         BonusModifier = dexterity;
                         BonusType = ItemBonus.Bonus_Dexterity;
                     }
-                    float crit = bonuses.GetDataAsFloat(theChosenWeapon, "Critical Chance");
+                    float crit = bonuses.GetDataAsFloat(chosenBonus, "Critical Chance");
                     if (crit > 0)
                     {
                         BonusModifier = crit;
                         BonusType = ItemBonus.Critical_Chance;
                     }
 
-                    this.Effect = StatusEffects.GetFromString(bonuses.GetData(theChosenWeapon, "Status Effect"));
-                    this.EffectChance = bonuses.GetDataAsFloat(theChosenWeapon, "Status Chance");
+                    this.Effect = StatusEffects.GetFromString(bonuses.GetData(chosenBonus, "Status Effect"));
+                    this.EffectChance = bonuses.GetDataAsFloat(chosenBonus, "Status Chance");
 
-                    BonusDescriptor = theChosenWeapon;
+                    BonusDescriptor = chosenBonus;
                 }
             }
             // BaseName includes the bonus word, for example "Flaming Axe", or just the type when
@@ -171,17 +171,17 @@ public class WeaponItem : Inventory
             // the name.
             bool isSuffix = rand <= suffix_chance && Quality == HighQuality;
 
-            List<string> name = new List<string>();
+            List<string> nameParts = new List<string>();
 
-            name.Add(ItemMaterial);
+            nameParts.Add(ItemMaterial);
             // The quality tables are 1-based, so low quality reads "Quality1".
-            name.Add(isSuffix ? string.Empty : csv.GetRand("Quality" + (Quality + 1)));
-            name.Add(BonusDescriptor);
-            name.Add(WeaponType);
-            name.Add(isSuffix ? csv.GetRand("Suffix") : string.Empty);
+            nameParts.Add(isSuffix ? string.Empty : weaponTable.GetRand("Quality" + (Quality + 1)));
+            nameParts.Add(BonusDescriptor);
+            nameParts.Add(WeaponType);
+            nameParts.Add(isSuffix ? weaponTable.GetRand("Suffix") : string.Empty);
 
             // Example: base damage 5 times DamageMod 2 gives 10; at high quality 10 × 1.4 = 14.
-            Damage = int.Parse(csv.GetList("BaseDamage")[master_index]);
+            Damage = int.Parse(weaponTable.GetList("BaseDamage")[master_index]);
             Damage *= materials.GetDataAsInt(ItemMaterial, "DamageMod");
 
             if (Quality == LowQuality)
@@ -197,29 +197,29 @@ public class WeaponItem : Inventory
                 Damage = Mathf.FloorToInt(Damage * HighQualityModifier);
             }
 
-            float num = 0;
-            if (Quality == LowQuality) { num += Cost_LowQualityModifier; }
-            else if (Quality == MediumQuality) { num += Cost_MedQualityModifier; }
-            else if (Quality == HighQuality) { num += Cost_HighQualityModifier; }
+            float rawCost = 0;
+            if (Quality == LowQuality) { rawCost += Cost_LowQualityModifier; }
+            else if (Quality == MediumQuality) { rawCost += Cost_MedQualityModifier; }
+            else if (Quality == HighQuality) { rawCost += Cost_HighQualityModifier; }
 
             // Example: medium 0.3 + bonus 0.5 + table cost 1 + 1 = 2.8, times material cost 10
             // gives 28.
-            if (BonusType != ItemBonus.None) { num += this.Cost_BonusCostModifier; }
-            if (isSuffix) { num += this.Cost_SuffixModifier; }
+            if (BonusType != ItemBonus.None) { rawCost += this.Cost_BonusCostModifier; }
+            if (isSuffix) { rawCost += this.Cost_SuffixModifier; }
 
-            num += float.Parse(csv.GetList("BaseCost")[master_index]);
-            num += 1;
-            num *= MaterialBaseCost;
+            rawCost += float.Parse(weaponTable.GetList("BaseCost")[master_index]);
+            rawCost += 1;
+            rawCost *= MaterialBaseCost;
 
-            Cost = Mathf.FloorToInt(num);
+            Cost = Mathf.FloorToInt(rawCost);
 
             // Empty parts are skipped so the name has no doubled spaces. The leading space is
             // dropped only at index 0, so an empty material would start the name with a space.
-            for (int i = 0; i < name.Count; i++)
+            for (int i = 0; i < nameParts.Count; i++)
             {
-                if (name[i] != string.Empty)
+                if (nameParts[i] != string.Empty)
                 {
-                    Name += (i == 0 ? string.Empty : " ") + name[i];
+                    Name += (i == 0 ? string.Empty : " ") + nameParts[i];
                 }
             }
 
@@ -236,7 +236,7 @@ public class WeaponItem : Inventory
         // Fixed ID 1 reserves a known slot for the starting weapon; every rolled or loaded field
         // is then overwritten and saved.
         WeaponItem w = new WeaponItem(1, 1);
-        w.Quality = 0;
+        w.Quality = LowQuality;
         w.Effect = StatusEffectType.None;
         w.WeaponType = "Shortsword";
         w.BaseName = w.WeaponType;
@@ -264,12 +264,12 @@ public class WeaponItem : Inventory
         int min = Mathf.CeilToInt(Damage * MinDamagePercent);
         int max = Mathf.CeilToInt(Damage * MaxDamagePercent);
 
-        string se = Effect == StatusEffectType.None ? string.Empty : " " + Effect.ToString();
+        string effectText = Effect == StatusEffectType.None ? string.Empty : " " + Effect.ToString();
 
         return
             (Utils.StartsWithVowel(ItemMaterial) ? "An " : "A ") + ItemMaterial + " " + BaseName + " "
             + (BonusType == ItemBonus.None ? string.Empty : "with a bonus to " + BonusName + " ") +
-            (min == max ? "that does " + max + se + " Damage." : "that does " + min + " to " + max + se + " Damage.");
+            (min == max ? "that does " + max + effectText + " Damage." : "that does " + min + " to " + max + effectText + " Damage.");
     }
 
     public override void Save()
@@ -294,9 +294,9 @@ public class WeaponItem : Inventory
         base.Load();
         // Missing keys fall back to no effect, zero chance and low quality; the other fields keep
         // their current values.
-        Effect = (StatusEffectType)GameSave.GetGlobalInt("WeaponEffect" + ID, 0);
+        Effect = (StatusEffectType)GameSave.GetGlobalInt("WeaponEffect" + ID, (int)StatusEffectType.None);
         EffectChance = GameSave.GetGlobalFloat("WeaponEffectChance" + ID, 0);
-        Quality = GameSave.GetGlobalInt("WeaponQuality" + ID, 0);
+        Quality = GameSave.GetGlobalInt("WeaponQuality" + ID, LowQuality);
         WeaponType = GameSave.GetGlobalString("WeaponType" + ID, WeaponType);
         SpriteSet = GameSave.GetGlobalString("WeaponSpriteSet" + ID, SpriteSet);
         Damage = GameSave.GetGlobalInt("WeaponDamage" + ID, Damage);
