@@ -61,22 +61,22 @@ public class WorldMap : MonoBehaviour {
 
 		// Throws if the mask gave no spots or all were used up. With SetUsed, each spot is handed
 		// out once.
-		Vector2 v = Coords[Random.Range(0, Coords.Count)];
+		Vector2 coord = Coords[Random.Range(0, Coords.Count)];
 		if( SetUsed ) {
-			Coords.Remove( v );
-			UsedCoords.Add( v );
+			Coords.Remove( coord );
+			UsedCoords.Add( coord );
 		}
 		// Maps pixel coordinates to 0..1 of the texture, then to world space across the renderer
 		// bounds around its center.
-		Vector3 ret = new Vector3(v.x, v.y, -1);
-		ret.x /= AlphaMask.width;
-		ret.y /= AlphaMask.height;
-		ret.x *= renderer.bounds.size.x;
-		ret.x -= renderer.bounds.size.x / 2f;
-		ret.y *= renderer.bounds.size.y;
-		ret.y -= renderer.bounds.size.y / 2f;
-		ret += renderer.bounds.center;
-		return ret;
+		Vector3 position = new Vector3(coord.x, coord.y, -1);
+		position.x /= AlphaMask.width;
+		position.y /= AlphaMask.height;
+		position.x *= renderer.bounds.size.x;
+		position.x -= renderer.bounds.size.x / 2f;
+		position.y *= renderer.bounds.size.y;
+		position.y -= renderer.bounds.size.y / 2f;
+		position += renderer.bounds.center;
+		return position;
 	}
 
 	public void MoveToPosition(Vector3 Coord) {
@@ -107,12 +107,12 @@ public class WorldMap : MonoBehaviour {
 			Vector3 Min = renderer.bounds.min;
 			Vector3 Max = renderer.bounds.max;
 
-			float y = MapCamera.orthographicSize;
-			float x = MapCamera.aspect * y;
+			float halfHeight = MapCamera.orthographicSize;
+			float halfWidth = MapCamera.aspect * halfHeight;
 			// Keeps the camera view inside the map bounds, allowing 0.1 units of overshoot at each
 			// edge.
-			p.x = Mathf.Clamp(p.x, Min.x + x - 0.1f, Max.x - x + 0.1f);
-			p.y = Mathf.Clamp(p.y, Min.y + y - 0.1f, Max.y - y + 0.1f);
+			p.x = Mathf.Clamp(p.x, Min.x + halfWidth - 0.1f, Max.x - halfWidth + 0.1f);
+			p.y = Mathf.Clamp(p.y, Min.y + halfHeight - 0.1f, Max.y - halfHeight + 0.1f);
 		}
 		
 		return p;
