@@ -109,23 +109,23 @@ public class Utils  {
 	/// A null parent counts as the ancestor of everything, and an object counts as its own
 	/// ancestor.
 	/// </summary>
-	public static bool IsAncestor(GameObject parent, GameObject childy) {
+	public static bool IsAncestor(GameObject parent, GameObject child) {
 
-		if (parent == childy || parent == null) { return true; }
+		if (parent == child || parent == null) { return true; }
 		
-		GameObject obj = (childy.transform.parent == null) ? null : childy.transform.parent.gameObject;
+		GameObject ancestor = (child.transform.parent == null) ? null : child.transform.parent.gameObject;
 
-		// Walk up the hierarchy until reaching parent or running out of parents; obj ends equal to
+		// Walk up the hierarchy until reaching parent or running out of parents; ancestor ends equal to
 		// parent only when it was found.
-		while (obj != null && obj != parent) {
-			if (obj.transform.parent != null) {
-				obj = obj.transform.parent.gameObject;
+		while (ancestor != null && ancestor != parent) {
+			if (ancestor.transform.parent != null) {
+				ancestor = ancestor.transform.parent.gameObject;
 			} else {
-				obj = null;
+				ancestor = null;
 			}
 		}
 
-		return(obj == parent);
+		return(ancestor == parent);
 	}
 
 	// Asumes that this component's transform is not moving or rotating. Only a straight up
@@ -443,11 +443,11 @@ public class Utils  {
 	public static int[] StatesToInt(List<States_t> states) {
         // An empty list gives null rather than an empty array, mirroring IntToStates, which treats
         // null as empty.
-        int[] array = states.Count == 0 ? null : new int[states.Count];
+        int[] values = states.Count == 0 ? null : new int[states.Count];
 		for (int i = 0; i < states.Count; i++) {
-			array[i] = (int)states[i];	
+			values[i] = (int)states[i];	
 		}
-		return array;
+		return values;
 	}
 
 	public static List<Strings_t> IntToStrings(int[] unformattedList) {
@@ -461,12 +461,12 @@ public class Utils  {
 		return formattedList;
 	}
 	
-	public static int[] StringsToInt(List<Strings_t> states) {
-        int[] array = states.Count == 0 ? null : new int[states.Count];
-		for (int i = 0; i < states.Count; i++) {
-			array[i] = (int)states[i];	
+	public static int[] StringsToInt(List<Strings_t> strings) {
+        int[] values = strings.Count == 0 ? null : new int[strings.Count];
+		for (int i = 0; i < strings.Count; i++) {
+			values[i] = (int)strings[i];	
 		}
-		return array;
+		return values;
 	}
 
 	// Fade a gameObject to either a color or clear it (fade it out). If it's already a tk2dSprite, you can just use another tk2dSprite
