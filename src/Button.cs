@@ -112,9 +112,9 @@ public class Button : MonoBehaviour
 		}
 	}
 
-	public void OnInput(FGEvent messege)
+	public void OnInput(FGEvent message)
 	{
-		if (messege.type == FGEvent.Type.OnPress)
+		if (message.type == FGEvent.Type.OnPress)
 		{
 			if( !bTracking )
 			{
@@ -122,7 +122,7 @@ public class Button : MonoBehaviour
 			}
 			
 		}
-		else if (messege.type == FGEvent.Type.OnTap)	// Sometimes we don't get an OnPress for quick taps.
+		else if (message.type == FGEvent.Type.OnTap)	// Sometimes we don't get an OnPress for quick taps.
 		{
 			// A tap presses now and queues the release for Update 0.2 s later, since an OnRelease
 			// may not follow.
@@ -135,7 +135,7 @@ public class Button : MonoBehaviour
 			pendingEndTrack = true;
 			endTrackTime = Time.time + .2f;	// End this activity in 200ms.
 		}
-		else if (messege.type == FGEvent.Type.OnRelease)
+		else if (message.type == FGEvent.Type.OnRelease)
 		{
 			if( bTracking )
 			{

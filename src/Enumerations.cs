@@ -313,7 +313,7 @@ public enum ClippedBorder {None, Top, Right, Bottom, Left}
 
 public enum Corner {TopLeft, TopRight, BottomLeft, BottomRight}
 
-public delegate void OnFGEventDelegate( FGEvent messege );
+public delegate void OnFGEventDelegate( FGEvent message );
 public delegate void OnVoidDelegate();
 
 public enum HorizontalAnchor {Left, Middle, Right,None}

@@ -57,18 +57,18 @@ public class TexturedButton : HotSpot
 		}
 	}
 
-	public void InputDelegate(FGEvent messege)
+	public void InputDelegate(FGEvent message)
 	{
 		if (!bDisabled)
 		{
 			// The bTracking check means a press arriving while already pressed does not call
 			// PressOverride again.
-			if (messege.type == FGEvent.Type.OnPress && !bTracking)
+			if (message.type == FGEvent.Type.OnPress && !bTracking)
 			{
 				UnpressedToPressed();
 			}
 			
-			if(messege.type == FGEvent.Type.OnTap)
+			if(message.type == FGEvent.Type.OnTap)
 			{
 				if( !bTracking )
 				{ 
@@ -81,14 +81,14 @@ public class TexturedButton : HotSpot
 			
 			// A release or drag end while pressed restores the texture at once; a pending tap
 			// timer then finds bTracking false and does nothing.
-			if (messege.type == FGEvent.Type.OnRelease)
+			if (message.type == FGEvent.Type.OnRelease)
 			{
 				if (bTracking)
 				{
 					PressedToUnpressed();
 				}
 			}
-			else if (messege.type == FGEvent.Type.OnDragEnd && bTracking)
+			else if (message.type == FGEvent.Type.OnDragEnd && bTracking)
 			{
 				PressedToUnpressed();
 			}

@@ -62,9 +62,9 @@ public class UIScaleToOrtho : MonoBehaviour
 		
 		if( MainCam != null )
 		{
-			float CameraOsrtho = MainCam.orthographicSize;
+			float CameraOrtho = MainCam.orthographicSize;
 			// For example, ortho 480 with TargetOrtho 384 gives 1.25 times the original scale.
-			float ScaleMult = CameraOsrtho / TargetOrtho;
+			float ScaleMult = CameraOrtho / TargetOrtho;
 
 			Debug.Log( ScaleMult +" : "+ transform.localScale +" / "+ OrigScale +" + "+ MainCam.orthographicSize );
 			
