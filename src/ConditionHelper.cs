@@ -110,7 +110,7 @@ public class ConditionHelper
 
 	private bool CheckCondition(Precondition cond)
 	{
-		if (cond.Inventory.Inventory != 0 && InventoryController.instance != null)
+		if (cond.Inventory.Inventory != Inventory_Items_t.NONE && InventoryController.instance != null)
 		{
 			// A count of 0 or 1 needs only presence; larger counts require that many matching
 			// entries.
@@ -119,7 +119,7 @@ public class ConditionHelper
 				return false;
 			}
 		}
-		if (cond.State.State != 0 && !CurrentGameData.instance.HasState(cond.State.State))
+		if (cond.State.State != States_t.NONE && !CurrentGameData.instance.HasState(cond.State.State))
 		{
 			return false;
 		}
@@ -128,7 +128,7 @@ public class ConditionHelper
 			// Every component with a method of that name is invoked, and all of them must return
 			// true.
 			Component[] components = cond.Reflection.reflectTo.GetComponents<Component>();
-			bool flag = false;
+			bool foundMethod = false;
 			for (int i = 0; i < components.Length; i++)
 			{
 				MethodInfo method = components[i].GetType().GetMethod(cond.Reflection.methodName);
@@ -136,7 +136,7 @@ public class ConditionHelper
 				{
 					continue;
 				}
-				flag = true;
+				foundMethod = true;
 				object[] parameters = null;
 				if (cond.Reflection.arguments != string.Empty)
 				{
@@ -164,7 +164,7 @@ public class ConditionHelper
 				}
 			}
 			// A missing method is logged but does not fail the condition.
-			if (!flag)
+			if (!foundMethod)
 			{
 				Debug.LogError("Method Name \"" + cond.Reflection.methodName + "\" doesn't exist for object " + cond.Reflection.reflectTo);
 			}
@@ -213,26 +213,25 @@ public class ConditionHelper
 	/// </summary>
 	public bool CheckConditions(ref Precondition failingPrecondition)
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool passed = true;
 		Precondition notPrecondition = null;
-		if (flag2 && RequiredALL != null && RequiredALL.Length > 0)
+		if (passed && RequiredALL != null && RequiredALL.Length > 0)
 		{
-			flag2 = CheckConditions(RequiredALL, true, ref failingPrecondition) == flag;
+			passed = CheckConditions(RequiredALL, true, ref failingPrecondition);
 		}
-		if (flag2 && RequiredANY != null && RequiredANY.Length > 0)
+		if (passed && RequiredANY != null && RequiredANY.Length > 0)
 		{
-			flag2 = CheckConditions(RequiredANY, false, ref failingPrecondition) == flag;
+			passed = CheckConditions(RequiredANY, false, ref failingPrecondition);
 		}
-		if (flag2 && NotALL != null && NotALL.Length > 0)
+		if (passed && NotALL != null && NotALL.Length > 0)
 		{
-			flag2 = !CheckConditions(NotALL, true, ref notPrecondition);
+			passed = !CheckConditions(NotALL, true, ref notPrecondition);
 		}
-		if (flag2 && NotANY != null && NotANY.Length > 0)
+		if (passed && NotANY != null && NotANY.Length > 0)
 		{
-			flag2 = !CheckConditions(NotANY, false, ref notPrecondition);
+			passed = !CheckConditions(NotANY, false, ref notPrecondition);
 		}
-		return flag2;
+		return passed;
 	}
 
 	public void ShowString(Precondition prec, Strings_t String)
@@ -243,15 +242,15 @@ public class ConditionHelper
 			return;
 		}
 		// Inventory text takes priority over state text, and state text over reflection text.
-		if (prec.Inventory.StringAction != 0)
+		if (prec.Inventory.StringAction != Actions_t.NONE)
 		{
 			text = StringDictionary.GetString(String, prec.Inventory.StringAction);
 		}
-		else if (prec.State.StringAction != 0)
+		else if (prec.State.StringAction != Actions_t.NONE)
 		{
 			text = StringDictionary.GetString(String, prec.State.StringAction);
 		}
-		else if (prec.Reflection.StringAction != 0)
+		else if (prec.Reflection.StringAction != Actions_t.NONE)
 		{
 			text = StringDictionary.GetString(String, prec.Reflection.StringAction);
 		}
