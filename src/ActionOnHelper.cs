@@ -61,7 +61,7 @@ public class ActionOnHelper
 	{
 		for (int i = 0; i < AddState.Length; i++)
 		{
-			if (AddState[i] != 0)
+			if (AddState[i] != States_t.NONE)
 			{
 				CurrentGameData.instance.RemoveState(AddState[i]);
 			}
@@ -84,7 +84,7 @@ public class ActionOnHelper
 			return;
 		}
 			
-		if (TextOptions.String != 0)
+		if (TextOptions.String != Strings_t.NONE)
 		{
 			if (TextOptions.OptionalTarget != null)
 			{
@@ -104,7 +104,7 @@ public class ActionOnHelper
 		// Removals run before additions, so a state listed in both lists ends up present.
 		for (int i = 0; i < RemoveState.Length; i++)
 		{
-			if (RemoveState[i] != 0)
+			if (RemoveState[i] != States_t.NONE)
 			{
 				CurrentGameData.instance.RemoveState(RemoveState[i]);
 			}
@@ -112,7 +112,7 @@ public class ActionOnHelper
 		
 		for (int j = 0; j < AddState.Length; j++)
 		{
-			if (AddState[j] != 0)
+			if (AddState[j] != States_t.NONE)
 			{
 				CurrentGameData.instance.AddState(AddState[j]);
 			}
@@ -141,8 +141,7 @@ public class ActionOnHelper
 		if (ShowObjects != null)
 		{
 			ShowHide[] showObjects = ShowObjects;
-			ShowHide[] array = showObjects;
-			foreach (ShowHide showHide in array)
+			foreach (ShowHide showHide in showObjects)
 			{
 				if (showHide != null)
 				{
@@ -215,11 +214,11 @@ public class ActionOnHelper
 
 		if (AnimationOptions.PlayAnimation != -1)
 		{
-			tk2dAnimatedSprite tk2dAnimatedSprite = go.GetComponent<tk2dAnimatedSprite>();
-			if (tk2dAnimatedSprite != null)
+			tk2dAnimatedSprite animatedSprite = go.GetComponent<tk2dAnimatedSprite>();
+			if (animatedSprite != null)
 			{
 				// The index is passed to Play as a float.
-				tk2dAnimatedSprite.Play((float)AnimationOptions.PlayAnimation);
+				animatedSprite.Play((float)AnimationOptions.PlayAnimation);
 			}
 			
 			for(int i = 0; i < AnimationOptions.AdditionalSprites.Length; ++i )
@@ -279,10 +278,10 @@ public class ActionOnHelper
 		{
 			// FromExtension is a comma-separated list; each entry is switched to ToExtension in
 			// turn.
-			string[] array2 = AnimationOptions.SwitchExt.FromExtension.Split(',');
-			for (int m = 0; m < array2.Length; m++)
+			string[] fromExtensions = AnimationOptions.SwitchExt.FromExtension.Split(',');
+			for (int m = 0; m < fromExtensions.Length; m++)
 			{
-				Utils.SwitchSpriteExt(AnimationOptions.SwitchExt.Sprite, array2[m], AnimationOptions.SwitchExt.ToExtension);
+				Utils.SwitchSpriteExt(AnimationOptions.SwitchExt.Sprite, fromExtensions[m], AnimationOptions.SwitchExt.ToExtension);
 			}
 		}
 		
@@ -451,10 +450,10 @@ public class ActionOnHelper
 
 		for (int i = 0; i < HideObjects.Length; i++)
 		{
-			float duration2 = HideObjects[i] == null ? 0f : HideObjects[i].hideProperties.revealDuration;
-			if (duration2 > maxDuration)
+			float hideDuration = HideObjects[i] == null ? 0f : HideObjects[i].hideProperties.revealDuration;
+			if (hideDuration > maxDuration)
 			{
-				maxDuration = duration2;
+				maxDuration = hideDuration;
 			}
 		}
 
