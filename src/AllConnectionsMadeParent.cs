@@ -83,7 +83,7 @@ public class AllConnectionsMadeParent : MonoBehaviour
 	{
 		for (int i = 0; i < Nodes.Length; ++i)
 		{
-			if (Nodes[i] == (Object)Node)
+			if (Nodes[i] == Node)
 			{
 				return true;
 			}

@@ -68,10 +68,10 @@ public class ArmorItem : Inventory
             string quality = Quality > 0 ? csv.GetRand("Quality" + (Quality + 1)) + " " : string.Empty;
             Name = ItemMaterial + " " + (quality + " " + BaseName + " Shield").Trim();
 
-            float num = 0;
-            if (Quality == LowQuality) { num += LowQualityModifier; }
-            else if (Quality == MediumQuality) { num += MedQualityModifier; }
-            else if (Quality == HighQuality) { num += HighQualityModifier; }
+            float costFactor = 0;
+            if (Quality == LowQuality) { costFactor += LowQualityModifier; }
+            else if (Quality == MediumQuality) { costFactor += MedQualityModifier; }
+            else if (Quality == HighQuality) { costFactor += HighQualityModifier; }
 
             // This override comes after the cost modifier was added, so below level 10 the cost
             // still reflects the rolled quality, but the reduction below uses low.
@@ -81,18 +81,18 @@ public class ArmorItem : Inventory
             }
 
             // Example: high quality 1.2 + table cost 2 + 1 = 4.2, times material cost 10 gives 42.
-            num += float.Parse(csv.GetList("BaseCost")[master_index]);
-            num += 1;
+            costFactor += float.Parse(csv.GetList("BaseCost")[master_index]);
+            costFactor += 1;
 
-            Cost = Mathf.CeilToInt(num * MaterialBaseCost);
+            Cost = Mathf.CeilToInt(costFactor * MaterialBaseCost);
 
-            float damage = 0;
+            float reduction = 0;
             // QualityPercentage maps low/medium/high to 0, 0.5, 1 along the reduction range,
             // clamped to 1..1000 before the table multiplier.
-            damage = Mathf.Clamp(Mathf.Lerp(FormulaController.DamageReductionLow, FormulaController.DamageReductionHigh, this.QualityPercentage), 1, 1000f);
-            damage *= float.Parse(csv.GetList("BaseReduction")[master_index]);
+            reduction = Mathf.Clamp(Mathf.Lerp(FormulaController.DamageReductionLow, FormulaController.DamageReductionHigh, this.QualityPercentage), 1, 1000f);
+            reduction *= float.Parse(csv.GetList("BaseReduction")[master_index]);
 
-            ArmorModifier = Mathf.CeilToInt(damage);
+            ArmorModifier = Mathf.CeilToInt(reduction);
 
             Save();
         }
@@ -118,7 +118,7 @@ public class ArmorItem : Inventory
         armor.ArmorModifier = 0;
         armor.BaseName = "Shield";
         armor.Name = "Stone Shield";
-        armor.Quality = 0;
+        armor.Quality = LowQuality;
         armor.Cost = 0;
         armor.ItemMaterial = "Stone";
         armor.BonusModifier = 0;

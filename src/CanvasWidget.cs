@@ -34,8 +34,8 @@ public class CanvasWidget : HotSpot {
 		renderer.material.SetTexture("_AlphaTex", tex);
 		for(int i = 0; i < tex.height; i++) {
 			for(int j = 0; j < tex.width; j++) {
-				Color color = (!invert) ? Color.white : Color.clear;
-				tex.SetPixel(j,i, color); 
+				Color startColor = (!invert) ? Color.white : Color.clear;
+				tex.SetPixel(j,i, startColor); 
 			}
 		}
 		tex.Apply();
