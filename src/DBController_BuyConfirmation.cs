@@ -35,9 +35,9 @@ public class DBController_BuyConfirmation : DBControllerHandler
         HandleJoysticks();
     }
 
-    public void LoadItem(int i)
+    public void LoadItem(int id)
     {
-        Item = Inventory.FromID(i);
+        Item = Inventory.FromID(id);
 
         // The material name is removed from the title; for example "Iron Sword" with material
         // "Iron" shows as "Sword".

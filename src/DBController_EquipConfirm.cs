@@ -18,7 +18,7 @@ public class DBController_EquipConfirm : DBControllerHandler
     /// <summary>
     /// -1 means no item has been loaded yet.
     /// </summary>
-    int ItemIndex = -1;
+    int ItemID = -1;
 
     public override void Initialize()
     {
@@ -40,11 +40,11 @@ public class DBController_EquipConfirm : DBControllerHandler
         HandleJoysticks();
     }
 
-    public void LoadItem(int i)
+    public void LoadItem(int id)
     {
-        ItemIndex = i;
+        ItemID = id;
 
-        Item = Inventory.FromID(ItemIndex);
+        Item = Inventory.FromID(ItemID);
 
         Title.text = Item.Name.Replace(Item.ItemMaterial, string.Empty).Trim();
         Title.Commit();
@@ -56,7 +56,7 @@ public class DBController_EquipConfirm : DBControllerHandler
         ShowHider.Show();
 
         // Set when the item is already equipped; it switches the label to Unequip.
-        bool Bool = false;
+        bool isEquipped = false;
 
         if (Item.Type == Inventory.InventoryType.Weapon)
         {
@@ -64,7 +64,7 @@ public class DBController_EquipConfirm : DBControllerHandler
             SellButton.gameObject.SetActive(true);
             SpellBuyingParent.gameObject.SetActive(false);
             if (GameSave.GetGlobalInt("CurrentWeapon", -1) == Item.ID)
-                Bool = true;
+                isEquipped = true;
         }
         else if (Item.Type == Inventory.InventoryType.Armor)
         {
@@ -72,7 +72,7 @@ public class DBController_EquipConfirm : DBControllerHandler
             SellButton.gameObject.SetActive(true);
             SpellBuyingParent.gameObject.SetActive(false);
             if (GameSave.GetGlobalInt("CurrentArmor", -1) == Item.ID)
-                Bool = true;
+                isEquipped = true;
         }
         else if (Item.Type == Inventory.InventoryType.Spell)
         {
@@ -83,7 +83,7 @@ public class DBController_EquipConfirm : DBControllerHandler
             for (int j = 0; j < 3; j++)
             {
                 if (GameSave.GetGlobalInt("CurrentSpell" + j, -1) == Item.ID)
-                    Bool = true;
+                    isEquipped = true;
             }
         }
         else if (Item.Type == Inventory.InventoryType.Potion)
@@ -95,9 +95,9 @@ public class DBController_EquipConfirm : DBControllerHandler
 
         if (EquipButton.gameObject.activeSelf)
         {
-            tk2dTextMesh TextMesh = EquipButton.GetComponentInChildren<tk2dTextMesh>();
-            TextMesh.text = Bool ? "Unequip" : "Equip";
-            TextMesh.Commit();
+            tk2dTextMesh label = EquipButton.GetComponentInChildren<tk2dTextMesh>();
+            label.text = isEquipped ? "Unequip" : "Equip";
+            label.Commit();
         }
     }
 
