@@ -24,13 +24,13 @@ public class DBController_Quests : DBControllerHandler
 		ButtonsToPress=new HotSpot[Quests.Count];
 		// Distance between the first two template buttons; each spawned button i sits at the first
 		// template plus i times this step, so the templates' layout sets the list spacing.
-		Vector3 SelectorOffset2=SecondButtonTemplate.transform.position-QuestButtonTemplate.transform.position;
+		Vector3 ButtonStep=SecondButtonTemplate.transform.position-QuestButtonTemplate.transform.position;
 		SelectorOffset=Selector.transform.position-QuestButtonTemplate.transform.position;
 		for(int i=0;i<Quests.Count;i++)
 		{
 			tk2dButton SpawnedButton=Instantiate(QuestButtonTemplate) as tk2dButton;
 			SpawnedButton.transform.parent=ScrollableContent.contentContainer.transform;
-			SpawnedButton.transform.position=QuestButtonTemplate.transform.position+(SelectorOffset2*i);
+			SpawnedButton.transform.position=QuestButtonTemplate.transform.position+(ButtonStep*i);
 			ButtonsToPress[i]=SpawnedButton.GetComponent<HotSpot>();
 			// Each button calls LoadQuest with its own index, so button order must stay the same
 			// as the sorted Quests order.
@@ -56,7 +56,7 @@ public class DBController_Quests : DBControllerHandler
 		}
 		// Scroll length is one button step per quest, e.g. a step of -0.5 in y with 6 quests gives
 		// 3.
-		ScrollableContent.ContentLength=Mathf.Abs(SelectorOffset2.y*Quests.Count);
+		ScrollableContent.ContentLength=Mathf.Abs(ButtonStep.y*Quests.Count);
 		QuestButtonTemplate.gameObject.SetActive(false);
 		SecondButtonTemplate.gameObject.SetActive(false);
 		

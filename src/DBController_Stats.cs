@@ -129,41 +129,41 @@ public class DBController_Stats : DBControllerHandler
 			
 			if(CurrentButton==0)
 			{
-				int TempValue= GameSave.GetGlobalInt("PlayerPower",1)-1;
+				int LoweredValue= GameSave.GetGlobalInt("PlayerPower",1)-1;
 				
 				// A stat never drops below 1, and refunds stop once the pool is back at MaxPoints,
 				// so only points spent since the screen opened can be taken back. Starting with 3
 				// points and spending 2 leaves 1, which allows two refunds.
-				if(TempValue>0&&SkillPoints<MaxPoints)
+				if(LoweredValue>0&&SkillPoints<MaxPoints)
 				{
-					GameSave.SetGlobalInt("PlayerPower", TempValue);
+					GameSave.SetGlobalInt("PlayerPower", LoweredValue);
 					GameSave.SetGlobalInt("PlayerSkillPoints",SkillPoints+1);
 				}
 			}
 			else if(CurrentButton==1)
 			{
-				int TempValue= GameSave.GetGlobalInt("PlayerDexterity",1)-1;
-				if(TempValue>0&&SkillPoints<MaxPoints)
+				int LoweredValue= GameSave.GetGlobalInt("PlayerDexterity",1)-1;
+				if(LoweredValue>0&&SkillPoints<MaxPoints)
 				{
-					GameSave.SetGlobalInt("PlayerDexterity", TempValue);
+					GameSave.SetGlobalInt("PlayerDexterity", LoweredValue);
 					GameSave.SetGlobalInt("PlayerSkillPoints",SkillPoints+1);
 				}
 			}
 			else if(CurrentButton==2)
 			{
-				int TempValue= GameSave.GetGlobalInt("PlayerStamina",1)-1;
-				if(TempValue>0&&SkillPoints<MaxPoints)
+				int LoweredValue= GameSave.GetGlobalInt("PlayerStamina",1)-1;
+				if(LoweredValue>0&&SkillPoints<MaxPoints)
 				{
-					GameSave.SetGlobalInt("PlayerStamina", TempValue);
+					GameSave.SetGlobalInt("PlayerStamina", LoweredValue);
 					GameSave.SetGlobalInt("PlayerSkillPoints",SkillPoints+1);
 				}
 			}
 			else if(CurrentButton==3)
 			{
-				int TempValue= GameSave.GetGlobalInt("PlayerWisdom",1)-1;
-				if(TempValue>0&&SkillPoints<MaxPoints)
+				int LoweredValue= GameSave.GetGlobalInt("PlayerWisdom",1)-1;
+				if(LoweredValue>0&&SkillPoints<MaxPoints)
 				{
-					GameSave.SetGlobalInt("PlayerWisdom", TempValue);
+					GameSave.SetGlobalInt("PlayerWisdom", LoweredValue);
 					GameSave.SetGlobalInt("PlayerSkillPoints",SkillPoints+1);
 				}
 			}
