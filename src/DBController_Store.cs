@@ -106,8 +106,8 @@ public class DBController_Store : DBControllerHandler {
 			button.transform.parent = ScrollableContent.contentContainer.transform;
 			// Example: with Offset.y = -40, row 3 sits 120 units below the template.
 			button.transform.position = ItemButtonTemplate.transform.position+(Offset*i);
-			tk2dTextMesh[] txts = button.GetComponentsInChildren<tk2dTextMesh>();
-			foreach(tk2dTextMesh t in txts)
+			tk2dTextMesh[] labels = button.GetComponentsInChildren<tk2dTextMesh>();
+			foreach(tk2dTextMesh t in labels)
 			{
 				// Name and cost labels are found by matching child names against the name and cost
 				// template objects.
@@ -165,7 +165,7 @@ public class DBController_Store : DBControllerHandler {
 				if(i<8)
 					RefreshItems.Add(new WeaponItem(-1,-1));
 				else if(i<10)
-					RefreshItems.Add ((Inventory)new ArmorItem(-1,1));
+					RefreshItems.Add (new ArmorItem(-1,1));
 				IDs.Add (RefreshItems[RefreshItems.Count-1].ID);
 			}
 			GameSave.SetGlobalIntArray("InventoryList",IDs.ToArray ());
@@ -174,8 +174,7 @@ public class DBController_Store : DBControllerHandler {
 		{
 			for(int i = 0; i < IDs.Count; i++)
 			{
-				int ID = IDs[i];
-				RefreshItems.Add(Inventory.FromID(ID));
+				RefreshItems.Add(Inventory.FromID(IDs[i]));
 			}
 		}
 		
@@ -332,15 +331,15 @@ public class DBController_Store : DBControllerHandler {
 	{
 		// Filters cycle through -1..3: going left from -1 wraps to 3, and going right from 3 wraps
 		// to -1.
-		int FilterCheck = Filter - 1;
-		if(FilterCheck < -1)
+		int NextFilter = Filter - 1;
+		if(NextFilter < -1)
 		{
-			FilterCheck = 3;
+			NextFilter = 3;
 		}
 		if(!TutorialHandle.VerifyBehaviour(DBStepName.ChangeFilterTo)) return;
 		if(OnPress)
 		{
-			Filter = FilterCheck;
+			Filter = NextFilter;
 			ChangeFilter(Filter);
 			if(CurrentButton < FilterButtons.Length && FilterButtons[CurrentButton] != null)
 				HandleSound(FilterButtons[CurrentButton].GetComponent<tk2dButton>());
@@ -349,15 +348,15 @@ public class DBController_Store : DBControllerHandler {
 	
 	public override void OnRight (bool OnPress)
 	{
-		int FilterCheck = Filter + 1;
-		if(FilterCheck > 3)
+		int NextFilter = Filter + 1;
+		if(NextFilter > 3)
 		{
-			FilterCheck = -1;
+			NextFilter = -1;
 		}
 		if(!TutorialHandle.VerifyBehaviour(DBStepName.ChangeFilterTo)) return;
 		if(OnPress)
 		{
-			Filter = FilterCheck;
+			Filter = NextFilter;
 			ChangeFilter(Filter);
 			if(CurrentButton < FilterButtons.Length&& FilterButtons[CurrentButton] != null)
 				HandleSound(FilterButtons[CurrentButton].GetComponent<tk2dButton>());
@@ -394,7 +393,6 @@ public class DBController_Store : DBControllerHandler {
 		base.UpdateButtons ();
 		WeaponItem weapon = MainCharacter.PlayerWeapon;
 		SpellItem spellItem = null;
-		int cost = 0;
 		// The stats preview shows the values the character would have with the highlighted item
 		// equipped.
 		if(ButtonsToPress != null && CurrentButton < FilteredItems.Count && ItemButtons.Contains(ButtonsToPress[CurrentButton]))
@@ -403,7 +401,6 @@ public class DBController_Store : DBControllerHandler {
 			Selector.transform.position = ButtonsToPress[CurrentButton].transform.position + SelectorOffset;
 			ItemInfo.text = FilteredItems[CurrentButton].GetDescription();
 			ItemInfo.Commit();
-			cost = FilteredItems[CurrentButton].Cost;
 			
 			if(FilteredItems[CurrentButton].Type == Inventory.InventoryType.Weapon)
 			{
