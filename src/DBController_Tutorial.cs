@@ -70,15 +70,15 @@ public class DBController_Tutorial : MonoBehaviour {
 							if(Elements[TutorialStep].StepShowHide != null)
 							{
 								Elements[TutorialStep].StepShowHide.Show ();
-								tk2dTextMesh[] txt = Elements[TutorialStep].StepShowHide.GetComponentsInChildren<tk2dTextMesh>();
-								for(int i = 0; i < txt.Length; i++)
+								tk2dTextMesh[] labels = Elements[TutorialStep].StepShowHide.GetComponentsInChildren<tk2dTextMesh>();
+								for(int i = 0; i < labels.Length; i++)
 								{
 									// Text objects named for a platform are shown only on that
 									// platform.
-									if(txt[i].name.Contains("Ouya"))
-										txt[i].gameObject.SetActive(DBGlobal.DevicePlatform == DevicePlatform.Ouya);
-									if(txt[i].name.Contains("Touch"))
-										txt[i].gameObject.SetActive(DBGlobal.DevicePlatform != DevicePlatform.Ouya);
+									if(labels[i].name.Contains("Ouya"))
+										labels[i].gameObject.SetActive(DBGlobal.DevicePlatform == DevicePlatform.Ouya);
+									if(labels[i].name.Contains("Touch"))
+										labels[i].gameObject.SetActive(DBGlobal.DevicePlatform != DevicePlatform.Ouya);
 								}
 							}
 								
@@ -118,7 +118,7 @@ public class DBController_Tutorial : MonoBehaviour {
 		{
 			Elements[TutorialStep].StepShowHide.Show ();
 		}
-		SetVignette(((DBControllerHandler)ShowHide.CurrentVignette.GetComponent<DBControllerHandler>()));
+		SetVignette(ShowHide.CurrentVignette.GetComponent<DBControllerHandler>());
 	}
 	
 	public void StopTutorial()
@@ -155,16 +155,16 @@ public class DBController_Tutorial : MonoBehaviour {
 		}
 		if(Elements[TutorialStep].StepShowHide != null)
 		{
-			tk2dTextMesh[] txt = Elements[TutorialStep].StepShowHide.GetComponentsInChildren<tk2dTextMesh>();
-			for(int i = 0; i < txt.Length; i++)
+			tk2dTextMesh[] labels = Elements[TutorialStep].StepShowHide.GetComponentsInChildren<tk2dTextMesh>();
+			for(int i = 0; i < labels.Length; i++)
 			{
 				// "@Item" in dialog text is replaced with the forced name, or the item's own name
 				// when none is forced.
 				if(Elements[TutorialStep].Settings.ForceBaseName != string.Empty)
-					txt[i].text = txt[i].text.Replace ("@Item",Elements[TutorialStep].Settings.ForceName);
+					labels[i].text = labels[i].text.Replace ("@Item",Elements[TutorialStep].Settings.ForceName);
 				else
-					txt[i].text = txt[i].text.Replace ("@Item",Item.Name);
-				txt[i].Commit();
+					labels[i].text = labels[i].text.Replace ("@Item",Item.Name);
+				labels[i].Commit();
 			}
 		}
 	}
@@ -194,19 +194,19 @@ public class DBController_Tutorial : MonoBehaviour {
 				// into RefreshItems. The tutorial therefore relies on the unfiltered stock order.
 				StoreHandler.CurrentButton = Elements[TutorialStep].Argument;
 				StoreHandler.UpdateButtons();
-				HotSpot Button = StoreHandler.ButtonsToPress[StoreHandler.CurrentButton];
+				HotSpot TargetButton = StoreHandler.ButtonsToPress[StoreHandler.CurrentButton];
 				Pointer.SetScale(96,115);
 				Pointer.SetSort (25);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			DBController_BuyConfirmation BuyHandler = Handler as DBController_BuyConfirmation;
 			if(BuyHandler != null)
 			{
-				HotSpot Button = BuyHandler.ButtonsToPress[0];
+				HotSpot TargetButton = BuyHandler.ButtonsToPress[0];
 				Pointer.SetScale(96,110);
 				Pointer.SetSort (100);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			//Set the item
@@ -233,19 +233,19 @@ public class DBController_Tutorial : MonoBehaviour {
 			{
 				EquipmentHandler.CurrentButton = Elements[TutorialStep].Argument;
 				EquipmentHandler.UpdateButtons();
-				HotSpot Button = EquipmentHandler.ButtonsToPress[EquipmentHandler.CurrentButton];
+				HotSpot TargetButton = EquipmentHandler.ButtonsToPress[EquipmentHandler.CurrentButton];
 				Pointer.SetScale(96,115);
 				Pointer.SetSort (25);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			DBController_EquipConfirm EquipHandler = Handler as DBController_EquipConfirm;
 			if(EquipHandler != null)
 			{
-				HotSpot Button = EquipHandler.ButtonsToPress[0];
+				HotSpot TargetButton = EquipHandler.ButtonsToPress[0];
 				Pointer.SetScale(96,110);
 				Pointer.SetSort (100);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			//Set the item
@@ -268,8 +268,8 @@ public class DBController_Tutorial : MonoBehaviour {
 				// Elements[TutorialStep-1], so this step cannot be the first one.
 				if(Elements[TutorialStep-1].StepName != DBStepName.IncreaseStat)
 				{
-					HotSpot Button = StatsHandler.ButtonsToPress[StatsHandler.CurrentButton];
-					Pointer.ShowAtPoint(Button.transform.position + Offset);
+					HotSpot TargetButton = StatsHandler.ButtonsToPress[StatsHandler.CurrentButton];
+					Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				}
 				VignettePointed = true;
 			}
@@ -281,10 +281,10 @@ public class DBController_Tutorial : MonoBehaviour {
 			{
 				StatsHandler.CurrentButton = Elements[TutorialStep].Argument;
 				StatsHandler.UpdateButtons();
-				HotSpot Button = StatsHandler.ButtonsToPress[StatsHandler.CurrentButton];
+				HotSpot TargetButton = StatsHandler.ButtonsToPress[StatsHandler.CurrentButton];
 				Pointer.SetScale(0,0);
 				Pointer.SetSort (25);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			
@@ -297,10 +297,10 @@ public class DBController_Tutorial : MonoBehaviour {
 			{
 				QuestHandler.CurrentButton = Elements[TutorialStep].Argument;
 				QuestHandler.UpdateButtons();
-				HotSpot Button = QuestHandler.ButtonsToPress[QuestHandler.CurrentButton];
+				HotSpot TargetButton = QuestHandler.ButtonsToPress[QuestHandler.CurrentButton];
 				Pointer.SetScale(96,115);
 				Pointer.SetSort (25);
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 			
@@ -308,11 +308,11 @@ public class DBController_Tutorial : MonoBehaviour {
 			if(QuestConfirmHandler != null)
 			{
 				ShowHide ConfirmShowHide = QuestConfirmHandler.GetComponent<ShowHide>();
-				HotSpot Button = QuestConfirmHandler.ButtonsToPress[0];
+				HotSpot TargetButton = QuestConfirmHandler.ButtonsToPress[0];
 				Pointer.SetScale(96,110);
 				Pointer.SetSort (100);
 				Offset = ConfirmShowHide.ShowPos - ConfirmShowHide.transform.localPosition;
-				Pointer.ShowAtPoint(Button.transform.position + Offset);
+				Pointer.ShowAtPoint(TargetButton.transform.position + Offset);
 				VignettePointed = true;
 			}
 		}
