@@ -11,7 +11,7 @@ public class CheatUtil : MonoBehaviour {
 	/// </summary>
 	public static void ShowColliders()
 	{
-		ScreenToInventory[] stis = FindObjectsOfType(typeof(ScreenToInventory)) as ScreenToInventory[];
+		ScreenToInventory[] sceneItems = FindObjectsOfType(typeof(ScreenToInventory)) as ScreenToInventory[];
 		
 		if( HiddenObjectGame.instance != null )
 		{
@@ -24,9 +24,9 @@ public class CheatUtil : MonoBehaviour {
 			}
 		}
 		
-		for( int i = 0; i < stis.Length; i++ )
+		for( int i = 0; i < sceneItems.Length; i++ )
 		{			
-			stis[i].renderer.material.color = sceneItemColor;
+			sceneItems[i].renderer.material.color = sceneItemColor;
 		}
 	}
 
