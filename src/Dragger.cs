@@ -178,8 +178,7 @@ public class Dragger : FGInherit
 				
 				if(FadeColorsOnDragOver) {
 					Go.killAllTweensWithTarget(transform);
-					// Gray 0.5 is the neutral tint, equal to Utils.ShaderColor.
-					Go.to(transform, 1, new GoTweenConfig().materialColor(new Color(0.5f,0.5f,0.5f,1)));
+					Go.to(transform, 1, new GoTweenConfig().materialColor(Utils.ShaderColor));
 				}
 				
 				m_lastHit = null;
@@ -214,7 +213,7 @@ public class Dragger : FGInherit
 		{
 			if(FadeColorsOnDragOver) {
 				Go.killAllTweensWithTarget(transform);
-				Go.to(transform, 1, new GoTweenConfig().materialColor(new Color(0.5f,0.5f,0.5f,1)));
+				Go.to(transform, 1, new GoTweenConfig().materialColor(Utils.ShaderColor));
 			}
 			
 			bool bSucceedDrop = false;
