@@ -149,7 +149,7 @@ public class DungeonClutter : DungeonObject, DungeonDestructable
 
         public DungeonClutterAssign Generate(DungeonClutter Obj)
         {
-            // Left, Top and WholeHalfQuarter are rolled here, but no shown code reads them.
+            // Left, Top and WholeHalfQuarter are rolled here, but nothing reads them.
             Left = Random.Range(0, 2) == 0;
             Top = Random.Range(0, 2) == 0;
 
@@ -217,8 +217,8 @@ public class DungeonClutter : DungeonObject, DungeonDestructable
                 // Half the size difference, pushed along the longer axis. In a 10x4 room that is 3
                 // tiles to the right. If SizeY is greater, the difference is negative, so the push
                 // flips direction.
-                Vector2 Vector = Mathf.FloorToInt((Obj.Room.SizeX - Obj.Room.SizeY) / 2) * ((Horizontal) ? Vector2.right : Vector2.up);
-                Vector2 ExpandPoint = CenterPoint + Vector;
+                Vector2 Push = Mathf.FloorToInt((Obj.Room.SizeX - Obj.Room.SizeY) / 2) * ((Horizontal) ? Vector2.right : Vector2.up);
+                Vector2 ExpandPoint = CenterPoint + Push;
                 if (Obj.Room.CanObjFit((int)ExpandPoint.x, (int)ExpandPoint.y, Obj, false))
                 {
                     CenterPoint = ExpandPoint;
@@ -227,7 +227,7 @@ public class DungeonClutter : DungeonObject, DungeonDestructable
                 {
                     // If the forward spot is blocked, the opposite side is tried. If neither fits,
                     // the centre is kept.
-                    ExpandPoint = CenterPoint - Vector;
+                    ExpandPoint = CenterPoint - Push;
                     if (Obj.Room.CanObjFit((int)ExpandPoint.x, (int)ExpandPoint.y, Obj, false))
                     {
                         CenterPoint = ExpandPoint;
@@ -263,13 +263,13 @@ public class DungeonClutter : DungeonObject, DungeonDestructable
             Vector2 Border = new Vector2(Mathf.FloorToInt(((this.BorderLayout + 1)  % 4) / 2), Mathf.FloorToInt(this.BorderLayout / 2));
             // A unit step along the chosen edge. It is +x for 0, +y for 1, -x for 2 and -y for 3,
             // so Offset slides the piece along that wall.
-            Vector2 LeftRightTextureOffset = new Vector2(((BorderLayout % 2 == 0) ? 1 : 0) * ((BorderLayout / 2 < 1) ? 1 : -1), ((BorderLayout % 2 == 1) ? 1 : 0) * ((BorderLayout / 2 < 1) ? 1 : -1));
-            Vector2 Offset = Border + LeftRightTextureOffset * this.Offset;
-            Vector2 FullOffset = Obj.ConvertPercentageToPoint(Offset);
+            Vector2 EdgeStep = new Vector2(((BorderLayout % 2 == 0) ? 1 : 0) * ((BorderLayout / 2 < 1) ? 1 : -1), ((BorderLayout % 2 == 1) ? 1 : 0) * ((BorderLayout / 2 < 1) ? 1 : -1));
+            Vector2 Percentage = Border + EdgeStep * this.Offset;
+            Vector2 Point = Obj.ConvertPercentageToPoint(Percentage);
 
             // The directional variant matches the wall. It uses Down for 0, Right for 1, Up for 2
             // and Left for 3.
-            return new DungeonClutterAssign(FullOffset, Obj.GetObjectFromInt(BorderLayout));
+            return new DungeonClutterAssign(Point, Obj.GetObjectFromInt(BorderLayout));
         }
 
         private void RollDice()
