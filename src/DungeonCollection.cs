@@ -143,7 +143,7 @@ public class DungeonCollection : MonoBehaviour
     /// </summary>
     public DungeonObject GetWall(DungeonWallType Type)
     {
-        List<DungeonObject> l = GetWalls(Type);
-        return l[Random.Range(0, l.Count)];
+        List<DungeonObject> Pieces = GetWalls(Type);
+        return Pieces[Random.Range(0, Pieces.Count)];
     }
 }
