@@ -30,7 +30,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 	protected float Magika;
 	private Vector3 StrollDirection;
 
-	LayerMask NonWallEnemyMask;
+	LayerMask WallEnemyMask;
 	LayerMask LineOfSightMask;
 	
 	protected float WeaponDamage = 2;
@@ -136,7 +136,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 		BaseSprite = GetComponent<tk2dSprite>();
 		OriginalColor = BaseSprite.color;
 		
-		NonWallEnemyMask = 1 << LayerMask.NameToLayer("Wall") | 1 << LayerMask.NameToLayer("Enemy");
+		WallEnemyMask = 1 << LayerMask.NameToLayer("Wall") | 1 << LayerMask.NameToLayer("Enemy");
 		// Spells, clutter and other enemies are left out so they don't block the player sight
 		// check.
 		LineOfSightMask = ~(1 << LayerMask.NameToLayer("Spell") | 1 << LayerMask.NameToLayer("Clutter") | 1 << LayerMask.NameToLayer("Enemy"));
@@ -164,7 +164,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 		// If there is a shadow, animate it
 		if(Shadow != null)
 		{
-			GoTween MyTween = Go.to(Shadow.transform, 0.5f, new GoTweenConfig().scale(Vector3.one * 0.6f, true).setIterations(-1, GoLoopType.PingPong));
+			Go.to(Shadow.transform, 0.5f, new GoTweenConfig().scale(Vector3.one * 0.6f, true).setIterations(-1, GoLoopType.PingPong));
 		}
 		
 		ChangeStrollDirection();
@@ -386,10 +386,10 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 		float Distance = 0;
 		Direction = Vector3.zero;
 		
-		bool InLineOfSight = PlayerInRange() && !MainCharacter.instance.Dead;
-		bool DetectedPlayer = false;
+		bool PlayerInSightRange = PlayerInRange() && !MainCharacter.instance.Dead;
+		bool DetectedTarget = false;
 		
-		if(InLineOfSight)
+		if(PlayerInSightRange)
 		{
 			if(RunTowards == "Player" || RunAwayFrom == "Player")
 			{
@@ -422,29 +422,29 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 					{
 						Direction = Vector3.zero;
 					}
-					DetectedPlayer = true;
+					DetectedTarget = true;
 				}
 			}
 		}
 		
-		if(InLineOfSight)
+		if(PlayerInSightRange)
 		{
 			if(RunTowards == "Enemy" || RunAwayFrom == "Enemy")
 			{
-				DungeonEnemy RunToEnemy = FindNearbyEnemy();
+				DungeonEnemy NearbyEnemy = FindNearbyEnemy();
 
-				if(RunToEnemy != null)
+				if(NearbyEnemy != null)
 				{
-					Vector3 NewDirection = (RunToEnemy.MidPoint - this.MidPoint).normalized;
+					Vector3 NewDirection = (NearbyEnemy.MidPoint - this.MidPoint).normalized;
 					Direction += (RunTowards == "Enemy") ? NewDirection : -NewDirection;
 					// Seeing another enemy also counts as detection, which turns off strolling and
 					// allows attacks.
-					DetectedPlayer = true;
+					DetectedTarget = true;
 				}
 			}
 		}	
 		
-		if(!DetectedPlayer)
+		if(!DetectedTarget)
 		{
 			// Wandering uses 0.4 of RunSpeed.
 			Direction += StrollDirection.normalized * 0.4f;
@@ -455,9 +455,9 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 			rigidbody.velocity = Direction * RunSpeed;
 		}
 		
-		if(DetectedPlayer && ControlEnabled == true && AttackEnabled == true)
+		if(DetectedTarget && ControlEnabled == true && AttackEnabled == true)
 		{
-			bool PlayerInRange = false;
+			bool TargetInRange = false;
 
 			Collider[] ObjectsInRange = InAttackRange();
 
@@ -469,13 +469,13 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 					// only to the player.
 					if(ObjectsInRange[i].tag == "Player" || (ObjectsInRange[i].tag == "Clutter" && !SpellCaster))
 					{
-						PlayerInRange = true;
+						TargetInRange = true;
 					}
 				}
 			}
 
 			
-			if(PlayerInRange)
+			if(TargetInRange)
 			{
 				if(!rigidbody.isKinematic)
 				{
@@ -594,7 +594,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 		if(ChargeAnimation != string.Empty && BaseAnimate != null)
 		{
 			BaseAnimate.Play(ChargeAnimation);
-			yield return new WaitForSeconds( ( (float)BaseAnimate.CurrentClip.frames.Length / (float)BaseAnimate.CurrentClip.fps ) * MoveSpeedModifier);
+			yield return new WaitForSeconds( ( (float)BaseAnimate.CurrentClip.frames.Length / BaseAnimate.CurrentClip.fps ) * MoveSpeedModifier);
 		}
 		
 		Vector3 PlayerVector = (MainCharacter.instance.MidPoint - MidPoint).normalized;
@@ -636,8 +636,6 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 	public virtual IEnumerator HitRoutine(DungeonActor Attacker, float Damage, Vector3 Direction, bool Crit)
 	{
 		// Add Dodge Change
-		int LevelOffset = ( (this.Level - QuestLoader.QuestLevel) + 3)/6/4;
-		
 		int DodgeChange = Mathf.Clamp((QuestLoader.QuestLevel - MainCharacter.CurrentLevel),-2,2) + 2;
 		DodgeChange = Mathf.FloorToInt(DodgeChanges[DodgeChange] * SpeedModifier);
 		
@@ -728,7 +726,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 						// The flip follows the parity of the sorting order.
 						FlipXCoord((BaseSprite.SortingOrder %2 == 0));
 					}
-					DeathAnimationDuration = ((float)BaseAnimate.CurrentClip.frames.Length / (float)BaseAnimate.CurrentClip.fps) * MoveSpeedModifier;
+					DeathAnimationDuration = ((float)BaseAnimate.CurrentClip.frames.Length / BaseAnimate.CurrentClip.fps) * MoveSpeedModifier;
 					Invoke("DropSorting", DeathAnimationDuration);
 				}
 				
@@ -862,7 +860,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 				
 				// Walls and enemies are both hit by the ray, so another enemy counts only if the
 				// ray hits it first.
-				if(Physics.Raycast(this.MidPoint, NewDirection, out HitRefCache, NewDistance, (int)NonWallEnemyMask))
+				if(Physics.Raycast(this.MidPoint, NewDirection, out HitRefCache, NewDistance, (int)WallEnemyMask))
 				{
 					InLineOfSight = (HitRefCache.collider == Room.Enemies[i].collider);
 				}
@@ -909,19 +907,19 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 	/// <summary>
 	/// Any value other than Small or Medium gets the Large value.
 	/// </summary>
-	private float Qualify(EnemyQualifier Q, float A, float B, float C)
+	private float Qualify(EnemyQualifier Qualifier, float Small, float Medium, float Large)
 	{
-		if(Q == EnemyQualifier.Small)
+		if(Qualifier == EnemyQualifier.Small)
 		{
-			return A;
+			return Small;
 		}
-		else if(Q == EnemyQualifier.Medium)
+		else if(Qualifier == EnemyQualifier.Medium)
 		{
-			return B;
+			return Medium;
 		}
 		else
 		{
-			return C;
+			return Large;
 		}
 	}
 
