@@ -39,8 +39,8 @@ public class DungeonQuest
         // saved. Otherwise it is loaded.
         if (GameSave.GetGlobalString(ID + "Destination", string.Empty) == string.Empty)
         {
-            var QuestMadlibs = ((Component)DBGameGlobal.GetGlobal("QuestMadlibs")).GetComponent<CSVToDictionary>();
-            var QuestMadlibsData = ((Component)DBGameGlobal.GetGlobal("QuestMadlibsData")).GetComponent<CSVToCollection>();
+            var QuestMadlibs = DBGameGlobal.GetGlobal("QuestMadlibs").GetComponent<CSVToDictionary>();
+            var QuestMadlibsData = DBGameGlobal.GetGlobal("QuestMadlibsData").GetComponent<CSVToCollection>();
 
             // Picks a row index from 1 to Keys.Count - 1.
             var MadlibsIndex = Random.Range(1, QuestMadlibs.Keys.Count);
