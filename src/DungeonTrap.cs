@@ -115,7 +115,7 @@ public class DungeonTrap : DungeonObject
         SpellCastGeneric Spell = ObjectToMake.GetComponent<SpellCastGeneric>();
         if (Spell != null)
         {
-            Spell.Cast(this.gameObject, Vector3.zero, (float)FormulaController.EnemyAttackDamageSmallEnemy(Level));
+            Spell.Cast(this.gameObject, Vector3.zero, FormulaController.EnemyAttackDamageSmallEnemy(Level));
         }
 
         // The leftover waits Delay minus TimeBeforeLeftOverObject, clamped at 0. For example,
@@ -164,7 +164,7 @@ public class DungeonTrap : DungeonObject
             Vector2 Coords = Room.GetRandomBorderPoint();
             Vector3 Position = DBTerrainBuilder.ConvertPointToPosition(Coords);
             Vector3 Direction = (MainCharacter.instance.MidPoint - Position).normalized;
-            Spell.Cast(this.gameObject, Direction, Position, (float)FormulaController.EnemyAttackDamageSmallEnemy(Level));
+            Spell.Cast(this.gameObject, Direction, Position, FormulaController.EnemyAttackDamageSmallEnemy(Level));
             Energies = Spell.CurrentCast.GetComponentsInChildren<NegativeEnergy>();
             // Colliders near the shot at cast time, other than the main character, go on the
             // ignore list of each energy so it doesn't hit them at spawn.
