@@ -8,20 +8,20 @@ public class DungeonTrigger : MonoBehaviour
 {
     public List<GameObject> ListenerObjects = new List<GameObject>();
 
-    public void AddTrigger(GameObject Object)
+    public void AddTrigger(GameObject Listener)
     {
-        ListenerObjects.Add(Object);
+        ListenerObjects.Add(Listener);
     }
 
     void OnTriggerEnter(Collider other)
     {
-        foreach (GameObject Object in ListenerObjects)
-            Object.SendMessage("DungeonTriggerEnter");
+        foreach (GameObject Listener in ListenerObjects)
+            Listener.SendMessage("DungeonTriggerEnter");
     }
 
     void OnTriggerExit(Collider other)
     {
-        foreach (GameObject Object in ListenerObjects)
-            Object.SendMessage("DungeonTriggerExit", SendMessageOptions.DontRequireReceiver);
+        foreach (GameObject Listener in ListenerObjects)
+            Listener.SendMessage("DungeonTriggerExit", SendMessageOptions.DontRequireReceiver);
     }
 }
