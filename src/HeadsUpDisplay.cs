@@ -10,7 +10,7 @@ public class HeadsUpDisplay : ShowHide
 	/// </summary>
 	public static HeadsUpDisplay instance
 	{
-		get { return ((Component)DBGameGlobal.GetGlobal("HeadsUpDisplay")).GetComponent<HeadsUpDisplay>(); }
+		get { return DBGameGlobal.GetGlobal("HeadsUpDisplay").GetComponent<HeadsUpDisplay>(); }
 	}
 
 	void OnEnable()
