@@ -99,14 +99,13 @@ public class FadeHelper
 			// Example: start 2, end 4, time 3 give 0.5. A fade-out runs from start to end, a
 			// fade-in from end to start.
 			normalizedTime = (time - startTime) / (endTime - startTime);
-			float parameter = normalizedTime;
 			if(!bFadeIn)
 			{
-				r.material.SetColor("_Color", Color.Lerp(colorStart, colorEnd, parameter));	// IOS crashing unless using set
+				r.material.SetColor("_Color", Color.Lerp(colorStart, colorEnd, normalizedTime));	// IOS crashing unless using set
 			}
 			else
 			{
-				r.material.SetColor("_Color", Color.Lerp(colorEnd, colorStart, parameter));	// IOS crashing unless using set
+				r.material.SetColor("_Color", Color.Lerp(colorEnd, colorStart, normalizedTime));	// IOS crashing unless using set
 			}
 		}
 		else if (time >= endTime)
