@@ -21,15 +21,15 @@ public class FontSetter : MonoBehaviour
 	public static void SetFonts()
 	{
 	Debug.Log ("SETTING THE FONTS");
-		tk2dTextMesh[] textMesh = FindObjectsOfType(typeof(tk2dTextMesh)) as tk2dTextMesh[];
+		tk2dTextMesh[] textMeshes = FindObjectsOfType(typeof(tk2dTextMesh)) as tk2dTextMesh[];
 		
-		foreach(tk2dTextMesh text in textMesh)
+		foreach(tk2dTextMesh textMesh in textMeshes)
 		{
-			if(text.font == null || text.tag == "IgnoreFontChange")
+			if(textMesh.font == null || textMesh.tag == "IgnoreFontChange")
 				continue;
 			
 			// The "data" suffix is removed while the size tag is worked out, then added back.
-			string fontName = text.font.name.Replace("data", string.Empty);
+			string fontName = textMesh.font.name.Replace("data", string.Empty);
 			
 			//If this is small...
 			if(Screen.width <= minimumScreenThreshold)
@@ -50,35 +50,35 @@ public class FontSetter : MonoBehaviour
 			
 			fontName = fontName + "data";
 			
-			if(text.font.name != fontName)
+			if(textMesh.font.name != fontName)
 			{
 				tk2dFontData font = Resources.Load("Fonts/" + FontFolderName(fontName) + "/" + fontName , typeof(tk2dFontData)) as tk2dFontData;
 			
 				if(font!=null)
 				{
 					
-					TextAsset defOldString = Resources.Load("Fonts/" + FontFolderName(text.font.name) + "/" + text.font.name.Replace("data", string.Empty), typeof(TextAsset)) as TextAsset;
+					TextAsset oldFontDef = Resources.Load("Fonts/" + FontFolderName(textMesh.font.name) + "/" + textMesh.font.name.Replace("data", string.Empty), typeof(TextAsset)) as TextAsset;
 					
-					TextAsset defNewString = Resources.Load("Fonts/" + FontFolderName(fontName) + "/" + fontName.Replace("data", string.Empty), typeof(TextAsset)) as TextAsset;
+					TextAsset newFontDef = Resources.Load("Fonts/" + FontFolderName(fontName) + "/" + fontName.Replace("data", string.Empty), typeof(TextAsset)) as TextAsset;
 					
 
 					// This is the ratio of the two point sizes. For example, going from size 32 to
 					// size 16 gives 2, which doubles the scale.
-					float fontSize = GetFontSizeFromDefString(defOldString.text)/GetFontSizeFromDefString(defNewString.text);
+					float scaleRatio = GetFontSizeFromDefString(oldFontDef.text)/GetFontSizeFromDefString(newFontDef.text);
 					
-					text.font = font;
+					textMesh.font = font;
 					
 					
-					text.scale = fontSize * text.scale;
+					textMesh.scale = scaleRatio * textMesh.scale;
 					
-					text.useGradient = true;
-					text.Commit(); 
+					textMesh.useGradient = true;
+					textMesh.Commit(); 
 					
 					
 				}
 			}	
 			
-			SetTextWithSceneItem setText = text.GetComponent<SetTextWithSceneItem>();
+			SetTextWithSceneItem setText = textMesh.GetComponent<SetTextWithSceneItem>();
 			if(setText!=null)
 			{
 				setText.GetTheString();
