@@ -91,10 +91,10 @@ public class GameModes : MonoBehaviour {
         string returnTime = Minutes().ToString();
         returnTime += ":";
         //print secs in two digits format
-        int tmpSecs = Seconds();
+        int secs = Seconds();
         // Pads seconds to two digits: 65 seconds left shows "1:05", not "1:5".
-        if (tmpSecs < 10) returnTime += "0";
-        returnTime += tmpSecs.ToString();
+        if (secs < 10) returnTime += "0";
+        returnTime += secs.ToString();
         return returnTime;
     }
 	
@@ -143,8 +143,7 @@ public class GameModes : MonoBehaviour {
     /// </summary>
     public int TimeRemaining() {
         // Subtracting time passed from total time
-        int tmpTime = (int)Time.time;
-        int timePassed = tmpTime - (LevelStartTime + pauseTime);
+        int timePassed = (int)Time.time - (LevelStartTime + pauseTime);
         int timeRemaining = LevelDuration - timePassed;
 
         // addToTime and subFromTime stay applied on every call.
@@ -181,12 +180,10 @@ public class GameModes : MonoBehaviour {
     public bool Paused {
         get { return bPaused; }
         set {
-            bool bValue = value;
-
-            if (bValue && !bPaused) {
+            if (value && !bPaused) {
                 pauseStartTime = (int)Time.time;
                 bPaused = true;
-            } else if (!bValue && bPaused) {
+            } else if (!value && bPaused) {
                 pauseTime += (int)Time.time - pauseStartTime;
                 bPaused = false;
             }
@@ -196,8 +193,8 @@ public class GameModes : MonoBehaviour {
     public void PauseTimer() {
         // Requires an object named "InventoryController" in the scene; Find returns null otherwise
         // and the next line throws.
-        GameObject InventoryController = GameObject.Find("InventoryController");
-        global::InventoryController inventoryController = InventoryController.GetComponent<global::InventoryController>();
+        GameObject controllerObject = GameObject.Find("InventoryController");
+        InventoryController inventoryController = controllerObject.GetComponent<InventoryController>();
         inventoryController.ShowHideInventory();
 
         Paused = true;
