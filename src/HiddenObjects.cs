@@ -45,8 +45,7 @@ public class HiddenObjects : HotSpot
 			{
 				Name = name;
 			}
-            string str = string.Empty;
-            return str != string.Empty ? str : Name;
+            return Name;
         }
     }
 
