@@ -44,7 +44,7 @@ public class HiddenObjectGame : MonoBehaviour
 
     float SpamTime = 2;
     float SpamHideTime = 1;
-    float TapStartTime = 0;
+    float LastTapTime = 0;
     /// <summary>
     /// -1 marks "no tap streak in progress"; SpamCheck restarts counting at 1 from this state.
     /// </summary>
@@ -131,7 +131,7 @@ public class HiddenObjectGame : MonoBehaviour
     
     void Update()
     {
-        if ( HasSpammed && Time.time >= TapStartTime + SpamHideTime )
+        if ( HasSpammed && Time.time >= LastTapTime + SpamHideTime )
         {
             HasSpammed = false;
         }
@@ -511,14 +511,14 @@ public class HiddenObjectGame : MonoBehaviour
         {
             if (TextObjects[seq] != null)
             {
-                int total_found = GetObjectCount(HiddenObject);
+                int left_to_find = GetObjectCount(HiddenObject);
 
                 TextObjects[seq].gameObject.SetActive(true);
                 // A found name stays white while copies of it remain; greyed only when none are
                 // left to find.
-                TextObjects[seq].color = (HiddenObject.Active || total_found > 0) ? Color.white : DBGameGlobal.HiddenObjectSettings.TextObjectInactiveColor;
+                TextObjects[seq].color = (HiddenObject.Active || left_to_find > 0) ? Color.white : DBGameGlobal.HiddenObjectSettings.TextObjectInactiveColor;
                 // Shows "(3)" after the name only when more than one copy is still unfound.
-                TextObjects[seq].text = HiddenObject.LocalizedName + ((total_found > 1) ? (" (" + total_found + ")") : string.Empty);
+                TextObjects[seq].text = HiddenObject.LocalizedName + ((left_to_find > 1) ? (" (" + left_to_find + ")") : string.Empty);
                 TextObjects[seq].Commit();
 
                 if ( HiddenObject.Strikethrough != null )
@@ -559,7 +559,7 @@ public class HiddenObjectGame : MonoBehaviour
             
             ordered_list[i] = null;
             
-            int Active = HiddenObject.Active ? 1 : 0;
+            int activeCount = HiddenObject.Active ? 1 : 0;
             
             for (int j = i + 1; j < ordered_list.Count; ++j)
             {
@@ -573,12 +573,12 @@ public class HiddenObjectGame : MonoBehaviour
                     
                     if (h.Active)
                     {
-                        ++Active;
+                        ++activeCount;
                     }
                 }
             }
             
-            if (Active > 0)
+            if (activeCount > 0)
             {
                 ++HiddenObjectIndex;
             }
@@ -668,7 +668,7 @@ public class HiddenObjectGame : MonoBehaviour
         }
 
         // Too much time has passed since the last gesture
-        if ( Time.time >= TapStartTime + SpamTime && MaxTapCountsBeforeSpam != -1 )
+        if ( Time.time >= LastTapTime + SpamTime && MaxTapCountsBeforeSpam != -1 )
         {
             MissedTapCount = -1;
         }
@@ -686,7 +686,7 @@ public class HiddenObjectGame : MonoBehaviour
         
         // A spam needs MaxTapCountsBeforeSpam misses, each within SpamTime seconds of the one
         // before.
-        if ( MissedTapCount >= MaxTapCountsBeforeSpam && Time.time <= TapStartTime + SpamTime )
+        if ( MissedTapCount >= MaxTapCountsBeforeSpam && Time.time <= LastTapTime + SpamTime )
         {
             HasSpammed = true;
             DBGameGlobal.HiddenObjectSettings.SpamAction.RunAction(gameObject, null);
@@ -701,7 +701,7 @@ public class HiddenObjectGame : MonoBehaviour
         }
 
         // Stamped last so the window check above measures the gap from the previous tap.
-        TapStartTime = Time.time;
+        LastTapTime = Time.time;
     }
 
     public HiddenObjects GetItemByName( string Name)
@@ -799,11 +799,11 @@ public class HiddenObjectGame : MonoBehaviour
 
         if ( PickupSounds.Length > 0 )
         {
-            Sound = (AudioClip)PickupSounds[Random.Range(0, PickupSounds.Length)];
+            Sound = PickupSounds[Random.Range(0, PickupSounds.Length)];
         }
         else
         {
-            Sound = (AudioClip)DBGameGlobal.HiddenObjectSettings.PickupSounds[Random.Range(0, DBGameGlobal.HiddenObjectSettings.PickupSounds.Length)];
+            Sound = DBGameGlobal.HiddenObjectSettings.PickupSounds[Random.Range(0, DBGameGlobal.HiddenObjectSettings.PickupSounds.Length)];
         }
 
         GlobalAudioListener.sfxObject.PlayOneShot(Sound);
@@ -857,7 +857,7 @@ public class HiddenObjectGame : MonoBehaviour
         // it back.
         Utils.KillAllTweensWithID( AnimationID, Revoked.transform);
 		FillText();
-		((HiddenObjects)Revoked).Restore();
+		Revoked.Restore();
 	}
     
     void AddToTapCount()
