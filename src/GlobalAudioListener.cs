@@ -129,15 +129,15 @@ public class GlobalAudioListener : MonoBehaviour
 		
         // The fade starts from the current volume and steps down 1 per second, so a volume of 1
         // reaches 0 in about one second. Channels with no source start from the SFX volume.
-        float timeLeft = (Src ==  null ? sfxObject : Src).volume;
-        while(timeLeft > toValue)
+        float volume = (Src ==  null ? sfxObject : Src).volume;
+        while(volume > toValue)
         {
-            timeLeft -= Time.deltaTime;
-            ChangeVolume(Mathf.Clamp(timeLeft, 0f, 1f), new AudioChannels[]{channel});
+            volume -= Time.deltaTime;
+            ChangeVolume(Mathf.Clamp(volume, 0f, 1f), new AudioChannels[]{channel});
             yield return null;
         }
 
-        ChangeVolume(Mathf.Clamp(timeLeft, 0f, 1f), new AudioChannels[]{channel});
+        ChangeVolume(Mathf.Clamp(volume, 0f, 1f), new AudioChannels[]{channel});
         yield return null;
     }
 
@@ -192,16 +192,16 @@ public class GlobalAudioListener : MonoBehaviour
 		
 		AudioSource Src = GetAudioSourceFromChannel(channel);
 		
-        float timeLeft = (Src == null ? sfxObject : Src).volume;
+        float volume = (Src == null ? sfxObject : Src).volume;
 
-        while(timeLeft < toValue)
+        while(volume < toValue)
         {
-            ChangeVolume(Mathf.Clamp(timeLeft, 0f, 1f), new AudioChannels[]{channel});
-            timeLeft += Time.deltaTime;
+            ChangeVolume(Mathf.Clamp(volume, 0f, 1f), new AudioChannels[]{channel});
+            volume += Time.deltaTime;
             yield return null;
         }
 
-        ChangeVolume(Mathf.Clamp(timeLeft, 0f, 1f), new AudioChannels[]{channel});
+        ChangeVolume(Mathf.Clamp(volume, 0f, 1f), new AudioChannels[]{channel});
         yield return null;
     }
 
