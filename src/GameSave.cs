@@ -382,9 +382,9 @@ public class GameSave
         return GameDataSaver.ReadIntArray(GlobalPref + "Objectives");
     }
 
-    public static void WriteObjectives(int[] strings)
+    public static void WriteObjectives(int[] objectives)
     {
-        GameDataSaver.WriteIntArray(GlobalPref + "Objectives", strings);
+        GameDataSaver.WriteIntArray(GlobalPref + "Objectives", objectives);
     }
 
     public static void SetChapterStringList(string key, List<string> list)
@@ -436,17 +436,17 @@ public class GameSave
         {
             return Default ?? new int[0];
         }
-        string[] arraystr = val.Split(',');
-        int[] Array = new int[arraystr.Length];
-        for (int i = 0; i < arraystr.Length; ++i)
+        string[] parts = val.Split(',');
+        int[] values = new int[parts.Length];
+        for (int i = 0; i < parts.Length; ++i)
         {
-            if (arraystr[i] != string.Empty)
+            if (parts[i] != string.Empty)
             {
                 // Empty items stay 0, e.g. "3,,5" reads as [3,0,5]. A non-numeric item throws.
-                Array[i] = int.Parse(arraystr[i]);
+                values[i] = int.Parse(parts[i]);
             }
         }
-        return Array;
+        return values;
     }
     public static void SetGlobalIntArray(string key, int[] array)
     {
