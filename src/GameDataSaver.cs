@@ -243,7 +243,7 @@ public class GameDataSaver: MonoBehaviour
         
     }
     
-    // sort out any blank member members
+    // sort out any blank member lists
     protected void SortMemberList()
     {
         ArrayList list = new ArrayList();
@@ -253,11 +253,11 @@ public class GameDataSaver: MonoBehaviour
         
         for(int i = 0; i < members.Length; ++i)
         {
-            // If the component's member members list is not empty, add it to the list.
-            // There is no reason to save components with no members members to save.
+            // If the component's member list is not empty, add it to the list.
+            // There is no reason to save components with no members to save.
             if(!members[i].IsEmpty())
             {
-                // The SortMembers() call sorts the member members list alphabetically
+                // The SortMembers() call sorts the member names alphabetically
                 // This allows the Ez Ref system to work more efficiently by allowing Ez Refs to be added in the
                 // correct order, ensuring proper functioning of the add/remove components functionality.
                 // (If the Ez Refs are added in the wrong order, the Ez Refs may attach to the wrong element number)
@@ -266,7 +266,7 @@ public class GameDataSaver: MonoBehaviour
             }
         }
         
-        // Sort the member members list alphabetically
+        // Sort the member lists alphabetically
         // The alphabetical ordering allows the add/remove components functionality to work at runtime
         list.Sort(memberListComparer);
         
@@ -294,7 +294,7 @@ public class GameDataSaver: MonoBehaviour
             componentFlags[i].fields = new bool[compFields.Length];
             componentFlags[i].properties = new bool[compProperties.Length];
             
-            //If the memberss list doesn't contain the component at all, default all members to false.
+            //If the members list doesn't contain the component at all, default all members to false.
             if(members == null)
                 continue;
 
