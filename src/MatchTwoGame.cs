@@ -75,7 +75,7 @@ public class MatchTwoGame : MonoBehaviour {
     
     // Update is called once per frame
     void Update() {
-        //Fix for hint cleanup issue
+        //Clean up the hint once its particles have finished
         if(lParticle != null && lParticle.IsAlive() == false)
         {
             // A hint is only removed after its particle system stops, and both are destroyed
