@@ -70,8 +70,8 @@ public class MethodReflects
 		return list;
 	}
 
-	public static void Remove(ref System.Collections.Generic.List<MethodReflects> array, MonoBehaviour reflect)
+	public static void Remove(ref System.Collections.Generic.List<MethodReflects> list, MonoBehaviour reflect)
 	{
-		array.RemoveAll(item => item.reflectTo == reflect);
+		list.RemoveAll(item => item.reflectTo == reflect);
 	}
 }
