@@ -39,10 +39,10 @@ public class MultiStateToggle : MonoBehaviour {
 		// moves the original asset.
 		for(int ii = 0; ii < theImageList.Length; ++ii)
 		{
-			var obj = theImageList[ii];
-			theImageList[ii] = (GameObject)Instantiate(obj);
-			theImageList[ii].transform.parent = obj.transform.parent ;
-			theImageList[ii].transform.localPosition = obj.transform.localPosition;
+			var original = theImageList[ii];
+			theImageList[ii] = (GameObject)Instantiate(original);
+			theImageList[ii].transform.parent = original.transform.parent ;
+			theImageList[ii].transform.localPosition = original.transform.localPosition;
 		}
 		
 		// record and set all starting positions and such
@@ -120,12 +120,12 @@ public class MultiStateToggle : MonoBehaviour {
 	}
 	void ShowIt()
 	{
-		var trans = theImageList[ImageIndex0Based];
+		var image = theImageList[ImageIndex0Based];
 		
 		var newPos = gameObject.transform.position;
 		// Keeps the image's own depth, so only x and y follow this object.
-		newPos.z = trans.transform.position.z;            
-		trans.transform.position = newPos;		
+		newPos.z = image.transform.position.z;            
+		image.transform.position = newPos;		
 	}
 	
 	
