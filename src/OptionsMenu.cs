@@ -177,10 +177,10 @@ public class OptionsMenu : MonoBehaviour
     {
         // With SFXAndEnviroCombined the environment channels follow the SFX slider, and
         // EnvironmentReader may be left unassigned.
-        var obj2 = SFXAndEnviroCombined ? SoundVolumeReader : EnvironmentReader;
-        GlobalAudioListener.MaxEnviroVolume = obj2.Value;
+        var volumeSource = SFXAndEnviroCombined ? SoundVolumeReader : EnvironmentReader;
+        GlobalAudioListener.MaxEnviroVolume = volumeSource.Value;
         GlobalAudioListener.ChangeVolume(1, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
-        PlayerPrefs.SetFloat(EnviroVolumeName, obj2.Value);
+        PlayerPrefs.SetFloat(EnviroVolumeName, volumeSource.Value);
     }
 
     public void AdjustEnviroCheckbox(tk2dUIToggleButton obj)
