@@ -19,17 +19,17 @@ public class PivottedDragger : Dragger
 		// flattened to this object's z.
 		m_pivot = m_pivotObj == null ? transform.position + m_pivotOffset : m_pivotObj.position;
 		m_pivot.z = transform.position.z;
-		Vector3 newDTM = (gesture.Hit.point);
-		newDTM.z = m_pivot.z;
+		Vector3 pointerPos = (gesture.Hit.point);
+		pointerPos.z = m_pivot.z;
 		
 		// On the first move of a drag there is no previous direction, so it is seeded to the
 		// current one and the rotation angle is zero.
 		if (m_dirToMouse == Vector3.zero)
 		{
-			m_dirToMouse = (m_pivot - newDTM).normalized;
+			m_dirToMouse = (m_pivot - pointerPos).normalized;
 		}
 		
-		var dirToMouse = (m_pivot - newDTM).normalized;
+		var dirToMouse = (m_pivot - pointerPos).normalized;
 		
 		// Rotates by the angle between the previous and current pivot-to-pointer directions, about
 		// their cross-product axis.
