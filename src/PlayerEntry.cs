@@ -18,14 +18,14 @@ public class PlayerEntry : HotSpot
         this.TextObj.transform.localScale = Vector3.one;
         if (this.MaxWidth > 0f)
         {
-            int num = 0;
+            int shrinkStep = 0;
             // Shrinks in 5% steps until the text fits MaxWidth, at most 20 tries. The smallest
             // scale tried is 1 - 19 * 0.05 = 0.05, and if the text is still too wide it stays at
             // that scale.
-            while (num < 20 && this.TextObj.renderer.bounds.size.x > this.MaxWidth)
+            while (shrinkStep < 20 && this.TextObj.renderer.bounds.size.x > this.MaxWidth)
             {
-                this.TextObj.transform.localScale = Vector3.one * (1 - num * 0.05f);
-                num++;
+                this.TextObj.transform.localScale = Vector3.one * (1 - shrinkStep * 0.05f);
+                shrinkStep++;
             }
         }
     }
