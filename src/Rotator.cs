@@ -83,8 +83,8 @@ public class Rotator : MonoBehaviour
     public void RotateTo(int step )
     {
         currentStep = step;
-        float step1 = ((float)currentStep / (float)NumSteps);
-        gameObject.transform.localEulerAngles = origRotation + (step1 * (Final - origRotation));
+        float stepFraction = ((float)currentStep / (float)NumSteps);
+        gameObject.transform.localEulerAngles = origRotation + (stepFraction * (Final - origRotation));
     }
 
     public void RotateToTime(int step, float duration, bool bRunActions = true)
