@@ -85,10 +85,10 @@ public class ScattershotBoss : DungeonBoss
 			// Four casts rotated 90 degrees apart around the boss, 3 units out, starting toward
 			// the player, 0.4 seconds apart.
 			Vector3 Offset = Quaternion.AngleAxis(i*90, Vector3.forward)*Direction.normalized*3.0f;
-			int SpellI = Random.Range(0, SecondarySpells.Length);
-			SecondarySpells[SpellI].gameObject.SetActive(true);
-			SecondarySpells[SpellI].Cast(gameObject, Direction, MidPoint+Offset, 0);
-			SecondarySpells[SpellI].gameObject.SetActive(false);
+			int SpellIndex = Random.Range(0, SecondarySpells.Length);
+			SecondarySpells[SpellIndex].gameObject.SetActive(true);
+			SecondarySpells[SpellIndex].Cast(gameObject, Direction, MidPoint+Offset, 0);
+			SecondarySpells[SpellIndex].gameObject.SetActive(false);
 			yield return new WaitForSeconds(0.4f);
 		}
 	}
