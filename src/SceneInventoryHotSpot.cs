@@ -40,9 +40,9 @@ public class SceneInventoryHotSpot : HotSpotInvDrop {
     /// </summary>
     protected void Initialize() {
         //load inventory
-        int inv = GameSave.GetChapterInt(objGUID, 0);
-        if (inv != 0)
-            LoadInvItem((Inventory_Items_t)inv);
+        int savedItem = GameSave.GetChapterInt(objGUID, 0);
+        if (savedItem != 0)
+            LoadInvItem((Inventory_Items_t)savedItem);
 
         int disabled = GameSave.GetChapterInt(objGUID + "disabled", Disabled ? 1 : 0);
         if (disabled != 0)
@@ -203,7 +203,7 @@ public class SceneInventoryHotSpot : HotSpotInvDrop {
 		{
 			foreach(var disp in Displays){
 				// When several displays match, the last one wins.
-				if((Inventory_Items_t)disp.Inventory == id)
+				if(disp.Inventory == id)
 				{
 					displayObj = disp.SceneGameObject;
 				}
