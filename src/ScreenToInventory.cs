@@ -22,9 +22,9 @@ public class ScreenToInventory : HotSpot {
         SetupInventoryItem();
 
         // Stored globally rather than per chapter, so a picked-up item stays gone everywhere.
-        bool bShowing = GameSave.GetGlobalBool(objGUID + " Showing",false);
+        bool bPickedUp = GameSave.GetGlobalBool(objGUID + " Showing",false);
 		
-        if(bShowing)
+        if(bPickedUp)
         {
           gameObject.SetActive(false);	
         }
