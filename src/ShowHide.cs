@@ -67,8 +67,8 @@ public class ShowHide : FGInherit
     {
         get
         {
-            var obj = (MonoBehaviour)DBGameGlobal.GetGlobal("CurrentVignette");
-            return obj == null ? null : obj.GetComponent<ShowHide>();
+            var vignette = (MonoBehaviour)DBGameGlobal.GetGlobal("CurrentVignette");
+            return vignette == null ? null : vignette.GetComponent<ShowHide>();
         }
         set
         {
@@ -407,7 +407,7 @@ public class ShowHide : FGInherit
     {
         // Works on a copy so that renderers which already have a thread can be crossed off,
         // leaving only new ones to add.
-        var validList = new List<Renderer>(ValidList);
+        var renderersToAdd = new List<Renderer>(ValidList);
         for (int i = 0; i < CurrentList.Count; ++i)
         {
             if (!CurrentList[i].valid || !ValidList.Contains(CurrentList[i].target.renderer))
@@ -416,30 +416,30 @@ public class ShowHide : FGInherit
                 i--;
                 continue;
             }
-            validList.Remove(CurrentList[i].target.renderer);
+            renderersToAdd.Remove(CurrentList[i].target.renderer);
         }
-        for (int i = 0; i < validList.Count; ++i)
+        for (int i = 0; i < renderersToAdd.Count; ++i)
         {
             var properties = show ? showProperties : hideProperties;
             // The checks run from most to least specific, so each renderer gets at most one colour
             // thread.
-            if (validList[i] != null)
+            if (renderersToAdd[i] != null)
             {   
-                if (ShowHideTextColorThread.Valid(validList[i].gameObject, properties))
+                if (ShowHideTextColorThread.Valid(renderersToAdd[i].gameObject, properties))
                 {
-                    CurrentList.Add(new ShowHideTextColorThread(validList[i].gameObject, this, show));
+                    CurrentList.Add(new ShowHideTextColorThread(renderersToAdd[i].gameObject, this, show));
                 }
-                else if (ShowHideSpriteAnimColorThread.Valid(validList[i].gameObject, properties))
+                else if (ShowHideSpriteAnimColorThread.Valid(renderersToAdd[i].gameObject, properties))
                 {
-                    CurrentList.Add(new ShowHideSpriteAnimColorThread(validList[i].gameObject, this, show));
+                    CurrentList.Add(new ShowHideSpriteAnimColorThread(renderersToAdd[i].gameObject, this, show));
                 }
-                else if (ShowHideSpriteColorThread.Valid(validList[i].gameObject, properties))
+                else if (ShowHideSpriteColorThread.Valid(renderersToAdd[i].gameObject, properties))
                 {
-                    CurrentList.Add(new ShowHideSpriteColorThread(validList[i].gameObject, this, show));
+                    CurrentList.Add(new ShowHideSpriteColorThread(renderersToAdd[i].gameObject, this, show));
                 }
-                else if (ShowHideColorThread.Valid(validList[i].gameObject, properties))
+                else if (ShowHideColorThread.Valid(renderersToAdd[i].gameObject, properties))
                 {
-                    CurrentList.Add(new ShowHideColorThread(validList[i].gameObject, this, show));
+                    CurrentList.Add(new ShowHideColorThread(renderersToAdd[i].gameObject, this, show));
                 }
             }
         }
