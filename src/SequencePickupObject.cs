@@ -33,9 +33,8 @@ public class SequencePickupObject : HotSpot {
         {
             if (dragObj == null)
             {
-                string objname = this.gameObject.name;
                 // Looks up a companion object named with the suffix "_U" when none is set.
-                dragObj = GameObject.Find(objname + "_U");
+                dragObj = GameObject.Find(this.gameObject.name + "_U");
             }
         }
     }
