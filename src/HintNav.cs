@@ -129,24 +129,24 @@ public class HintNav : MonoBehaviour {
 
 			for(int ix=0; ix < Level.instance.HintSystem.InventoryHints.Count; ix++)
 			{
-				int ixx = ix;
+				int hintIndex = ix;
 				// With scrolling on, each press moves one past the last hint and wraps. With 3
 				// hints and InternalHint 2, the next press tries index 0. Otherwise the list is
 				// scanned from the start.
 				if(DBGameGlobal.HintSettings.ScrollThroughSceneHints)
 				{
 					InternalHint = (InternalHint + 1) % Level.instance.HintSystem.InventoryHints.Count;
-					ixx = InternalHint;
+					hintIndex = InternalHint;
 				}
 				
-				InventoryHint Hint = Level.instance.HintSystem.InventoryHints[ixx];
+				InventoryHint Hint = Level.instance.HintSystem.InventoryHints[hintIndex];
 
-				InventoryItem Test = InventoryController.instance.FindInInventory( Hint.ConditionalItem );
+				InventoryItem HeldItem = InventoryController.instance.FindInInventory( Hint.ConditionalItem );
 
 				// The hint fires only when the player holds at least Hint.Count of the conditional
 				// item.
-				if(Test != null)
-					if(Test.Count >= Hint.Count)
+				if(HeldItem != null)
+					if(HeldItem.Count >= Hint.Count)
 						if( RunHint( Hint.String, Hint.HintLocation, Hint.Deplete ) )
 							return;
 			}
@@ -257,12 +257,12 @@ public class HintNav : MonoBehaviour {
 
 		if(String != Strings_t.NONE)
 		{
-			string Temp = StringDictionary.GetString(String, Actions_t.Hint);
+			string HintText = StringDictionary.GetString(String, Actions_t.Hint);
 			// An empty lookup result counts as no text, so a hint with only a blank string does
 			// not fire.
-			if(Temp != string.Empty)
+			if(HintText != string.Empty)
 			{
-				HeadsUpTextOverride.ShowText(Temp);
+				HeadsUpTextOverride.ShowText(HintText);
 				Run = true;
 			}
 		}
@@ -413,14 +413,12 @@ public class HintNav : MonoBehaviour {
 		// begins and ends on them.
 		float arcCoef = (toPos.y - fromPos.y)/4f;
 		
-		Vector3[] arr = new []{
+		return new []{
 			new Vector3(fromPos.x,                 fromPos.y+arcCoef,      fromPos.z),
 			new Vector3(fromPos.x,                 fromPos.y+arcCoef,      fromPos.z),
 			new Vector3(toPos.x,                   toPos.y-arcCoef,        fromPos.z),
 			toPos,
 			toPos
 		};
-		
-		return arr;
 	}
 }
