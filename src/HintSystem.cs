@@ -26,9 +26,9 @@ public class HintSystem : HotSpot
 		if(HOG != null)
 		if(!HOG.GameWon)
 		{
-			HiddenObjects key = HOG.GetRandomHiddenItem(true);
+			HiddenObjects randomItem = HOG.GetRandomHiddenItem(true);
 
-			if(key != null)
+			if(randomItem != null)
 			{
 				// Picks a second random item, which may differ from the one checked for null.
 				StartCoroutine( SendHintToHiddenObject(HOG.GetRandomHiddenItem(true)) );
@@ -39,22 +39,22 @@ public class HintSystem : HotSpot
 		Level CurrentLevel = DBGameGlobal.currentLevel;
 		if(CurrentLevel != null)
 		{
-			var SceneInventoryHints = CurrentLevel.HintSystem.InventoryItems;
-			for(int i=0; i < SceneInventoryHints.Count; i++)
+			var SceneInventoryItems = CurrentLevel.HintSystem.InventoryItems;
+			for(int i=0; i < SceneInventoryItems.Count; i++)
 			{
-				if(SceneInventoryHints[i]==null)
+				if(SceneInventoryItems[i]==null)
 					continue;
-				if(!SceneInventoryHints[i].CheckIfValid())
+				if(!SceneInventoryItems[i].CheckIfValid())
 					continue;
-				if(SceneInventoryHints[i].transform==null)
+				if(SceneInventoryItems[i].transform==null)
 					continue;
 				// Items with a disabled collider are skipped because they cannot be clicked.
-				if(!SceneInventoryHints[i].collider.enabled)
+				if(!SceneInventoryItems[i].collider.enabled)
 					continue;
 				
-				StartCoroutine( SendHintToInventoryItem( SceneInventoryHints[i].transform ) );
+				StartCoroutine( SendHintToInventoryItem( SceneInventoryItems[i].transform ) );
 				
-				InventoryItem item = DBGameGlobal.inventoryController.FindInventoryItem(SceneInventoryHints[i].Inventory);
+				InventoryItem item = DBGameGlobal.inventoryController.FindInventoryItem(SceneInventoryItems[i].Inventory);
 				
 				if(item.String != Strings_t.NONE)
 				{
@@ -162,10 +162,10 @@ public class HintSystem : HotSpot
 
 	Vector3 GetHintButtonPos()
 	{
-		Vector3 temp = transform.position - Vector3.forward;
-		temp = Utils.GetObjectToCameraPosition( transform, CameraControls.uiCamera, CameraControls.main );
-		temp.z = CameraControls.main.transform.position.z + 10f;
-		return temp;
+		Vector3 buttonPos = transform.position - Vector3.forward;
+		buttonPos = Utils.GetObjectToCameraPosition( transform, CameraControls.uiCamera, CameraControls.main );
+		buttonPos.z = CameraControls.main.transform.position.z + 10f;
+		return buttonPos;
 	}
 
 	Vector3 GetTopLayerPosition( Vector3 NewPosition )
