@@ -26,15 +26,15 @@ public class HotSpotInvDrop : HotSpot {
 	public PreconditionAID FindValidInventoryItem(Inventory_Items_t item){
 		Precondition prec = null;
 		var preconditionAID = new PreconditionAID();
-		foreach(var wpc in Inventory){
-			if(wpc.Item == item && wpc.WantsInventoryWhen.CheckConditions(ref prec)){
-				preconditionAID.validInventory = wpc;
+		foreach(var entry in Inventory){
+			if(entry.Item == item && entry.WantsInventoryWhen.CheckConditions(ref prec)){
+				preconditionAID.validInventory = entry;
 				
 				return preconditionAID;
 			}
 			if(prec != null){
 				preconditionAID.prec = prec;
-				preconditionAID.precInventory = wpc;
+				preconditionAID.precInventory = entry;
 			}
 		}
 		
@@ -42,9 +42,9 @@ public class HotSpotInvDrop : HotSpot {
 	}
 
 	public virtual bool OnDropInventoryItem(Inventory_Items_t item){
-		var prec = FindValidInventoryItem(item);
-		if(prec.validInventory != null){
-			var foundItem = prec.validInventory;
+		var match = FindValidInventoryItem(item);
+		if(match.validInventory != null){
+			var foundItem = match.validInventory;
 			
 			if(!DontConsumeInventory){
 				// At least one item is consumed, even if the condition counts zero.
@@ -56,20 +56,20 @@ public class HotSpotInvDrop : HotSpot {
 			// Tells the caller whether the item was used up.
 			return !DontConsumeInventory;
 		}else{
-			if(prec.prec != null && prec.precInventory != null && prec.precInventory.WantsInventoryWhen != null){
-				prec.precInventory.WantsInventoryWhen.ShowString(prec.prec,AssociatedString);
+			if(match.prec != null && match.precInventory != null && match.precInventory.WantsInventoryWhen != null){
+				match.precInventory.WantsInventoryWhen.ShowString(match.prec,AssociatedString);
 			}
 		}
 		return false;
 	}
 
 	public override void OnInput(FGEvent message) {
-		PreconditionAID prec = null;
+		PreconditionAID match = null;
 		if(InventoryController.SelectedItem != null){
-			prec = FindValidInventoryItem(InventoryController.SelectedItem.Item);
+			match = FindValidInventoryItem(InventoryController.SelectedItem.Item);
 		}
 		// While a selected item would be accepted here, normal click handling is suppressed.
-		if(prec == null || prec.validInventory == null){
+		if(match == null || match.validInventory == null){
 			base.OnInput(message);
 		}
 	}
