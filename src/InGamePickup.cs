@@ -122,12 +122,12 @@ public class InGamePickup : MonoBehaviour
             this.SFXOnPickup.Play();
             if (this.InstantiatedOnPickup != null)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(this.InstantiatedOnPickup) as GameObject;
-                gameObject.transform.parent = MainCharacter.instance.transform;
-                gameObject.transform.position = MainCharacter.instance.MidPoint - Vector3.forward * 2f;
+                GameObject pickupEffect = UnityEngine.Object.Instantiate(this.InstantiatedOnPickup) as GameObject;
+                pickupEffect.transform.parent = MainCharacter.instance.transform;
+                pickupEffect.transform.position = MainCharacter.instance.MidPoint - Vector3.forward * 2f;
                 // The spawned effect follows the hero and is removed after 5 seconds; 2 units
                 // toward the camera keeps it drawn in front.
-                UnityEngine.Object.Destroy(gameObject, 5f);
+                UnityEngine.Object.Destroy(pickupEffect, 5f);
             }
             UnityEngine.Object.Destroy(base.gameObject);
         }
@@ -150,18 +150,18 @@ public class InGamePickup : MonoBehaviour
     {
         // Lower objects draw on top: y = 3.2 gives order -32, y = -1.5 gives 15. SortToBottom
         // overrides SortToTop when both are set.
-        int num = -Mathf.RoundToInt(base.transform.position.y * 10f);
+        int sortingOrder = -Mathf.RoundToInt(base.transform.position.y * 10f);
         if (this.SortToTop)
         {
-            num = 1200;
+            sortingOrder = 1200;
         }
         if (this.SortToBottom)
         {
-            num = -1200;
+            sortingOrder = -1200;
         }
-        if (this.BaseSprite.SortingOrder != num)
+        if (this.BaseSprite.SortingOrder != sortingOrder)
         {
-            this.BaseSprite.SortingOrder = num;
+            this.BaseSprite.SortingOrder = sortingOrder;
         }
     }
     #endregion
