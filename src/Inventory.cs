@@ -68,7 +68,7 @@ public class Inventory
         for (int i = 0; i < 10; i++)
         {
             // Adding the type can overflow to a negative ID when the roll is near int.MaxValue.
-            result = (int)Type + UnityEngine.Random.Range(0, 2147483647);
+            result = (int)Type + UnityEngine.Random.Range(0, int.MaxValue);
             if (GameSave.GetGlobalString(result + "ItemName", string.Empty) == string.Empty)
             {
                 break;
