@@ -314,10 +314,10 @@ public class InventoryController : MonoBehaviour
         }
     }
 
-    public void AddInventoryItemsFromList(Inventory_Items_t[] array)
+    public void AddInventoryItemsFromList(Inventory_Items_t[] ids)
     {
-       	foreach(var id in array){
-       		var ItemInstance = CopyOfItem(this.FindInventoryItem((int)id));
+       	foreach(var id in ids){
+       		var ItemInstance = CopyOfItem(this.FindInventoryItem(id));
 			if(ItemInstance == null){
 				Debug.Log("Can't find inventory item preset in scene " + id);
 				continue;
@@ -447,18 +447,18 @@ public class InventoryController : MonoBehaviour
     public void AddToInventory(GameObject Swatch, Inventory_Items_t id, int numberAdded = 1)
     {
         var HandleThatAlreadyExists = FindInInventory(id);
-        var ItemParent = Swatch.GetComponent<InventoryItem>();
+        var SwatchItem = Swatch.GetComponent<InventoryItem>();
         if (HandleThatAlreadyExists != null)
         {
         	//Increase stack
         	HandleThatAlreadyExists.Count += numberAdded;
         	
         	//Destroy the new swatch.  It's a dupe!
-            Destroy(ItemParent.gameObject);
+            Destroy(SwatchItem.gameObject);
             
             //Trigger OnAdd Event
             if (OnAdd != null){
-                OnAdd(ItemParent);
+                OnAdd(SwatchItem);
             }
         }else{
             var index = Inventory.Count;
@@ -470,20 +470,20 @@ public class InventoryController : MonoBehaviour
             // for the slot.
             Swatch.collider.enabled = false;
 
-            if (ItemParent.attachedParticle != InventoryParticle.None)
+            if (SwatchItem.attachedParticle != InventoryParticle.None)
             {
-                CreateParticleSystem(ItemParent.attachedParticle, Slot.transform.position - Vector3.forward * 2, Swatch);
+                CreateParticleSystem(SwatchItem.attachedParticle, Slot.transform.position - Vector3.forward * 2, Swatch);
             }
 
-            ItemParent.Count = numberAdded;
-            Inventory.Add(ItemParent);
+            SwatchItem.Count = numberAdded;
+            Inventory.Add(SwatchItem);
             
             //Trigger OnAdd Event
             if (OnAdd != null){
-                OnAdd(ItemParent);
+                OnAdd(SwatchItem);
             }
 
-            CreateTextCounter(ItemParent);
+            CreateTextCounter(SwatchItem);
         }
         
         // Both the stack and the new-item branches notify, so every add is saved.
@@ -496,8 +496,8 @@ public class InventoryController : MonoBehaviour
         var scale = InventorySlotPrefab.transform.localScale;
         // New slots appear at the last right offscreen point. The template's scale is reapplied
         // after parenting.
-        var obj = Instantiate(InventorySlotPrefab, SlotVectors[SlotVectors.Length - 1], Quaternion.identity) as GameObject;
-        var NewSlot = obj.GetComponent<InventorySlot>();
+        var slotObject = Instantiate(InventorySlotPrefab, SlotVectors[SlotVectors.Length - 1], Quaternion.identity) as GameObject;
+        var NewSlot = slotObject.GetComponent<InventorySlot>();
         NewSlot.transform.parent = SlotParent;
         NewSlot.transform.localScale = scale;
         NewSlot.SlotID = InventorySlots.Count;
