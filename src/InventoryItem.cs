@@ -172,25 +172,25 @@ public class InventoryItem : MonoBehaviour
 	{
 		HotSpotInvDrop result = null;
 		
-		foreach(HotSpotInvDrop item in HotSpots)
+		foreach(HotSpotInvDrop hotSpot in HotSpots)
 		{
-			Debug.Log(item);
+			Debug.Log(hotSpot);
 			Debug.Log(pos);
-			if (item == null || item.gameObject == null) {
+			if (hotSpot == null || hotSpot.gameObject == null) {
 				continue;
 			}
 			
-			if (Utils.BoxCollide(item.gameObject, ref pos)) 
+			if (Utils.BoxCollide(hotSpot.gameObject, ref pos)) 
 			{
-				if (item.HitTestWantsInventory(Item))
+				if (hotSpot.HitTestWantsInventory(Item))
 				{
-					return item;
+					return hotSpot;
 				}
 				else
 				{
-					if (result == null || result.transform.position.z > item.transform.position.z)
+					if (result == null || result.transform.position.z > hotSpot.transform.position.z)
 					{
-						result = item;
+						result = hotSpot;
 						continue;
 					}
 				}
@@ -207,19 +207,19 @@ public class InventoryItem : MonoBehaviour
 	{
 		HotSpotInvDrop result = null;
 		
-		foreach(HotSpotInvDrop item in HotSpots)
+		foreach(HotSpotInvDrop hotSpot in HotSpots)
 		{
-			if (item == null || item.gameObject == null) {
+			if (hotSpot == null || hotSpot.gameObject == null) {
 				continue;
 			}
 			
 			for (int i = 0; i < posArray.Length; i++) {
-				if (Utils.BoxCollide(item.gameObject, ref posArray [i])) {
-					if (item.HitTestWantsInventory (Item)) {
-						return item;
+				if (Utils.BoxCollide(hotSpot.gameObject, ref posArray [i])) {
+					if (hotSpot.HitTestWantsInventory (Item)) {
+						return hotSpot;
 					} else {
-						if (result == null || result.transform.position.z > item.transform.position.z) {
-							result = item;
+						if (result == null || result.transform.position.z > hotSpot.transform.position.z) {
+							result = hotSpot;
 							continue;
 						}
 					}
