@@ -56,26 +56,26 @@ public class JabberOptionsMenu : MonoBehaviour
 			EnvironmentReader.OnScroll -= AdjustEnviroVolume;
 	}
 
-	public void AdjustMusicVolume( tk2dUIScrollbar obj )
+	public void AdjustMusicVolume( tk2dUIScrollbar scrollbar )
 	{
-		PlayerPrefs.SetFloat( MusicVolumeName, obj.Value );
+		PlayerPrefs.SetFloat( MusicVolumeName, scrollbar.Value );
 		
-		GlobalAudioListener.ChangeVolume( obj.Value, AudioChannels.Music );
+		GlobalAudioListener.ChangeVolume( scrollbar.Value, AudioChannels.Music );
 	}
 	
-	public void AdjustSFXVolume( tk2dUIScrollbar obj )
+	public void AdjustSFXVolume( tk2dUIScrollbar scrollbar )
 	{
-		PlayerPrefs.SetFloat( FXVolumeName, obj.Value );
+		PlayerPrefs.SetFloat( FXVolumeName, scrollbar.Value );
 
 		// The SFX slider also sets the transition and movie channels.
-		GlobalAudioListener.ChangeVolume( obj.Value, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie );
+		GlobalAudioListener.ChangeVolume( scrollbar.Value, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie );
 	}
 
-	public void AdjustEnviroVolume( tk2dUIScrollbar obj )
+	public void AdjustEnviroVolume( tk2dUIScrollbar scrollbar )
 	{
-		PlayerPrefs.SetFloat( EnviroVolumeName, obj.Value );
+		PlayerPrefs.SetFloat( EnviroVolumeName, scrollbar.Value );
 		
 		// The environment slider drives both environmental channels.
-		GlobalAudioListener.ChangeVolume( obj.Value, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond );
+		GlobalAudioListener.ChangeVolume( scrollbar.Value, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond );
 	}
 }
