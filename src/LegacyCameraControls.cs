@@ -15,7 +15,7 @@ public class LegacyCameraControls : MonoBehaviour
 	float					origCamOrtho;
 	
 	int 					numTracking = 0;
-	Vector3 				origFingerCenter;
+	Vector3 				lastFingerPosition;
 	float					origFingerDist;
 	
 	private Vector3			DefaultCameraPosition;
@@ -185,7 +185,7 @@ public class LegacyCameraControls : MonoBehaviour
 		currentlyTracking = true;
 
 		// when the first finger goes down, lets take where he pushed down as his finger position
-		origFingerCenter = (Vector3)gesture.Position;
+		lastFingerPosition = (Vector3)gesture.Position;
 		m_velocity = Vector3.zero;
 		m_tracking.Clear();
 	}
@@ -199,8 +199,8 @@ public class LegacyCameraControls : MonoBehaviour
 
 		// Holds the world-space distance the finger moved since the last event; Update adds it to
 		// the camera position.
-		m_velocity = camera.ScreenToWorldPoint(origFingerCenter) - camera.ScreenToWorldPoint( (Vector3)(gesture.Position) );
-        origFingerCenter = (Vector3)gesture.Position;
+		m_velocity = camera.ScreenToWorldPoint(lastFingerPosition) - camera.ScreenToWorldPoint( (Vector3)(gesture.Position) );
+        lastFingerPosition = (Vector3)gesture.Position;
     }
 	
 	void OnDragEnd( DragGesture gesture )
@@ -261,7 +261,7 @@ public class LegacyCameraControls : MonoBehaviour
 			if( currentlyTracking ) // do the tracking and velocity math
 			{
 				m_velocity = Vector3.zero;
-				m_tracking.Add( origFingerCenter );
+				m_tracking.Add( lastFingerPosition );
 				
 				if( m_tracking.Count > 4 )
 				{
