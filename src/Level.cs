@@ -355,11 +355,11 @@ public class Level : MonoBehaviour
 		if( showCheats == 1 )
 		{
 		
-			ScreenToInventory[] hotSpots = Object.FindObjectsOfType( typeof( ScreenToInventory ) ) as ScreenToInventory[];
+			ScreenToInventory[] sceneItems = Object.FindObjectsOfType( typeof( ScreenToInventory ) ) as ScreenToInventory[];
 			
-			GameObject g_levelScene = instance.gameObject;
+			GameObject levelObject = instance.gameObject;
 			
-			if( g_levelScene.GetComponent<HiddenObjectGame>() )
+			if( levelObject.GetComponent<HiddenObjectGame>() )
 			{
 				for( int i = 0; i < HiddenObjectGame.instance.HiddenObjects.Count; i++ )
 				{
@@ -370,9 +370,9 @@ public class Level : MonoBehaviour
 				}
 			}
 			
-			for( int i = 0; i < hotSpots.Length; i++ )
+			for( int i = 0; i < sceneItems.Length; i++ )
 			{
-				hotSpots[i].renderer.material.color = Color.green;
+				sceneItems[i].renderer.material.color = Color.green;
 			}
 			
 		}
@@ -384,12 +384,12 @@ public class Level : MonoBehaviour
 		{
 		    if (AmbientTimer < 0)
 		    {
-				AudioClip c_audio=AudioOptions.AmbientSamples[Random.Range(0, AudioOptions.AmbientSamples.Length)];
-		        GlobalAudioListener.sfxObject.PlayOneShot(c_audio);
+				AudioClip ambientClip=AudioOptions.AmbientSamples[Random.Range(0, AudioOptions.AmbientSamples.Length)];
+		        GlobalAudioListener.sfxObject.PlayOneShot(ambientClip);
 				
 				// The next sample waits for this clip to end plus a random gap; e.g. a 3 s clip
 				// with the 2 to 15 s defaults means 5 to 18 s.
-				AmbientTimer = c_audio.length + UnityEngine.Random.Range(AudioOptions.AmbientRangeMin, AudioOptions.AmbientRangeMax); 
+				AmbientTimer = ambientClip.length + UnityEngine.Random.Range(AudioOptions.AmbientRangeMin, AudioOptions.AmbientRangeMax); 
 		    }
 		    else
 		    {
