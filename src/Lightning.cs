@@ -52,9 +52,9 @@ public class Lightning : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Three quick flashes, each scaled by toneItDown, then thunder after d seconds.
+	/// Three quick flashes, each scaled by toneItDown, then thunder after thunderDelay seconds.
 	/// </summary>
-	IEnumerator Strobe (float d) {
+	IEnumerator Strobe (float thunderDelay) {
 		FadeTo(maxiumumAlpha*toneItDown, 0.01f + slowItDown);
 		yield return new WaitForSeconds(0.02f + slowItDown);
 		FadeTo(minimumAlpha, 0.02f + slowItDown);
@@ -66,7 +66,7 @@ public class Lightning : MonoBehaviour {
 		FadeTo(maxiumumAlpha*toneItDown, 0.01f + slowItDown);
 		yield return new WaitForSeconds(0.05f + slowItDown);
 		FadeTo(minimumAlpha, 0.05f + slowItDown);
-		yield return new WaitForSeconds(d);
+		yield return new WaitForSeconds(thunderDelay);
         PlaySound();
 		delayOver = true;
 	}
@@ -84,9 +84,9 @@ public class Lightning : MonoBehaviour {
 		}
 		else
 		{
-			Color cl = this.renderer.material.color;
-			cl.a = opacity;
-			Go.to(theObject.transform, duration, new GoTweenConfig().materialColor(cl));
+			Color tintColor = this.renderer.material.color;
+			tintColor.a = opacity;
+			Go.to(theObject.transform, duration, new GoTweenConfig().materialColor(tintColor));
 		}
 	}
 
@@ -116,10 +116,8 @@ public class Lightning : MonoBehaviour {
 
     int GetRandomSoundIndex(int MaxIndex)
     {
-        int RandomIndex = 0;
         // Integer Range excludes MaxIndex, so the result is always a valid array index.
-        RandomIndex = UnityEngine.Random.Range(0,MaxIndex);
-        return RandomIndex;
+        return UnityEngine.Random.Range(0,MaxIndex);
     }
 
     void PlaySound()
