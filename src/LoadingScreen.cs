@@ -22,11 +22,11 @@ public class LoadingScreen : ShowHide
     {
         if (_AttachedCamera == null)
         {
-            GameObject GO = new GameObject("LoadingCamera");
-            GO.transform.parent = transform.parent;
-            GO.transform.position = ShowPos - Vector3.forward;
-            GO.AddComponent<Camera>();
-            _AttachedCamera = GO.camera;
+            GameObject cameraObject = new GameObject("LoadingCamera");
+            cameraObject.transform.parent = transform.parent;
+            cameraObject.transform.position = ShowPos - Vector3.forward;
+            cameraObject.AddComponent<Camera>();
+            _AttachedCamera = cameraObject.camera;
             // Depth 100 with depth-only clearing draws the overlay above the scene cameras without
             // clearing them.
             _AttachedCamera.depth = 100;
