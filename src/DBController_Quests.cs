@@ -104,54 +104,53 @@ public class DBController_Quests : DBControllerHandler
 		
 		bool QuestsUnlocked=DBGlobal.IsUnlocked||DBGlobal.DevicePlatform!=DevicePlatform.Ouya;
 		if(QuestsUnlocked)
-		{	int before=0;
-			int after=0;
-			int equal=0;
+		{	int atLevel=0;
+			int above=0;
+			int below=0;
 		
 			for(int i=0;i<QuestIDs.Count;i++)
 			{
-				DungeonQuest QuestIndex=new DungeonQuest(QuestIDs[i],-1);
+				DungeonQuest Quest=new DungeonQuest(QuestIDs[i],-1);
 				// Quests whose minimum level is more than two below the hero's level are dropped,
 				// and i steps back so the next item is not skipped.
-				if(QuestIndex.MinimumLevel-MainCharacter.CurrentLevel<-2)
+				if(Quest.MinimumLevel-MainCharacter.CurrentLevel<-2)
 				{
 					QuestIDs.RemoveAt(i);
 					i--;
 					continue;
 				}
-				else if(!QuestIndex.Completed)
+				else if(!Quest.Completed)
 				{
-					// Open quests are counted by level gap: below the hero goes to equal, same
-					// level to before, above to after.
-					if(QuestIndex.MinimumLevel-MainCharacter.CurrentLevel<0)
-						equal++;
-					else if(QuestIndex.MinimumLevel-MainCharacter.CurrentLevel==0)
-						before++;
-					else if(QuestIndex.MinimumLevel-MainCharacter.CurrentLevel>0)
-						after++;
+					// Open quests are counted by their level against the hero's.
+					if(Quest.MinimumLevel-MainCharacter.CurrentLevel<0)
+						below++;
+					else if(Quest.MinimumLevel-MainCharacter.CurrentLevel==0)
+						atLevel++;
+					else if(Quest.MinimumLevel-MainCharacter.CurrentLevel>0)
+						above++;
 				}
 				
 			}
 			
 			// The counts become how many new quests are missing for targets of 2, 2 and 1. A count
 			// above its target goes negative, so that loop adds nothing.
-			equal=2-equal;
-			before=2-before;
-			after=1-after;
+			below=2-below;
+			atLevel=2-atLevel;
+			above=1-above;
 			// New quests are added only when at least two are missing in all. With 1 open quest
 			// below, 2 at level and none above, the total is 1+0+1=2, so one quest at level-1 and
 			// one at level+1 are added.
-			if(equal+before+after>=2)
+			if(below+atLevel+above>=2)
 			{
-				for(int i=0;i<equal;i++)
+				for(int i=0;i<below;i++)
 				{
 					QuestIDs.Add(new DungeonQuest(-1,MainCharacter.CurrentLevel-1).ID);
 				}
-				for(int i=0;i<before;i++)
+				for(int i=0;i<atLevel;i++)
 				{
 					QuestIDs.Add(new DungeonQuest(-1,MainCharacter.CurrentLevel).ID);
 				}
-				for(int i=0;i<after;i++)
+				for(int i=0;i<above;i++)
 				{
 					QuestIDs.Add(new DungeonQuest(-1,MainCharacter.CurrentLevel+1).ID);
 				}

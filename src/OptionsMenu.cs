@@ -135,7 +135,7 @@ public class OptionsMenu : MonoBehaviour
     }
 
     // Called from Slider
-    public void AdjustMusicVolume(tk2dUIScrollbar obj)
+    public void AdjustMusicVolume(tk2dUIScrollbar scrollbar)
     {
         // MaxMusicVolume is kept equal to the slider, so other code fading music knows the
         // player's limit.
@@ -144,36 +144,36 @@ public class OptionsMenu : MonoBehaviour
         PlayerPrefs.SetFloat(MusicVolumeName, MusicVolumeReader.Value);
     }
 
-    public void AdjustMusicCheckbox(tk2dUIToggleButton obj)
+    public void AdjustMusicCheckbox(tk2dUIToggleButton toggle)
     {
         // Unchecked means volume 0. The slider value is kept, so re-checking restores it.
-        GlobalAudioListener.MaxMusicVolume = obj.IsOn ? MusicVolumeReader.Value : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.Music);
+        GlobalAudioListener.MaxMusicVolume = toggle.IsOn ? MusicVolumeReader.Value : 0;
+        GlobalAudioListener.ChangeVolume(toggle.IsOn ? 1 : 0, AudioChannels.Music);
         PlayerPrefs.SetInt("MusicVolumeCheckbox", MusicVolumeCheckbox.IsOn ? 1 : 0);
     }
 
-    public void AdjustSFXVolume(tk2dUIScrollbar obj)
+    public void AdjustSFXVolume(tk2dUIScrollbar scrollbar)
     {
         // The SFX slider also drives the transition and movie channels.
         GlobalAudioListener.MaxSFXVolume = SoundVolumeReader.Value;
         GlobalAudioListener.ChangeVolume(1, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
         // When combined, the SFX slider also sets environment volume. AdjustEnviroVolume then
-        // reads SoundVolumeReader, not the obj passed in.
+        // reads SoundVolumeReader, not the scrollbar passed in.
         if (SFXAndEnviroCombined)
-            AdjustEnviroVolume(obj);
+            AdjustEnviroVolume(scrollbar);
         PlayerPrefs.SetFloat(FXVolumeName, SoundVolumeReader.Value);
     }
 
-    public void AdjustSFXCheckbox(tk2dUIToggleButton obj)
+    public void AdjustSFXCheckbox(tk2dUIToggleButton toggle)
     {
-        GlobalAudioListener.MaxSFXVolume = obj.IsOn ? SoundVolumeReader.Value : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
+        GlobalAudioListener.MaxSFXVolume = toggle.IsOn ? SoundVolumeReader.Value : 0;
+        GlobalAudioListener.ChangeVolume(toggle.IsOn ? 1 : 0, AudioChannels.SFX, AudioChannels.Transition, AudioChannels.Movie);
         if (SFXAndEnviroCombined)
-            AdjustEnviroCheckbox(obj);
-        PlayerPrefs.SetInt("FXVolumeCheckbox", obj.IsOn ? 1 : 0);
+            AdjustEnviroCheckbox(toggle);
+        PlayerPrefs.SetInt("FXVolumeCheckbox", toggle.IsOn ? 1 : 0);
     }
     
-    public void AdjustEnviroVolume(tk2dUIScrollbar obj)
+    public void AdjustEnviroVolume(tk2dUIScrollbar scrollbar)
     {
         // With SFXAndEnviroCombined the environment channels follow the SFX slider, and
         // EnvironmentReader may be left unassigned.
@@ -183,11 +183,11 @@ public class OptionsMenu : MonoBehaviour
         PlayerPrefs.SetFloat(EnviroVolumeName, volumeSource.Value);
     }
 
-    public void AdjustEnviroCheckbox(tk2dUIToggleButton obj)
+    public void AdjustEnviroCheckbox(tk2dUIToggleButton toggle)
     {
-        GlobalAudioListener.MaxEnviroVolume = obj.IsOn ? (SFXAndEnviroCombined ? SoundVolumeReader.Value : EnvironmentReader.Value) : 0;
-        GlobalAudioListener.ChangeVolume(obj.IsOn ? 1 : 0, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
-        PlayerPrefs.SetInt("EnviroVolumeCheckbox", obj.IsOn ? 1 : 0);
+        GlobalAudioListener.MaxEnviroVolume = toggle.IsOn ? (SFXAndEnviroCombined ? SoundVolumeReader.Value : EnvironmentReader.Value) : 0;
+        GlobalAudioListener.ChangeVolume(toggle.IsOn ? 1 : 0, AudioChannels.Enviromental, AudioChannels.EnviromentalSecond);
+        PlayerPrefs.SetInt("EnviroVolumeCheckbox", toggle.IsOn ? 1 : 0);
     }
 
     public void ToggleSubtitles()
@@ -219,9 +219,9 @@ public class OptionsMenu : MonoBehaviour
         JoystickCheckbox.IsOn = !JoystickCheckbox.IsOn;
     }
 
-    public void ToggleJoystick(tk2dUIToggleButton obj)
+    public void ToggleJoystick(tk2dUIToggleButton toggle)
     {
-        GameSave.SetInt("JoystickFixedOn", obj.IsOn ? 1 : 0);
+        GameSave.SetInt("JoystickFixedOn", toggle.IsOn ? 1 : 0);
     }
 
     #region Action Type
