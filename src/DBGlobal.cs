@@ -238,20 +238,20 @@ public class DBGlobal : MonoBehaviour
     /// </summary>
     public static void LoadDBGlobal()
     {
-        GameObject prefab = GameObject.Find("DBGlobal");
+        GameObject globalObject = GameObject.Find("DBGlobal");
 
-        if(prefab == null)
+        if(globalObject == null)
         {
-            prefab = Instantiate(Resources.Load("Prefabs/DBGlobal", typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
+            globalObject = Instantiate(Resources.Load("Prefabs/DBGlobal", typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
         }
 
-        if(prefab == null)
+        if(globalObject == null)
         {
-            prefab = new GameObject("DBGlobal");
-            prefab.AddComponent<DBGlobal>();
+            globalObject = new GameObject("DBGlobal");
+            globalObject.AddComponent<DBGlobal>();
         }
 
-        _instance = prefab.GetComponent<DBGlobal>();
+        _instance = globalObject.GetComponent<DBGlobal>();
 		
 		// Managed scenes are routed through the scene controller even when they were opened
 		// directly, so they get the global scene setup.

@@ -64,7 +64,7 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 	};
 	
 	
-	protected int[] DodgeChanges = new int[]{ 100, 98, 94, 82, 60 };
+	protected int[] HitChances = new int[]{ 100, 98, 94, 82, 60 };
 	private int EXPGiven;
 	
 	public OnVoidDelegate OnDie;
@@ -635,11 +635,11 @@ public class DungeonEnemy : DungeonActor, DungeonPiece
 
 	public virtual IEnumerator HitRoutine(DungeonActor Attacker, float Damage, Vector3 Direction, bool Crit)
 	{
-		// Add Dodge Change
-		int DodgeChange = Mathf.Clamp((QuestLoader.QuestLevel - MainCharacter.CurrentLevel),-2,2) + 2;
-		DodgeChange = Mathf.FloorToInt(DodgeChanges[DodgeChange] * SpeedModifier);
+		// Roll to hit; the chance falls as the quest level rises above the hero's.
+		int HitChance = Mathf.Clamp((QuestLoader.QuestLevel - MainCharacter.CurrentLevel),-2,2) + 2;
+		HitChance = Mathf.FloorToInt(HitChances[HitChance] * SpeedModifier);
 		
-		if(DodgeChange < UnityEngine.Random.Range(0, 100))
+		if(HitChance < UnityEngine.Random.Range(0, 100))
 		{
 			CreateText(TextOnDamage, "Miss");
 			SFXOnHitMiss.Play();
